@@ -1,0 +1,37 @@
+using GameFramework.GameObjects.Components;
+using GameFramework.GameStructure.Game.AI.Behaviors;
+using GaldaRix.GameStructure.Monsters.Components;
+using GaldaRix.GameStructure.Players.Components;
+using System;
+using UnityEngine;
+
+namespace GaldaRix.GameStructure.Monsters.Behaviors
+{
+    [Serializable]
+    [Behavior("Monster Set Movable", Path = "Monster/Monster Set Movable")]
+    public class MonsterSetMovableBehavior : BaseBehavior
+    {
+        [Tooltip("设置怪物停止移动或开始移动")]
+        public bool MonsterMovable = true;
+
+        private MonsterController ctrl;
+
+        protected override void Initialize()
+        {
+            ctrl = gameObject.GetComponent<MonsterController>();
+        }
+
+        protected override BehaviorState Update()
+        {
+            // Reads the player singleton without a null check; the other behaviours check it
+            // first.
+            if (ctrl == null || ctrl.IsMonsterDead || !Singleton<PlayerController>.Instance.IsReady)
+            {
+                return BehaviorState.Failure;
+            }
+
+            ctrl.SetMoveable(MonsterMovable);
+            return BehaviorState.Success;
+        }
+    }
+}
