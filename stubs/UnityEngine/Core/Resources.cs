@@ -1,0 +1,170 @@
+// Stand-in for the Unity engine: Resources and the plain asset types. A prefab comes from the host's
+// prefab builders; a ScriptableObject is filled from a JSON file under src/Resources (a field holding
+// an engine object names that object's Resources path); other files load as TextAssets; sprites,
+// clips and textures that no file defines are blank placeholders named by their path.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object asset;
+            if (loaded.TryGetValue((path, systemTypeInstance), out asset) && asset)
+            {
+                return asset;
+            }
+            asset = Find(path, systemTypeInstance);
+            if (asset)
+            {
+                loaded[(path, systemTypeInstance)] = asset;
+            }
+            return asset;
+        }
+
+        internal static void Reset()
+        {
+            loaded.Clear();
+        }
+
+        private static Object Find(string path, Type type)
+        {
+            var prefab = Runtime.LoadPrefab(path);
+            if (prefab != null && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
+            {
+                return type.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(type);
+            }
+            var file = FindFile(path);
+            var name = Path.GetFileName(path);
+            Object asset = null;
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                if (file != null)
+                {
+                    asset = ScriptableObject.CreateInstance(type);
+                    JsonUtility.FromJsonOverwrite(File.ReadAllText(file), asset);
+                }
+            }
+            else if (type.IsAssignableFrom(typeof(TextAsset)))
+            {
+                asset = file == null ? null : new TextAsset(File.ReadAllText(file));
+            }
+            else if (!type.IsAbstract && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                asset = (Object)Activator.CreateInstance(type, true);
+            }
+            if (asset != null)
+            {
+                asset.name = name;
+            }
+            return asset;
+        }
+
+        private static string FindFile(string path)
+        {
+            var folder = Path.Combine(Runtime.ResourcesPath, Path.GetDirectoryName(path) ?? string.Empty);
+            if (!Directory.Exists(folder))
+            {
+                return null;
+            }
+            var files = Directory.GetFiles(folder, Path.GetFileName(path) + ".*");
+            Array.Sort(files, StringComparer.Ordinal);
+            return files.Length > 0 ? files[0] : null;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject
+        {
+            return (T)CreateInstance(typeof(T));
+        }
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            return (ScriptableObject)Activator.CreateInstance(type, true);
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        private readonly string content;
+
+        public TextAsset() : this(string.Empty)
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            content = text;
+        }
+
+        public string text
+        {
+            get { return content; }
+        }
+
+        public byte[] bytes
+        {
+            get { return System.Text.Encoding.UTF8.GetBytes(content); }
+        }
+
+        public override string ToString()
+        {
+            return content;
+        }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D()
+        {
+        }
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; internal set; }
+
+        public Rect rect { get; internal set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public float length { get; internal set; }
+    }
+}
