@@ -7,7 +7,6 @@ namespace GameFramework.GameStructure
     using System.Collections;
     using System.Text.RegularExpressions;
     using UnityEngine;
-    using UnityEngine.Experimental.Rendering;
     using UnityEngine.Rendering;
     using UnityEngine.Rendering.PostProcessing;
     using UnityEngine.SceneManagement;

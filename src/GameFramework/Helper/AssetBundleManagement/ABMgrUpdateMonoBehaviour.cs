@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using GameFramework.GameStructure;
 using GameFramework.GameObjects.Components;
-using GameFramework.Helper.Local;
 using GameFramework.Helper.Utils;
 
 namespace GameFramework.Helper.AssetBundleManagement
