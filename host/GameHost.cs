@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using GaldaRix.Host.Scenes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+
+namespace GaldaRix.Host
+{
+    /// <summary>
+    /// What the player's device would set: the data folder, the language, the asset server and the
+    /// network state.
+    /// </summary>
+    public sealed class HostOptions
+    {
+        public string DataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "GaldaRix");
+
+        /// <summary>An engine language name ("Chinese") or a locale ("zh_CN"); null takes the environment's.</summary>
+        public string Language { get; set; }
+
+        /// <summary>The asset server's base URL; setting one enables the asset bundles.</summary>
+        public string AssetsBaseUrl { get; set; }
+
+        public NetworkReachability Network { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    /// <summary>
+    /// Starts the game the way the Unity player does: a fresh engine, the scene builders registered, and
+    /// the first scene ("Loading") loaded in the first frame.
+    /// </summary>
+    public static class GameHost
+    {
+        public static void Start(HostOptions options)
+        {
+            Runtime.Reset(options.DataPath);
+            if (!string.IsNullOrEmpty(options.Language))
+            {
+                SystemLanguage language;
+                Application.systemLanguage = Enum.TryParse(options.Language, true, out language) ? language : Application.LanguageOf(options.Language);
+            }
+            Application.internetReachability = options.Network;
+            Runtime.RegisterScene(LoadingSceneBuilder.Name, () => LoadingSceneBuilder.Build(options));
+            Runtime.RegisterScene(LoginSceneBuilder.Name, () => LoginSceneBuilder.Build(options));
+            SceneManager.LoadScene(LoadingSceneBuilder.Name);
+            Runtime.Frame(Runtime.FrameSeconds);
+        }
+
+        /// <summary>
+        /// The object at a path of names from a root object of a loaded scene (active or not), or null.
+        /// </summary>
+        public static GameObject Find(string path)
+        {
+            var names = path.Trim('/').Split('/');
+            foreach (var root in Runtime.Roots())
+            {
+                var found = root.name == names[0] ? Descend(root.transform, names, 1) : null;
+                if (found != null)
+                {
+                    return found.gameObject;
+                }
+            }
+            return null;
+        }
+
+        private static Transform Descend(Transform transform, string[] names, int index)
+        {
+            if (index == names.Length)
+            {
+                return transform;
+            }
+            foreach (Transform child in transform)
+            {
+                var found = child.name == names[index] ? Descend(child, names, index + 1) : null;
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using GameFramework.GameObjects.Components;
+using GameFramework.GameStructure;
+using GaldaRix.Scenes.Loading;
+using UnityEngine;
+using UnityEngine.UI;
+using static GaldaRix.Host.Scenes.SceneBuilder;
+
+namespace GaldaRix.Host.Scenes
+{
+    /// <summary>
+    /// The first scene, "Loading": the persistent GameManager object (GameManager, GameKernel), the
+    /// scene transition, the loading screen (LoadingScene with its slider and text) and the
+    /// AssetBundleUpdator dialog.
+    /// </summary>
+    internal static class LoadingSceneBuilder
+    {
+        public const string Name = "Loading";
+
+        public static void Build(HostOptions options)
+        {
+            var manager = Create("GameManager");
+            manager.AddComponent<GameManager>();
+            var kernel = manager.AddComponent<GameKernel>();
+            kernel.AssetsBaseUrl = options.AssetsBaseUrl;
+            kernel.AssetBundleEnabled = !string.IsNullOrEmpty(options.AssetsBaseUrl);
+
+            var transition = Create("SceneTransition", null, typeof(RectTransform));
+            transition.AddComponent<Canvas>();
+            transition.AddComponent<CanvasGroup>();
+            transition.AddComponent<SceneTransition>().Fader = transition.AddComponent<CanvasFader>();
+
+            MainCamera();
+
+            var canvas = Canvas().transform;
+            var loading = Add<LoadingScene>("LoadingScene", canvas);
+            loading.sliderProgress = Add<Slider>("Slider", canvas);
+            loading.textMessage = Text("TextMessage", canvas);
+
+            var updator = Add<AssetBundleUpdator>("AssetBundleUpdator", canvas);
+            var dialog = Create("Dialog", updator.transform, typeof(RectTransform)).transform;
+            Text("TextMessage", dialog);
+            Button("Cancel", dialog, updator, nameof(AssetBundleUpdator.CancelDone));
+            Button("OK", dialog, updator, nameof(AssetBundleUpdator.OkDone));
+            Button("Continue", dialog, updator, nameof(AssetBundleUpdator.ContinueDone));
+            Button("Retry", dialog, updator, nameof(AssetBundleUpdator.RetryDone));
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace GaldaRix.Host.Scenes
+{
+    /// <summary>
+    /// Small helpers that the scene and prefab builders use to put objects together in code, in place of
+    /// the scene and prefab files.
+    /// </summary>
+    internal static class SceneBuilder
+    {
+        public static GameObject Create(string name, Transform parent = null, params Type[] components)
+        {
+            var gameObject = new GameObject(name, components);
+            if (parent != null)
+            {
+                gameObject.transform.SetParent(parent, false);
+            }
+            return gameObject;
+        }
+
+        public static T Add<T>(string name, Transform parent = null) where T : Component
+        {
+            return Create(name, parent).AddComponent<T>();
+        }
+
+        public static Camera MainCamera()
+        {
+            var camera = Add<Camera>("Main Camera");
+            camera.tag = "MainCamera";
+            return camera;
+        }
+
+        public static Canvas Canvas(string name = "Canvas", Transform parent = null)
+        {
+            var canvas = Add<Canvas>(name, parent);
+            canvas.gameObject.AddComponent<CanvasScaler>();
+            return canvas;
+        }
+
+        public static Text Text(string name, Transform parent, string text = "")
+        {
+            var label = Add<Text>(name, parent);
+            label.text = text;
+            return label;
+        }
+
+        /// <summary>A button with its label; the call is wired as in the inspector (kept when cloned).</summary>
+        public static Button Button(string name, Transform parent, UnityEngine.Object target = null, string method = null)
+        {
+            var button = Add<Button>(name, parent);
+            button.targetGraphic = button.gameObject.AddComponent<Image>();
+            Text("Text", button.transform, name);
+            if (target != null)
+            {
+                button.onClick.AddPersistentListener(target, method);
+            }
+            return button;
+        }
+    }
+}
