@@ -6,16 +6,20 @@ namespace GameFramework.GameStructure
     using GameObjects.Components;
     using Localisation;
     using Messaging;
+    using Players.ObjectModel;
     using UnityEngine;
 
     /// <summary>
-    /// The persistent game manager: it loads the localisation and reports initialised, loads resources
+    /// The persistent game manager: it loads the localisation and the player, then reports initialised, loads resources
     /// (game-specific first), maps scene names, and delivers queued messages to listeners in its Update.
     /// </summary>
     public class GameManager : SingletonPersistant<GameManager>
     {
         [SerializeField, Tooltip("Game identifier: resources under Resources/<identifier>/ and scenes named <identifier>-<scene> take precedence.")]
         private string _identifierBase = string.Empty;
+
+        [SerializeField, Tooltip("Lives a player starts a game with.")]
+        private int _defaultLives = 3;
 
         private readonly Queue<BaseMessage> messages = new Queue<BaseMessage>();
         private readonly Dictionary<Type, List<MessageListenerDelegate>> listeners = new Dictionary<Type, List<MessageListenerDelegate>>();
@@ -27,12 +31,22 @@ namespace GameFramework.GameStructure
             set { _identifierBase = value; }
         }
 
+        /// <summary>Lives a player starts a game with.</summary>
+        public int DefaultLives
+        {
+            get { return _defaultLives; }
+            set { _defaultLives = value; }
+        }
+
         public bool IsInitialised { get; private set; }
+
+        public Player Player { get; private set; }
 
         protected override void GameSetup()
         {
             base.GameSetup();
             GlobalLocalisation.Load();
+            Player = new Player(0, DefaultLives);
             IsInitialised = true;
         }
 
