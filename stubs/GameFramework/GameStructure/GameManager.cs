@@ -3,14 +3,31 @@ namespace GameFramework.GameStructure
 {
     using System;
     using System.Collections.Generic;
+    using Characters.ObjectModel;
+    using GameItems.ObjectModel;
     using GameObjects.Components;
+    using Levels.Messages;
+    using Levels.ObjectModel;
     using Localisation;
     using Messaging;
     using Players.ObjectModel;
     using UnityEngine;
+    using Worlds.Messages;
+    using Worlds.ObjectModel;
+
+    /// <summary>How much the game reports, from the most to the least.</summary>
+    public enum DebugLevel
+    {
+        Infomation,
+        Warning,
+        Error,
+        None
+    }
 
     /// <summary>
-    /// The persistent game manager: it loads the localisation and the player, then reports initialised, loads resources
+    /// The persistent game manager: it loads the localisation, the player and the game items (characters,
+    /// worlds and levels from the resources "Characters/1", "Characters/2"... until one is missing),
+    /// then reports initialised; it loads resources
     /// (game-specific first), maps scene names, and delivers queued messages to listeners in its Update.
     /// </summary>
     public class GameManager : SingletonPersistant<GameManager>
@@ -20,6 +37,9 @@ namespace GameFramework.GameStructure
 
         [SerializeField, Tooltip("Lives a player starts a game with.")]
         private int _defaultLives = 3;
+
+        [SerializeField, Tooltip("How much the game reports.")]
+        private DebugLevel _debugLevel = DebugLevel.Warning;
 
         private readonly Queue<BaseMessage> messages = new Queue<BaseMessage>();
         private readonly Dictionary<Type, List<MessageListenerDelegate>> listeners = new Dictionary<Type, List<MessageListenerDelegate>>();
@@ -40,14 +60,45 @@ namespace GameFramework.GameStructure
 
         public bool IsInitialised { get; private set; }
 
+        public DebugLevel DebugLevel
+        {
+            get { return _debugLevel; }
+            set { _debugLevel = value; }
+        }
+
         public Player Player { get; private set; }
+
+        public GameItemManager<Character, GameItem> Characters { get; private set; }
+
+        public GameItemManager<World, GameItem> Worlds { get; private set; }
+
+        /// <summary>The levels of the selected world (all the levels when there are no worlds).</summary>
+        public GameItemManager<Level, World> Levels { get; set; }
 
         protected override void GameSetup()
         {
             base.GameSetup();
             GlobalLocalisation.Load();
             Player = new Player(0, DefaultLives);
+            Characters = new GameItemManager<Character, GameItem>(LoadItems<Character>());
+            var levels = LoadItems<Level>();
+            Worlds = new GameItemManager<World, GameItem>(LoadItems<World>(), (n, o) => new WorldChangedMessage(n, o));
+            foreach (var world in Worlds)
+            {
+                world.SetLevels(levels);
+            }
+            Levels = Worlds.Selected != null ? Worlds.Selected.Levels : new GameItemManager<Level, World>(levels, (n, o) => new LevelChangedMessage(n, o));
             IsInitialised = true;
+        }
+
+        private static T[] LoadItems<T>() where T : GameItem, new()
+        {
+            var items = new List<T>();
+            for (T item; (item = GameItem.LoadFromResources<T>(items.Count + 1)) != null;)
+            {
+                items.Add(item);
+            }
+            return items.ToArray();
         }
 
         private void Update()

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources and the plain asset types. A prefab comes from the host's
 // prefab builders; a ScriptableObject is filled from a JSON file under src/Resources (a field holding
-// an engine object names that object's Resources path); other files load as TextAssets; sprites,
+// an engine object names that object's Resources path; "m_Script" may name the asset's class); other files load as TextAssets; sprites,
 // clips and textures that no file defines are blank placeholders named by their path.
 using System;
 using System.Collections.Generic;
@@ -57,8 +57,10 @@ namespace UnityEngine
             {
                 if (file != null)
                 {
-                    asset = ScriptableObject.CreateInstance(type);
-                    JsonUtility.FromJsonOverwrite(File.ReadAllText(file), asset);
+                    var json = File.ReadAllText(file);
+                    var script = ScriptOf(json);
+                    asset = ScriptableObject.CreateInstance(script != null && type.IsAssignableFrom(script) ? script : type);
+                    JsonUtility.FromJsonOverwrite(json, asset);
                 }
             }
             else if (type.IsAssignableFrom(typeof(TextAsset)))
@@ -74,6 +76,28 @@ namespace UnityEngine
                 asset.name = name;
             }
             return asset;
+        }
+
+        /// <summary>The class an asset file names in its "m_Script" field (the asset's script, as in Unity), or null.</summary>
+        private static Type ScriptOf(string json)
+        {
+            using (var document = System.Text.Json.JsonDocument.Parse(json, new System.Text.Json.JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = System.Text.Json.JsonCommentHandling.Skip }))
+            {
+                System.Text.Json.JsonElement script;
+                if (document.RootElement.ValueKind != System.Text.Json.JsonValueKind.Object || !document.RootElement.TryGetProperty("m_Script", out script))
+                {
+                    return null;
+                }
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    var type = assembly.GetType(script.GetString());
+                    if (type != null)
+                    {
+                        return type;
+                    }
+                }
+                return null;
+            }
         }
 
         private static string FindFile(string path)
