@@ -41,6 +41,9 @@ namespace GaldaRix.Host
             Application.internetReachability = options.Network;
             Runtime.RegisterScene(LoadingSceneBuilder.Name, () => LoadingSceneBuilder.Build(options));
             Runtime.RegisterScene(LoginSceneBuilder.Name, () => LoginSceneBuilder.Build(options));
+            Runtime.RegisterScene(CharactersSceneBuilder.Name, () => CharactersSceneBuilder.Build(options));
+            Runtime.RegisterScene(LevelSceneBuilder.Name, () => LevelSceneBuilder.Build(options));
+            CharactersSceneBuilder.RegisterPrefabs();
             SceneManager.LoadScene(LoadingSceneBuilder.Name);
             Runtime.Frame(Runtime.FrameSeconds);
         }

@@ -1,0 +1,84 @@
+using GameFramework.UI.Dialogs.Components;
+using GaldaRix.GameStructure.Characters.Components;
+using GaldaRix.Scenes.Adventure;
+using GaldaRix.UI.Buttons.Components;
+using GaldaRix.UI.Dialogs.Components;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using static GaldaRix.Host.Scenes.SceneBuilder;
+
+namespace GaldaRix.Host.Scenes
+{
+    /// <summary>
+    /// The "Characters" scene: the characters in a row (CharactersScene), the button of the selected
+    /// character (its lock holds the unlock button), the back button, the dialog manager and the coin
+    /// shop; and the prefabs it uses: each character's selection-menu model and the confirm dialog.
+    /// </summary>
+    internal static class CharactersSceneBuilder
+    {
+        public const string Name = "Characters";
+
+        public const string ConfirmDialog = "Dialogs/ConfirmDialog";
+
+        public static void Build(HostOptions options)
+        {
+            var camera = MainCamera();
+            camera.transform.position = new Vector3(0f, 1f, -6f);
+
+            var canvas = Canvas().transform;
+            var scene = Add<CharactersScene>("CharactersScene");
+            scene.TargetCamera = camera;
+            scene.ButtonUnselect = Button("ButtonUnselect", canvas);
+
+            var characterButton = Button("ButtonCharacter", canvas).gameObject.AddComponent<GaldaRixCharacterButton>();
+            Text("Name", characterButton.transform);
+            Create("Unlocked", characterButton.transform, typeof(RectTransform));
+            characterButton.LockGameObject = Create("Lock", characterButton.transform, typeof(RectTransform));
+            var unlock = Button("UnlockSelectedButton", characterButton.LockGameObject.transform).gameObject.AddComponent<UnlockSelectedCharacterButton>();
+            unlock.ConfirmDialogPrefab = Resources.Load<GameObject>(ConfirmDialog);
+            unlock.ShowConfirmWindow = true;
+            scene.ButtonCharacter = characterButton;
+
+            Add<DialogManager>("DialogManager", canvas);
+
+            var shop = Add<GaldaRixPurchasing>("GaldaRixPurchasing", canvas);
+            var dialog = Add<Canvas>("Shop", shop.transform).transform;
+            var product = Create("Product", Create("Products", dialog, typeof(RectTransform)).transform, typeof(RectTransform)).transform;
+            Text("Name", product);
+            Text("Count", product);
+            Text("Price", product);
+            Button("Close", dialog, shop, nameof(GaldaRixPurchasing.Hide));
+        }
+
+        public static void RegisterPrefabs()
+        {
+            for (var number = 1; number <= 3; number++)
+            {
+                var name = "Character" + number;
+                Runtime.RegisterPrefab(string.Format("Characters/{0}SelectionMenu", name), () => CharacterModel(name));
+            }
+            Runtime.RegisterPrefab(ConfirmDialog, () =>
+            {
+                var dialog = Add<DialogInstance>("ConfirmDialog");
+                Text("Title", dialog.transform);
+                Text("Text", dialog.transform);
+                Button("OK", dialog.transform, dialog, nameof(DialogInstance.DoneOk));
+                Button("Cancel", dialog.transform, dialog, nameof(DialogInstance.DoneCancel));
+                return dialog.gameObject;
+            });
+        }
+
+        /// <summary>A character's model in the selection menu: tagged Player, with a collider a tap can hit.</summary>
+        private static GameObject CharacterModel(string name)
+        {
+            var model = Create(name);
+            model.tag = "Player";
+            var collider = model.AddComponent<BoxCollider>();
+            collider.center = new Vector3(0f, 1f, 0f);
+            collider.size = new Vector3(1f, 2f, 1f);
+            model.AddComponent<Animator>();
+            return model;
+        }
+    }
+}
