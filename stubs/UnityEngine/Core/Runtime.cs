@@ -148,6 +148,7 @@ namespace UnityEngine.StandIn
             {
                 Time.BeginFixedStep();
                 CallAll("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
                 ResumeCoroutines(c => c.waitingFor is WaitForFixedUpdate);
                 Time.EndFixedStep();
                 RunStarts();
