@@ -1,9 +1,6 @@
 using GameFramework.GameObjects.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GameFramework.GameStructure.Levels;
-using GaldaRix.ConstValues;
-using GaldaRix.GameObjects.Components.FauxGravity;
-using NodeCanvas.Framework;
 using UnityEngine;
 
 namespace GaldaRix.GameObjects.Components.Maps
