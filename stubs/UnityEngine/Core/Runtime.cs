@@ -63,6 +63,7 @@ namespace UnityEngine.StandIn
             prefabBuilders.Clear();
             Time.Reset();
             Input.Reset();
+            AndroidActivity.Reset();
             Application.Reset(persistentDataPath);
             PlayerPrefs.Reload();
             Resources.Reset();
