@@ -23,6 +23,7 @@ namespace GaldaRix.Host.Scenes
             var kernel = manager.AddComponent<GameKernel>();
             kernel.AssetsBaseUrl = options.AssetsBaseUrl;
             kernel.AssetBundleEnabled = !string.IsNullOrEmpty(options.AssetsBaseUrl);
+            SdkObjectsBuilder.Build();
 
             var transition = Create("SceneTransition", null, typeof(RectTransform));
             transition.AddComponent<Canvas>();

@@ -1,9 +1,11 @@
+using GaldaRix.Scenes.Login;
+using UnityEngine;
 using static GaldaRix.Host.Scenes.SceneBuilder;
 
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The "Login" scene.
+    /// The "Login" scene: the login button, with the Animator that gets "Attention".
     /// </summary>
     internal static class LoginSceneBuilder
     {
@@ -12,7 +14,9 @@ namespace GaldaRix.Host.Scenes
         public static void Build(HostOptions options)
         {
             MainCamera();
-            Canvas();
+            var button = Button("ButtonLogin", Canvas().transform);
+            button.gameObject.AddComponent<Animator>();
+            button.gameObject.AddComponent<ButtonLogin>();
         }
     }
 }
