@@ -1,3 +1,4 @@
+using GameFramework.Advertising.DAP;
 using GaldaRix.UI.Other.Components;
 using UniRx.Sdk;
 using static GaldaRix.Host.Scenes.SceneBuilder;
@@ -7,7 +8,7 @@ namespace GaldaRix.Host.Scenes
     /// <summary>
     /// The persistent objects of the first scene that sign-in, ads and messages use: the platform SDK
     /// bridge (awake first, since SdkAdvertising subscribes only to a helper that exists), SdkAdvertising,
-    /// and the SystemMessage canvas with its hidden label.
+    /// DapAdsManager, and the SystemMessage canvas with its hidden label.
     /// </summary>
     internal static class SdkObjectsBuilder
     {
@@ -15,6 +16,7 @@ namespace GaldaRix.Host.Scenes
         {
             Add<PlatformSdkHelper>("PlatformSdkHelper");
             Add<SdkAdvertising>("SdkAdvertising");
+            Add<DapAdsManager>("DapAdsManager");
 
             var canvas = Canvas("SystemMessage");
             var message = Text("Message", canvas.transform);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using DAP;
+using GameFramework.Advertising.DAP;
 using GameFramework.GameStructure;
 using GameFramework.Preferences;
 using UniRx.Sdk;
@@ -143,6 +145,44 @@ namespace GaldaRix.Tests
                 Click(game, "Canvas/ButtonCoinsAd");
                 Assert.Equal(coins + 200, player.Coins);
                 Assert.Equal(1, PreferencesFactory.GetInt("DailyCoins.ViewCount"));
+            }
+        }
+
+        [Fact]
+        public void ADapVideoAdFailsUnfilledAndCompletesFilled()
+        {
+            var mainThread = Environment.CurrentManagedThreadId;
+            var notifiedOn = -1;
+            Action<LogType, string> log = (type, message) =>
+            {
+                if (message == "isSuccessfulView : False, isCallToActionClicked : False")
+                {
+                    notifiedOn = Environment.CurrentManagedThreadId;
+                }
+            };
+            Runtime.LogReceived += log;
+            try
+            {
+                using (var game = new TestGame().Start())
+                {
+                    game.Run(0.1f);
+                    Assert.Equal(mainThread, notifiedOn);
+
+                    var events = new List<string>();
+                    DapAdsManager.Instance.ShowVideoAds(() => events.Add("loaded"), () => events.Add("failed"), null, () => events.Add("completed"));
+                    game.Run(0.1f);
+                    Assert.Equal(new[] { "failed" }, events);
+
+                    events.Clear();
+                    VideoAd.FillNextForTests();
+                    DapAdsManager.Instance.ShowVideoAds(() => events.Add("loaded"), () => events.Add("failed"), null, () => events.Add("completed"));
+                    game.Run(0.1f);
+                    Assert.Equal(new[] { "loaded", "completed" }, events);
+                }
+            }
+            finally
+            {
+                Runtime.LogReceived -= log;
             }
         }
     }

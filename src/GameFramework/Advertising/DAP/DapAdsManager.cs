@@ -1,5 +1,4 @@
 using UnityEngine;
-using DAP.SimpleJSON;
 using DAP;
 using GameFramework.GameObjects.Components;
 using System;
