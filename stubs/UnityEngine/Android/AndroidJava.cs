@@ -72,14 +72,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A C# implementation of a Java interface; Java calls its methods by name (public or not).</summary>
+    /// <summary>
+    /// A C# implementation of the named Java interface; Java calls its methods by name (public or not).
+    /// </summary>
     public class AndroidJavaProxy
     {
-        public readonly AndroidJavaClass javaInterface;
-
         public AndroidJavaProxy(string javaInterface)
         {
-            this.javaInterface = new AndroidJavaClass(javaInterface);
         }
 
         public virtual AndroidJavaObject Invoke(string methodName, object[] args)
