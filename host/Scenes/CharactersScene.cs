@@ -6,14 +6,15 @@ using GaldaRix.UI.Dialogs.Components;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using UniRx.Sdk;
 using static GaldaRix.Host.Scenes.SceneBuilder;
 
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
     /// The "Characters" scene: the characters in a row (CharactersScene), the button of the selected
-    /// character (its lock holds the unlock button), the back button, the dialog manager and the coin
-    /// shop; and the prefabs it uses: each character's selection-menu model and the confirm dialog.
+    /// character (its lock holds the unlock button), the back button, the dialog manager, the coin
+    /// shop and the button that shows an ad for coins; and the prefabs it uses: each character's selection-menu model and the confirm dialog.
     /// </summary>
     internal static class CharactersSceneBuilder
     {
@@ -49,6 +50,8 @@ namespace GaldaRix.Host.Scenes
             Text("Count", product);
             Text("Price", product);
             Button("Close", dialog, shop, nameof(GaldaRixPurchasing.Hide));
+
+            Button("ButtonCoinsAd", canvas).gameObject.AddComponent<OnClickViewAdRewardCoins>();
         }
 
         public static void RegisterPrefabs()

@@ -68,6 +68,11 @@ namespace GameFramework.GameStructure
 
         public Player Player { get; private set; }
 
+        /// <summary>The first AudioSource on this object (added when there is none): the background music.</summary>
+        public AudioSource BackGroundAudioSource { get; private set; }
+
+        private AudioSource EffectAudioSource { get; set; }
+
         public GameItemManager<Character, GameItem> Characters { get; private set; }
 
         public GameItemManager<World, GameItem> Worlds { get; private set; }
@@ -78,6 +83,13 @@ namespace GameFramework.GameStructure
         protected override void GameSetup()
         {
             base.GameSetup();
+            var sources = new List<AudioSource>(GetComponents<AudioSource>());
+            while (sources.Count < 2)
+            {
+                sources.Add(gameObject.AddComponent<AudioSource>());
+            }
+            BackGroundAudioSource = sources[0];
+            EffectAudioSource = sources[1];
             GlobalLocalisation.Load();
             Player = new Player(0, DefaultLives);
             Characters = new GameItemManager<Character, GameItem>(LoadItems<Character>());
@@ -114,6 +126,16 @@ namespace GameFramework.GameStructure
                         handler(message);
                     }
                 }
+            }
+        }
+
+        /// <summary>Plays a sound effect once, at a pitch picked between the two given.</summary>
+        public void PlayEffect(AudioClip clip, float pitchLow = 1f, float pitchHigh = 1f)
+        {
+            if (clip != null)
+            {
+                EffectAudioSource.pitch = Random.Range(pitchLow, pitchHigh);
+                EffectAudioSource.PlayOneShot(clip);
             }
         }
 

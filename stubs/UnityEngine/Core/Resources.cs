@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources and the plain asset types. A prefab comes from the host's
 // prefab builders; a ScriptableObject is filled from a JSON file under src/Resources (a field holding
-// an engine object names that object's Resources path; "m_Script" may name the asset's class); other files load as TextAssets; sprites,
-// clips and textures that no file defines are blank placeholders named by their path.
+// an engine object names that object's Resources path; "m_Script" may name the asset's class); other
+// files load as TextAssets; sprites, clips and textures that no file defines are blank placeholders
+// named by their path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -164,6 +165,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
+        private Color[] pixels = new Color[0];
+
         public Texture2D()
         {
         }
@@ -172,6 +175,22 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
+            pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            pixels[y * width + x] = color;
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            return pixels[y * width + x];
+        }
+
+        /// <summary>Uploads the pixels; there is nothing to upload to here.</summary>
+        public void Apply()
+        {
         }
     }
 

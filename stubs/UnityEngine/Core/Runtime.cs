@@ -63,6 +63,7 @@ namespace UnityEngine.StandIn
             prefabBuilders.Clear();
             Time.Reset();
             Input.Reset();
+            AndroidActivity.Reset();
             Application.Reset(persistentDataPath);
             PlayerPrefs.Reload();
             Resources.Reset();
@@ -148,6 +149,7 @@ namespace UnityEngine.StandIn
             {
                 Time.BeginFixedStep();
                 CallAll("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
                 ResumeCoroutines(c => c.waitingFor is WaitForFixedUpdate);
                 Time.EndFixedStep();
                 RunStarts();

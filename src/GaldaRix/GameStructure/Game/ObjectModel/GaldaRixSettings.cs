@@ -241,7 +241,7 @@ namespace GaldaRix.GameStructure.Game.ObjectModel
             // launcher, matched or not.
             foreach (LauncherItem launcherItem in _launcherItems)
             {
-                if (launcherItem.UnlockType == UnlockType.Level && launcherItem.UnlockLevelNumber == levelNumber)
+                if (launcherItem.UnlockType == LauncherUnlockType.Level && launcherItem.UnlockLevelNumber == levelNumber)
                 {
                     launcherItem.IsUnlocked = true;
                 }

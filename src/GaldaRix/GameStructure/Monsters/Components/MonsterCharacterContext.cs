@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components.AI.NavMeshes.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GameFramework.GameStructure.Levels;
 using GameFramework.GameStructure.Variables.ObjectModel;

@@ -11,7 +11,6 @@ using GaldaRix.GameStructure.Players.Messages;
 using GameFramework.GameStructure;
 using GameFramework.GameStructure.Players.Messages;
 using GameFramework.GameObjects.Components.FauxGravity;
-using GaldaRix.GameStructure.Levels.Messages;
 using GameFramework.GameStructure.Levels;
 using static GaldaRix.GameObjects.Components.Maps.DropsManager;
 
@@ -579,7 +578,7 @@ namespace GaldaRix.GameStructure.Players.Components
 			// rage shooting
 			if (PlayerController.Instance != null && this.isRagedShooting && this.ragedLauncher != null)
 			{
-				this.ragedLauncher.Fire(autoFire: true);
+				this.ragedLauncher.Fire(playAudioEffect: true);
 				this.IncreaseRageValue(-0.1f * this.rageDecreaseSpeed * Time.deltaTime);
 
 				this.ragedShootingTimer += Time.deltaTime;
@@ -698,7 +697,7 @@ namespace GaldaRix.GameStructure.Players.Components
 			// only for spraing launcher
 			if (isLauncherSwitched && this.sparingLauncher != null)
 			{
-				this.sparingLauncher.Fire(autoFire: true);
+				this.sparingLauncher.Fire(playAudioEffect: true);
 				// Energy and messages update only when firing actually used energy, not every
 				// frame.
 				if (sparingLauncherEnergyValue != sparingLauncher.EnergyValue)
@@ -728,7 +727,7 @@ namespace GaldaRix.GameStructure.Players.Components
 				// The player's current damage bonus is copied on every shot, so changes take
 				// effect right away. The spare launcher does not get it.
 				this.defaultLauncher.DamageAppendValue = PlayerController.Instance.DamageAppendValue;
-				this.defaultLauncher.Fire(autoFire: true);
+				this.defaultLauncher.Fire(playAudioEffect: true);
 			}
 		}
         private void EndFire()

@@ -1,4 +1,3 @@
-using GaldaRix.GameStructure.Levels.Messages;
 using GameFramework.GameObjects.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GameFramework.GameStructure.Levels;

@@ -3,7 +3,6 @@ using GameFramework.GameObjects;
 using GameFramework.GameStructure.Worlds.ObjectModel;
 using System;
 using System.Collections.Generic;
-using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using GameFramework.GameStructure;

@@ -24,7 +24,7 @@ namespace GaldaRix.GameStructure.Players.Components.UI
             }
 
             var image = GetComponent<Image>();
-            image.fillAmount = LauncherType == PlayerLauncherType.Equipped ? PlayerLauncherManager.Instance.EnergyPercentageOfEquippedLauncher : PlayerLauncherManager.Instance.EnergyPercentageOfSparingLauncher;
+            image.fillAmount = LauncherType == PlayerLauncherType.EquippedLauncher ? PlayerLauncherManager.Instance.EnergyPercentageOfEquippedLauncher : PlayerLauncherManager.Instance.EnergyPercentageOfSparingLauncher;
 
             return true;
         }
