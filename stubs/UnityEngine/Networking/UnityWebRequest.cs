@@ -41,14 +41,25 @@ namespace UnityEngine.Networking
             get { return responseCode >= 400; }
         }
 
+        /// <summary>
+        /// The host's frames run faster than the wall clock, so the first poll waits for the transfer to
+        /// end: a request sent in one frame is done when polled in the next.
+        /// </summary>
         public bool isDone
         {
-            get { return task != null && task.IsCompleted; }
+            get
+            {
+                if (task != null && !task.IsCompleted)
+                {
+                    ((IAsyncResult)task).AsyncWaitHandle.WaitOne();
+                }
+                return task != null;
+            }
         }
 
         public float downloadProgress
         {
-            get { return isDone ? 1f : expectedBytes > 0 ? (float)Interlocked.Read(ref receivedBytes) / expectedBytes : 0f; }
+            get { return task != null && task.IsCompleted ? 1f : expectedBytes > 0 ? (float)Interlocked.Read(ref receivedBytes) / expectedBytes : 0f; }
         }
 
         public static UnityWebRequest Get(string uri)
