@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using GameFramework.Helper.AssetBundleManagement;
 using GaldaRix.Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,7 +28,17 @@ namespace GaldaRix.Tests
         public TestGame Start()
         {
             GameHost.Start(Options);
+            // A start is a fresh player process: no bundle or manifest is kept from the last one.
+            AssetBundleManager.UnloadAllAssetBundles();
+            typeof(AssetBundleManager).GetMethod("SetManifest", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, null });
             return this;
+        }
+
+        /// <summary>Clicks the button at the path, as the host's click command does.</summary>
+        public void Click(string path)
+        {
+            Assert.True(Find(path).activeInHierarchy, path + " is inactive");
+            Commands.Execute("click " + path, TextWriter.Null);
         }
 
         public void Run(float seconds)

@@ -146,8 +146,7 @@ namespace GameFramework.Helper.AssetBundleManagement
             if (string.IsNullOrEmpty(interruptError))
             {
                 ShowMessage("ABMgr.Verifying");
-                if (localIsPackging)
-                    localInfo = AssetBundleManager.GetCachingAssetBundlesInfo();
+                localInfo = AssetBundleManager.GetCachingAssetBundlesInfo();
                 yield return AssetBundleManager.TestCachedAssetBundles(localInfo, (progress, error) =>
                 {
                     handler(progress, error);
