@@ -1,7 +1,10 @@
 using System.IO;
+using GameFramework.GameStructure;
+using GameFramework.Helper.AssetBundleManagement;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace GaldaRix.Tests
@@ -124,6 +127,64 @@ namespace GaldaRix.Tests
                 Assert.Equal(Confirm, game.Text(Dialog + "/TextMessage"));
                 UpdateToLogin(game);
                 Assert.True(File.Exists(Cache(game, "shared")));
+            }
+        }
+
+        [Fact]
+        public void TheGameEndButtonLoadsTheGameSpecificCharactersSceneFromItsBundle()
+        {
+            using (var server = new BundleServer())
+            using (var game = new TestGame())
+            {
+                server.Publish(2, ("galda-rix/scenes/galda-rix-characters", "c1", "scene GaldaRix-Characters", "shared"), Shared);
+                Start(server, game);
+                Runtime.RegisterScene("Characters", () => { });
+                Runtime.RegisterScene("GaldaRix-Characters", () => { });
+                UpdateToLogin(game);
+                GameManager.Instance.IdentifierBase = "GaldaRix";
+                GameKernel.LoadScene("GameEnd");
+                game.RunUntilScene("GameEnd", 2f);
+
+                var bundleLoads = 0;
+                AssetBundleManager.DelegateSceneLoadingEnded ended = () => bundleLoads++;
+                AssetBundleManager.SceneLoadingEnded += ended;
+                try
+                {
+                    Time.timeScale = 0f;
+                    game.Click("Canvas/Characters");
+                    game.RunUntilScene("GaldaRix-Characters", 3f);
+                    Assert.Equal(1, bundleLoads);
+                    Assert.Equal(1f, Time.timeScale);
+                }
+                finally
+                {
+                    AssetBundleManager.SceneLoadingEnded -= ended;
+                }
+
+                TextAsset asset = null;
+                GameKernel.Instance.StartCoroutine(GameKernel.LoadAssetAsync<TextAsset>("shared", "Localisation", loaded => asset = loaded));
+                game.Run(0.2f);
+                Assert.StartsWith("KEY,", asset.text);
+            }
+        }
+
+        [Fact]
+        public void ADamagedDependencyEndsTheSceneLoadAndLaterLoadsGoThrough()
+        {
+            using (var server = new BundleServer())
+            using (var game = new TestGame())
+            {
+                server.Publish(2, ("scenes/level-1", "l1", "scene Level-1", "extra"), ("extra", "e1", "asset Localisation", ""));
+                Start(server, game);
+                Runtime.RegisterScene("Level-1", () => { });
+                UpdateToLogin(game);
+                File.WriteAllText(Cache(game, "extra"), "damaged");
+
+                GameKernel.LoadLevelByNumber(1);
+                game.Run(0.5f);
+                Assert.Equal("Login", SceneManager.GetActiveScene().name);
+                GameKernel.LoadScene("GameEnd");
+                game.RunUntilScene("GameEnd", 2f);
             }
         }
     }

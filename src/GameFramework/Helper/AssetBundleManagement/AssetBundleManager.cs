@@ -535,7 +535,7 @@ namespace GameFramework.Helper.AssetBundleManagement
             // Make sure all dependencies are loaded
             foreach (var dependency in dependencies)
             {
-                if (mCreatingErrors.TryGetValue(bundle, out error))
+                if (mCreatingErrors.TryGetValue(dependency, out error))
                     return bundleResult;
 
                 // Wait all the dependencies to bundles
@@ -661,9 +661,9 @@ namespace GameFramework.Helper.AssetBundleManagement
             else
             {
                 if (Singleton<SceneTransition>.IsActive)
-                    Singleton<SceneTransition>.Instance.LoadScene(sceneName);
+                    Singleton<SceneTransition>.Instance.LoadScene(realSceneName);
                 else
-                    SceneManager.LoadScene(sceneName);
+                    SceneManager.LoadScene(realSceneName);
             }
 
             if (SceneLoadingEnded != null)
