@@ -4,7 +4,6 @@ using GameFramework.Helper.AssetBundleManagement;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 namespace GaldaRix.Tests
@@ -17,11 +16,11 @@ namespace GaldaRix.Tests
         private static readonly (string, string, string, string) Login = ("scenes/login", "a1", "scene Login", "shared");
         private static readonly (string, string, string, string) Shared = ("shared", "b1", "asset Localisation", "");
 
-        private static TestGame Start(BundleServer server, TestGame game)
+        /// <summary>Starts the game on the server and runs until the update is offered.</summary>
+        private static void Start(BundleServer server, TestGame game)
         {
             game.Options.AssetsBaseUrl = server.Url;
             game.Start().Run(1f);
-            return game;
         }
 
         /// <summary>Confirms the update offered and runs until Login.</summary>

@@ -42,8 +42,8 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>
-        /// The host's frames run faster than the wall clock, so the first poll waits for the transfer to
-        /// end: a request sent in one frame is done when polled in the next.
+        /// The host's frames run faster than the wall clock, so a poll waits for the transfer to end: the
+        /// request is done when the game first asks, whatever the frame rate.
         /// </summary>
         public bool isDone
         {
