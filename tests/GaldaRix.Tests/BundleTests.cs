@@ -102,6 +102,7 @@ namespace GaldaRix.Tests
                 Assert.Equal("No network connection.", game.Text(Dialog + "/TextMessage"));
                 game.Click(Dialog + "/Cancel");
                 Assert.True(Runtime.QuitRequested);
+                Assert.False(File.Exists(Cache(game, "Android")));
             }
         }
 

@@ -208,7 +208,7 @@ namespace GaldaRix.Scenes.Loading
                 }
                 else
                 {
-                    Shutdown();
+                    isContinueUpdate = false;
                     yield break;
                 }
             }
