@@ -42,6 +42,7 @@ namespace GaldaRix.Host
             Runtime.RegisterScene(LoadingSceneBuilder.Name, () => LoadingSceneBuilder.Build(options));
             Runtime.RegisterScene(LoginSceneBuilder.Name, () => LoginSceneBuilder.Build(options));
             Runtime.RegisterScene(CharactersSceneBuilder.Name, () => CharactersSceneBuilder.Build(options));
+            Runtime.RegisterScene(GameEndSceneBuilder.Name, () => GameEndSceneBuilder.Build(options));
             SceneManager.LoadScene(LoadingSceneBuilder.Name);
             Runtime.Frame(Runtime.FrameSeconds);
         }
