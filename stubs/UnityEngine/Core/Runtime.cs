@@ -138,6 +138,7 @@ namespace UnityEngine.StandIn
         public static void Frame(float seconds)
         {
             frame++;
+            Networking.UnityWebRequest.AwaitTransfers();
             Time.Advance(seconds);
             foreach (var work in pendingSceneWork.ToArray())
             {

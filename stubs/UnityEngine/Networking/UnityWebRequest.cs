@@ -14,6 +14,8 @@ namespace UnityEngine.Networking
 
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
+        private static readonly System.Collections.Generic.List<Task> transfers = new System.Collections.Generic.List<Task>();
+
         private Task task;
         private long expectedBytes = -1;
         private long receivedBytes;
@@ -41,25 +43,14 @@ namespace UnityEngine.Networking
             get { return responseCode >= 400; }
         }
 
-        /// <summary>
-        /// The host's frames run faster than the wall clock, so a poll waits for the transfer to end: the
-        /// request is done when the game first asks, whatever the frame rate.
-        /// </summary>
         public bool isDone
         {
-            get
-            {
-                if (task != null && !task.IsCompleted)
-                {
-                    ((IAsyncResult)task).AsyncWaitHandle.WaitOne();
-                }
-                return task != null;
-            }
+            get { return task != null && task.IsCompleted; }
         }
 
         public float downloadProgress
         {
-            get { return task != null && task.IsCompleted ? 1f : expectedBytes > 0 ? (float)Interlocked.Read(ref receivedBytes) / expectedBytes : 0f; }
+            get { return isDone ? 1f : expectedBytes > 0 ? (float)Interlocked.Read(ref receivedBytes) / expectedBytes : 0f; }
         }
 
         public static UnityWebRequest Get(string uri)
@@ -70,7 +61,29 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             task = Task.Run(Fetch);
+            lock (transfers)
+            {
+                transfers.Add(task);
+            }
             return new UnityWebRequestAsyncOperation(this);
+        }
+
+        /// <summary>
+        /// Time here is the host's simulated clock, not the wall clock: a transfer ends before the frame
+        /// after the one that sent it, however long it takes.
+        /// </summary>
+        internal static void AwaitTransfers()
+        {
+            Task[] pending;
+            lock (transfers)
+            {
+                transfers.RemoveAll(t => t.IsCompleted);
+                pending = transfers.ToArray();
+            }
+            if (pending.Length > 0)
+            {
+                Task.WaitAll(pending);
+            }
         }
 
         private async Task Fetch()
@@ -103,7 +116,7 @@ namespace UnityEngine.Networking
                     }
                 }
             }
-            catch (Exception exception) when (exception is HttpRequestException || exception is IOException || exception is UriFormatException || exception is TaskCanceledException || exception is UnauthorizedAccessException)
+            catch (Exception exception)
             {
                 isNetworkError = true;
                 error = exception is FileNotFoundException || exception is DirectoryNotFoundException ? "Cannot connect to destination host" : exception.Message;
