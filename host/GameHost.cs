@@ -43,6 +43,7 @@ namespace GaldaRix.Host
             Runtime.RegisterScene(LoginSceneBuilder.Name, () => LoginSceneBuilder.Build(options));
             Runtime.RegisterScene(CharactersSceneBuilder.Name, () => CharactersSceneBuilder.Build(options));
             Runtime.RegisterScene(LevelSceneBuilder.Name, () => LevelSceneBuilder.Build(options));
+            Runtime.RegisterScene(GameEndSceneBuilder.Name, () => GameEndSceneBuilder.Build(options));
             CharactersSceneBuilder.RegisterPrefabs();
             SceneManager.LoadScene(LoadingSceneBuilder.Name);
             Runtime.Frame(Runtime.FrameSeconds);

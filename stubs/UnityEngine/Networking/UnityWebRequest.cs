@@ -14,6 +14,8 @@ namespace UnityEngine.Networking
 
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
+        private static readonly System.Collections.Generic.List<Task> transfers = new System.Collections.Generic.List<Task>();
+
         private Task task;
         private long expectedBytes = -1;
         private long receivedBytes;
@@ -59,7 +61,29 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             task = Task.Run(Fetch);
+            lock (transfers)
+            {
+                transfers.Add(task);
+            }
             return new UnityWebRequestAsyncOperation(this);
+        }
+
+        /// <summary>
+        /// Time here is the host's simulated clock, not the wall clock: a transfer ends before the frame
+        /// after the one that sent it, however long it takes.
+        /// </summary>
+        internal static void AwaitTransfers()
+        {
+            Task[] pending;
+            lock (transfers)
+            {
+                transfers.RemoveAll(t => t.IsCompleted);
+                pending = transfers.ToArray();
+            }
+            if (pending.Length > 0)
+            {
+                Task.WaitAll(pending);
+            }
         }
 
         private async Task Fetch()
@@ -92,7 +116,7 @@ namespace UnityEngine.Networking
                     }
                 }
             }
-            catch (Exception exception) when (exception is HttpRequestException || exception is IOException || exception is UriFormatException || exception is TaskCanceledException || exception is UnauthorizedAccessException)
+            catch (Exception exception)
             {
                 isNetworkError = true;
                 error = exception is FileNotFoundException || exception is DirectoryNotFoundException ? "Cannot connect to destination host" : exception.Message;
