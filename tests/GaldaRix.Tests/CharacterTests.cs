@@ -106,7 +106,7 @@ namespace GaldaRix.Tests
                 Assert.Equal(0.2f, extension.DamageValue, 3);
                 Assert.Equal(0.5f, extension.MovingSpeed, 3);
                 Assert.Equal(1, extension.IndexDamageValue);
-                Assert.Equal(0.4f / 0.4f * 0.5f, extension.PercentOfDamageValue, 3);
+                Assert.Equal(0.5f, extension.PercentOfDamageValue, 3);
 
                 game.Start();
                 character = GameManager.Instance.Characters.GetItem(2);

@@ -134,7 +134,7 @@ namespace GameFramework.GameStructure
         {
             if (clip != null)
             {
-                EffectAudioSource.pitch = Random.Range(pitchLow, pitchHigh);
+                EffectAudioSource.pitch = UnityEngine.Random.Range(pitchLow, pitchHigh);
                 EffectAudioSource.PlayOneShot(clip);
             }
         }
