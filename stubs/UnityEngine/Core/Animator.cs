@@ -40,11 +40,6 @@ namespace UnityEngine
             parameters[name] = true;
         }
 
-        public void ResetTrigger(string name)
-        {
-            parameters[name] = false;
-        }
-
         public void Play(string stateName)
         {
             playingState = stateName;

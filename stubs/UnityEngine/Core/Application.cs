@@ -48,16 +48,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return true; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
 
         public static string persistentDataPath { get; set; }

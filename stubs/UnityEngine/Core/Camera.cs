@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_FieldOfView = 60f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
         [SerializeField] private bool m_AllowHDR = true;
 
         /// <summary>The enabled, active camera tagged MainCamera.</summary>
@@ -25,24 +24,6 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return m_FarClipPlane; }
-            set { m_FarClipPlane = value; }
-        }
-
         public bool allowHDR
         {
             get { return m_AllowHDR; }
@@ -52,16 +33,6 @@ namespace UnityEngine
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         private float HalfHeight

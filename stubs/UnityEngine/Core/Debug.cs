@@ -69,13 +69,5 @@ namespace UnityEngine
         {
             LogException(exception);
         }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
-        {
-        }
     }
 }

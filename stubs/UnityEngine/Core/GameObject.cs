@@ -51,8 +51,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool isStatic { get; set; }
-
         public Scene scene
         {
             get { return new Scene(transform.root.gameObject.sceneData); }
@@ -274,11 +272,6 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             return Runtime.FindGameObject(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

@@ -30,11 +30,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return held.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return held.Contains(key) && !heldBefore.Contains(key);
@@ -43,11 +38,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return !held.Contains(key) && heldBefore.Contains(key);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -70,11 +60,6 @@ namespace UnityEngine
         {
             float value;
             return axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxis(string axisName)
-        {
-            return GetAxisRaw(axisName);
         }
 
         /// <summary>The host's side: holds or releases a key or mouse button from the next frame on.</summary>

@@ -27,8 +27,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         /// <summary>False once destroyed; a component also needs its GameObject.</summary>
         internal virtual bool IsAlive
         {
@@ -208,19 +206,5 @@ namespace UnityEngine
         {
             return Runtime.FindObjects(type, false).ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

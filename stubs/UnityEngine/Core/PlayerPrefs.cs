@@ -78,16 +78,6 @@ namespace UnityEngine
             return values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             object value;

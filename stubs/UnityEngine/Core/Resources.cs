@@ -183,11 +183,6 @@ namespace UnityEngine
             pixels[y * width + x] = color;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[y * width + x];
-        }
-
         /// <summary>Uploads the pixels; there is nothing to upload to here.</summary>
         public void Apply()
         {

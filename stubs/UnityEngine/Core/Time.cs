@@ -13,16 +13,6 @@ namespace UnityEngine
             get { return inFixedStep ? fixedDeltaTime : frameDelta * timeScale; }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return frameDelta; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return realtimeSinceStartup; }
-        }
-
         public static float realtimeSinceStartup { get; private set; }
 
         public static float timeScale { get; set; } = 1f;

@@ -157,37 +157,6 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTransform != null)
-            {
-                parentTransform.children.Remove(this);
-                parentTransform.children.Insert(Math.Max(0, Math.Min(index, parentTransform.children.Count)), this);
-            }
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (var current = this; current != null; current = current.parentTransform)
-            {
-                if (current == parent)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public Vector3 TransformPoint(Vector3 position)
         {
             var local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, position);
@@ -209,11 +178,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(float x, float y, float z)
         {
             return TransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         public void LookAt(Transform target)
@@ -294,12 +258,6 @@ namespace UnityEngine
             Right,
             Top,
             Bottom
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
         }
 
         [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);

@@ -135,8 +135,6 @@ namespace UnityEngine
             return 0f;
         }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         public int priority { get; set; }
 
         public event Action<AsyncOperation> completed

@@ -31,11 +31,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName });
         }
 
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls.Count;
-        }
-
         public abstract void RemoveAllListeners();
 
         protected void InvokePersistent(object[] arguments)
@@ -70,11 +65,6 @@ namespace UnityEngine.Events
             listeners += call;
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners -= call;
-        }
-
         public override void RemoveAllListeners()
         {
             listeners = null;
@@ -95,11 +85,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners += call;
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners -= call;
         }
 
         public override void RemoveAllListeners()

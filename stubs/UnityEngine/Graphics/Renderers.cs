@@ -17,16 +17,6 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
-        public Material sharedMaterial
-        {
-            get { return m_SharedMaterial; }
-            set
-            {
-                m_SharedMaterial = value;
-                instanced = false;
-            }
-        }
-
         /// <summary>
         /// This renderer's own copy of the shared material, made on first use (it then becomes the
         /// shared material too, as in Unity); null when the renderer has no material.

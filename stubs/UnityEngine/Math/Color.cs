@@ -33,14 +33,7 @@ namespace UnityEngine
         public static Color white { get { return new Color(1F, 1F, 1F, 1F); } }
         public static Color black { get { return new Color(0F, 0F, 0F, 1F); } }
         public static Color red { get { return new Color(1F, 0F, 0F, 1F); } }
-        public static Color green { get { return new Color(0F, 1F, 0F, 1F); } }
-        public static Color blue { get { return new Color(0F, 0F, 1F, 1F); } }
-        public static Color yellow { get { return new Color(1F, 0.921568632F, 0.0156862754F, 1F); } }
-        public static Color gray { get { return new Color(0.5F, 0.5F, 0.5F, 1F); } }
-        public static Color grey { get { return new Color(0.5F, 0.5F, 0.5F, 1F); } }
         public static Color clear { get { return new Color(0F, 0F, 0F, 0F); } }
-        public static Color cyan { get { return new Color(0F, 1F, 1F, 1F); } }
-        public static Color magenta { get { return new Color(1F, 0F, 1F, 1F); } }
 
         public static Color Lerp(Color a, Color b, float t)
         {

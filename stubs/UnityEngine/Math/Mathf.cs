@@ -67,15 +67,12 @@ namespace UnityEngine
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
         public static float Log(float f) { return (float)Math.Log(f); }
         public static float Log10(float f) { return (float)Math.Log10(f); }
-        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         /// <summary>Rounds half to even, like Unity (Math.Round).</summary>
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        /// <summary>1 when f is positive or zero, -1 when negative.</summary>
-        public static float Sign(float f) { return f >= 0F ? 1F : -1F; }
 
         public static float Clamp(float value, float min, float max)
         {
@@ -100,41 +97,6 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b) return Clamp01((value - a) / (b - a));
-            return 0F;
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Math.Abs(target - current) <= maxDelta) return target;
-            return current + Sign(target - current) * maxDelta;
-        }
-
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            float deltaAngle = DeltaAngle(current, target);
-            if (-maxDelta < deltaAngle && deltaAngle < maxDelta) return target;
-            target = current + deltaAngle;
-            return MoveTowards(current, target, maxDelta);
-        }
-
-        /// <summary>Shortest signed difference between two angles, in -180..180.</summary>
-        public static float DeltaAngle(float current, float target)
-        {
-            float delta = Repeat(target - current, 360F);
-            if (delta > 180F) delta -= 360F;
-            return delta;
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360F);
-            if (delta > 180F) delta -= 360F;
-            return a + delta * Clamp01(t);
-        }
 
         /// <summary>Unity's formula: relative tolerance 1e-6 with a floor of 8 * Epsilon.</summary>
         public static bool Approximately(float a, float b)
@@ -177,25 +139,6 @@ namespace UnityEngine
                 currentVelocity = 0F;
             }
             return output;
-        }
-
-        /// <summary>Loops t so it is never larger than length and never smaller than 0.</summary>
-        public static float Repeat(float t, float length)
-        {
-            return Clamp(t - (float)Math.Floor(t / length) * length, 0F, length);
-        }
-
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2F);
-            return length - Math.Abs(t - length);
-        }
-
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2F * t * t * t + 3F * t * t;
-            return to * t + from * (1F - t);
         }
     }
 }

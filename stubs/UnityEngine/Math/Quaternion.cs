@@ -242,13 +242,6 @@ namespace UnityEngine
                 a.w * wa + b.w * wb));
         }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0F) return to;
-            return SlerpUnclamped(from, to, Math.Min(1F, maxDegreesDelta / angle));
-        }
-
         public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
         public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 

@@ -115,15 +115,6 @@ namespace UnityEngine
             return dir * (magA + (magB - magA) * t);
         }
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 toVector = target - current;
-            float sqDist = toVector.sqrMagnitude;
-            if (sqDist == 0F || (maxDistanceDelta >= 0F && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + toVector / dist * maxDistanceDelta;
-        }
-
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
         public void Scale(Vector3 scale)
@@ -133,18 +124,6 @@ namespace UnityEngine
             z *= scale.z;
         }
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqrMag);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            return vector - Project(vector, planeNormal);
-        }
-
         /// <summary>Unsigned angle in degrees (0..180) between two vectors.</summary>
         public static float Angle(Vector3 from, Vector3 to)
         {
@@ -152,13 +131,6 @@ namespace UnityEngine
             if (denominator < 1e-15F) return 0F;
             float dot = Mathf.Clamp(Dot(from, to) / denominator, -1F, 1F);
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength) return vector / (float)Math.Sqrt(sqrMag) * maxLength;
-            return vector;
         }
 
         public static Vector3 Min(Vector3 lhs, Vector3 rhs)

@@ -36,21 +36,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return data == null ? 0 : data.handle; }
         }
-
-        public int rootCount
-        {
-            get { return data == null ? 0 : data.roots.Count; }
-        }
-
-        public bool IsValid()
-        {
-            return data != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return data == null ? new GameObject[0] : data.roots.ToArray();
-        }
     }
 
     public static class SceneManager
@@ -72,11 +57,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneAt(int index)
         {
             return new Scene(Runtime.scenes[index]);
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return new Scene(Runtime.scenes.Find(s => s.name == name));
         }
 
         public static void LoadScene(string sceneName)

@@ -118,7 +118,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public float alpha
         {
@@ -130,12 +129,6 @@ namespace UnityEngine
         {
             get { return m_Interactable; }
             set { m_Interactable = value; }
-        }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
         }
     }
 }

@@ -156,7 +156,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private float m_HorizontalNormalizedPosition;
-        [SerializeField] private float m_VerticalNormalizedPosition;
 
         public RectTransform content
         {
@@ -168,12 +167,6 @@ namespace UnityEngine.UI
         {
             get { return m_HorizontalNormalizedPosition; }
             set { m_HorizontalNormalizedPosition = Mathf.Clamp01(value); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_VerticalNormalizedPosition; }
-            set { m_VerticalNormalizedPosition = Mathf.Clamp01(value); }
         }
     }
 }
