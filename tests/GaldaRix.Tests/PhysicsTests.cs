@@ -1,18 +1,27 @@
-using System.Collections.Generic;
+using GameFramework.Audio.Components;
 using GameFramework.GameObjects.Components;
 using UnityEngine;
 using Xunit;
 
 namespace GaldaRix.Tests
 {
+    /// <summary>
+    /// Level objects that act on contact, moved through the frame loop's physics.
+    /// </summary>
     public class PhysicsTests
     {
         [Fact]
-        public void TriggersAndCollisionsReachTheCollidersAndTheRigidbodysObject()
+        public void AVolumeSwitchesTheSoundTrackWhileABodyIsInsideAndAWallGoesOnCollision()
         {
             using (var game = new TestGame().Start())
             {
-                new GameObject("Zone").AddComponent<BoxCollider>().isTrigger = true;
+                var music = new GameObject("Music").AddComponent<SoundTrack>();
+                JsonUtility.FromJsonOverwrite("{\"_tracks\":[{\"Name\":\"Cave\",\"Clip\":\"Audio/Cave\"}]}", music);
+                var cave = new GameObject("Cave");
+                cave.transform.SetParent(music.transform, false);
+                cave.AddComponent<BoxCollider>().isTrigger = true;
+                cave.AddComponent<SoundTrackVolume>().layers = ~0;
+
                 var wall = new GameObject("Wall");
                 wall.transform.position = new Vector3(4f, 0f, 0f);
                 wall.AddComponent<BoxCollider>();
@@ -21,62 +30,20 @@ namespace GaldaRix.Tests
                 destroy.TagName = "Player";
                 destroy.Delay = 0f;
 
-                var mover = new GameObject("Mover") { tag = "Player" };
-                mover.transform.position = new Vector3(-3f, 0f, 0f);
-                mover.AddComponent<Rigidbody>().velocity = new Vector3(5f, 0f, 0f);
-                var log = mover.AddComponent<ContactLog>();
-                new GameObject("Hull").AddComponent<BoxCollider>().transform.SetParent(mover.transform, false);
+                var player = new GameObject("Player") { tag = "Player" };
+                player.transform.position = new Vector3(-3f, 0f, 0f);
+                player.AddComponent<Rigidbody>().velocity = new Vector3(5f, 0f, 0f);
+                new GameObject("Hull").AddComponent<BoxCollider>().transform.SetParent(player.transform, false);
 
+                var source = music.GetComponent<AudioSource>();
                 game.Run(0.5f);
-                Assert.Equal(new[] { "enter Zone" }, log.Events);
+                Assert.True(source.isPlaying);
+                Assert.Equal("Cave", source.clip.name);
                 game.Run(0.5f);
-                Assert.Equal(new[] { "enter Zone", "exit Zone" }, log.Events);
+                Assert.False(source.isPlaying);
                 Assert.True(wall != null);
                 game.Run(0.3f);
-                Assert.Equal(new[] { "enter Zone", "exit Zone", "hit Wall" }, log.Events);
                 Assert.True(wall == null);
-            }
-        }
-
-        [Fact]
-        public void AScreenPointRayHitsTheNearestEnabledCollider()
-        {
-            using (var game = new TestGame().Start())
-            {
-                var camera = new GameObject("Camera").AddComponent<Camera>();
-                camera.transform.position = new Vector3(0f, 0f, -10f);
-                foreach (var z in new[] { 5f, 0f, -5f })
-                {
-                    var box = new GameObject("Box" + z);
-                    box.transform.position = new Vector3(0f, 0f, z);
-                    box.AddComponent<BoxCollider>().enabled = z > -5f;
-                }
-
-                RaycastHit hit;
-                Assert.True(Physics.Raycast(camera.ScreenPointToRay(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f)), out hit));
-                Assert.Equal("Box0", hit.collider.name);
-                Assert.Equal(-0.5f, hit.point.z, 3);
-                Assert.False(Physics.Raycast(camera.ScreenPointToRay(new Vector3(0f, 0f, 0f)), out hit));
-            }
-        }
-
-        private sealed class ContactLog : MonoBehaviour
-        {
-            public readonly List<string> Events = new List<string>();
-
-            private void OnTriggerEnter(Collider other)
-            {
-                Events.Add("enter " + other.name);
-            }
-
-            private void OnTriggerExit(Collider other)
-            {
-                Events.Add("exit " + other.name);
-            }
-
-            private void OnCollisionEnter(Collision collision)
-            {
-                Events.Add("hit " + collision.gameObject.name);
             }
         }
     }

@@ -207,7 +207,7 @@ namespace GameFramework.GameStructure
                 assetName = TryGetSetDefaultSetRenderPipelineAsset();
             }
 
-            if ((asset != null) && !GraphicsSettings.renderPipelineAsset.Equals(asset))
+            if ((asset != null) && asset != GraphicsSettings.renderPipelineAsset)
             {
                 GraphicsSettings.renderPipelineAsset = asset;
             }
