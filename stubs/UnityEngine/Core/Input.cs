@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> heldBefore = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; private set; }
 
@@ -56,10 +55,10 @@ namespace UnityEngine
             return buttonName == "Jump" ? GetKeyDown(KeyCode.Space) : buttonName == "Fire1" && GetMouseButtonDown(0);
         }
 
+        /// <summary>The device has no keyboard or gamepad: every axis reads 0.</summary>
         public static float GetAxisRaw(string axisName)
         {
-            float value;
-            return axes.TryGetValue(axisName, out value) ? value : 0f;
+            return 0f;
         }
 
         /// <summary>The host's side: holds or releases a key or mouse button from the next frame on.</summary>
@@ -91,7 +90,6 @@ namespace UnityEngine
         {
             held.Clear();
             heldBefore.Clear();
-            axes.Clear();
             mousePosition = Vector3.zero;
         }
     }

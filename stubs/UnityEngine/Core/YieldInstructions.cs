@@ -105,7 +105,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
-        internal Action<AsyncOperation> completedHandlers;
 
         public bool isDone
         {
@@ -135,28 +134,9 @@ namespace UnityEngine
             return 0f;
         }
 
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (done)
-                {
-                    value(this);
-                }
-                else
-                {
-                    completedHandlers += value;
-                }
-            }
-            remove { completedHandlers -= value; }
-        }
-
         internal void Complete()
         {
             done = true;
-            completedHandlers?.Invoke(this);
         }
     }
 }
