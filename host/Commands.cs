@@ -163,7 +163,7 @@ namespace GaldaRix.Host
             }
         }
 
-        /// <summary>One line for the object and each descendant that shows something.</summary>
+        /// <summary>One line for the object and each descendant: what it shows, or else its world position.</summary>
         private static void Show(Transform transform, string path, TextWriter output)
         {
             var parts = new List<string> { "active=" + (transform.gameObject.activeInHierarchy ? "true" : "false") };
@@ -177,9 +177,22 @@ namespace GaldaRix.Host
                 {
                     parts.Add(string.Format(CultureInfo.InvariantCulture, "slider={0:0.###}", ((Slider)component).value));
                 }
-                else if (component is Image && ((Image)component).fillAmount < 1f)
+                else if (component is Image)
                 {
-                    parts.Add(string.Format(CultureInfo.InvariantCulture, "fill={0:0.###}", ((Image)component).fillAmount));
+                    var image = (Image)component;
+                    if (image.sprite != null && !string.IsNullOrEmpty(image.sprite.name))
+                    {
+                        parts.Add("sprite=" + image.sprite.name);
+                    }
+                    if (image.fillAmount < 1f)
+                    {
+                        parts.Add(string.Format(CultureInfo.InvariantCulture, "fill={0:0.###}", image.fillAmount));
+                    }
+                }
+                else if (component is Renderer && ((Renderer)component).sharedMaterial != null)
+                {
+                    var material = ((Renderer)component).sharedMaterial;
+                    parts.AddRange(material.GetPropertyNames(MaterialPropertyType.Float).Select(name => string.Format(CultureInfo.InvariantCulture, "{0}={1:0.###}", name, material.GetFloat(name))));
                 }
                 else if (component is Toggle)
                 {
@@ -189,6 +202,11 @@ namespace GaldaRix.Host
                 {
                     parts.Add("interactable=" + (((Selectable)component).interactable ? "true" : "false"));
                 }
+            }
+            if (parts.Count == 1)
+            {
+                var position = transform.position;
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "position=({0:0.##}, {1:0.##}, {2:0.##})", position.x, position.y, position.z));
             }
             output.WriteLine("{0} {1}", path, string.Join(" ", parts));
             foreach (Transform child in transform)

@@ -42,9 +42,14 @@ namespace GaldaRix.Host
             Runtime.RegisterScene(LoadingSceneBuilder.Name, () => LoadingSceneBuilder.Build(options));
             Runtime.RegisterScene(LoginSceneBuilder.Name, () => LoginSceneBuilder.Build(options));
             Runtime.RegisterScene(CharactersSceneBuilder.Name, () => CharactersSceneBuilder.Build(options));
-            Runtime.RegisterScene(LevelSceneBuilder.Name, () => LevelSceneBuilder.Build(options));
+            for (var level = 1; level <= LevelSceneBuilder.Levels; level++)
+            {
+                var number = level;
+                Runtime.RegisterScene(string.Format(LevelSceneBuilder.Name, number), () => LevelSceneBuilder.Build(options, number));
+            }
             Runtime.RegisterScene(GameEndSceneBuilder.Name, () => GameEndSceneBuilder.Build(options));
             CharactersSceneBuilder.RegisterPrefabs();
+            LevelPrefabs.Register();
             SceneManager.LoadScene(LoadingSceneBuilder.Name);
             Runtime.Frame(Runtime.FrameSeconds);
         }

@@ -1,17 +1,170 @@
+using BeautifulTransitions.Scripts.Shake.Components;
+using GameFramework.GameObjects.Components.FauxGravity;
+using GameFramework.GameStructure.Levels;
+using GameFramework.GameStructure.Players.Components;
+using GameFramework.UI.Joysticks.Components;
+using GaldaRix.GameObjects.Components.Cameras;
+using GaldaRix.GameObjects.Components.Maps;
+using GaldaRix.GameStructure.Game.Components;
+using GaldaRix.GameStructure.Game.GameActions;
+using GaldaRix.GameStructure.Players.Components;
+using GaldaRix.GameStructure.Players.Components.UI;
+using GaldaRix.GameStructure.Players.GameActions;
+using ProPooling.Components;
+using UnityEngine;
+using UnityEngine.UI;
 using static GaldaRix.Host.Scenes.SceneBuilder;
 
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The level scenes "Level-&lt;n&gt;" (for now a camera only).
+    /// The level scenes "Level-1" to "Level-4", one builder for all: the level manager, the planet
+    /// with a building, the player (its model is the selected character's in-game prefab), the
+    /// pools, drops and buffers, the follow camera, the two joysticks and the HUD, and pickups lying
+    /// on the planet round the player.
     /// </summary>
     internal static class LevelSceneBuilder
     {
-        public const string Name = "Level-1";
+        public const string Name = "Level-{0}";
 
-        public static void Build(HostOptions options)
+        public const int Levels = 4;
+
+        /// <summary>The planet's radius; the player starts on top, at (0, Radius, 0).</summary>
+        public const float Radius = 10f;
+
+        public static void Build(HostOptions options, int number)
         {
-            MainCamera();
+            var level = Add<LevelManager>("LevelManager");
+            level.AutoStart = true;
+            level.gameObject.AddComponent<PlayerDecreaseLives>();
+
+            var planet = Add<FauxGravityAttractor>("Planet");
+            planet.Radius = Radius;
+            var building = Create("Building", planet.transform);
+            building.tag = "Building";
+            var wall = building.AddComponent<BoxCollider>();
+            wall.center = new Vector3(0f, 1f, 0f);
+            wall.size = new Vector3(4f, 2f, 1f);
+            OnPlanet(building.transform, 0f, 5f);
+
+            var player = Player();
+
+            var pivot = Add<PivotBasedFollowCamera>("CameraPivot");
+            pivot.Target = player.transform;
+            pivot.transform.position = player.transform.position;
+            var camera = MainCamera();
+            camera.transform.SetParent(pivot.transform, false);
+            camera.transform.localPosition = new Vector3(0f, 8f, -5f);
+            camera.transform.localRotation = Quaternion.Euler(55f, 0f, 0f);
+            camera.gameObject.AddComponent<ShakeCamera>();
+
+            Add<GlobalPools>("GlobalPools").Prefabs.AddRange(new[] { Resources.Load<GameObject>("Bullets/DefaultBullet"), Resources.Load<GameObject>("Bullets/TrackingBullet"), Resources.Load<GameObject>("Effects/Hit") });
+            Add<DropsManager>("DropsManager").DropableItems = new[]
+            {
+                new DropsManager.Dropable { Identifier = DropsManager.DEFAULT_ENERGY_BALL_ID, Prefab = Resources.Load<GameObject>(LevelPrefabs.EnergyBall) },
+                new DropsManager.Dropable { Identifier = DropsManager.DEFAULT_RAGE_BALL_ID, Prefab = Resources.Load<GameObject>(LevelPrefabs.RageBall) },
+                new DropsManager.Dropable { Identifier = "laser", Prefab = Resources.Load<GameObject>(LevelPrefabs.LaserPickup) }
+            };
+            Add<EnvironmentBufferManager>("EnvironmentBufferManager");
+
+            var canvas = Canvas().transform;
+            Joysticks(canvas);
+            Hud(canvas);
+
+            // Pickups round the player: the launcher ahead (up on the movement stick), the damage
+            // behind, the balls to the sides, the turret and the rebound on the diagonals.
+            var pickups = Create("Pickups").transform;
+            OnPlanet(Object.Instantiate(Resources.Load<GameObject>(LevelPrefabs.LaserPickup), pickups).transform, 0f, 2f);
+            OnPlanet(LevelPrefabs.Pickup("DamagePickup", new GameActionChangePlayerHealth2 { Amount = -0.3f }).transform, 180f, 2f, pickups);
+            OnPlanet(Object.Instantiate(Resources.Load<GameObject>(LevelPrefabs.EnergyBall), pickups).transform, 90f, 2f);
+            OnPlanet(Object.Instantiate(Resources.Load<GameObject>(LevelPrefabs.RageBall), pickups).transform, 270f, 2f);
+            OnPlanet(LevelPrefabs.Pickup("TurretPickup", new GameActionInstantiateOnPlayer { Prefab = Resources.Load<GameObject>(LevelPrefabs.Turret) }).transform, 45f, 2.5f, pickups);
+            OnPlanet(LevelPrefabs.Pickup("ReboundPickup", new GameActionPlayerBulletRebound { Prefab = Resources.Load<GameObject>("Effects/Rebound"), BulletReboundSpeedAddPercent = 0.2f, BulletReboundLifeTimeAddPercent = 0.5f, Duration = 10f }).transform, 315f, 2.5f, pickups);
+        }
+
+        /// <summary>
+        /// The player on top of the planet: controller, effects, movement, the 3-D health bar that
+        /// faces the camera, and the screen health bar that follows the player.
+        /// </summary>
+        private static GameObject Player()
+        {
+            var player = Create("Player");
+            player.transform.position = new Vector3(0f, Radius, 0f);
+            player.AddComponent<Rigidbody>();
+            player.AddComponent<PlayerController>();
+            var effects = player.AddComponent<PlayerEffectsManager>();
+            var healthBar = LevelPrefabs.Renderer<MeshRenderer>("HealthBar", player.transform, LevelPrefabs.HealthBarVector);
+            healthBar.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+            healthBar.gameObject.AddComponent<LookAtCamera>();
+            effects.healthBar = healthBar.gameObject;
+            player.AddComponent<PlayerMovement>();
+
+            var screenBar = player.AddComponent<PlayerHealthBar>();
+            var canvas = Canvas("HealthBarCanvas", player.transform);
+            ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            screenBar.imageHealthBar = Add<Image>("Bar", canvas.transform);
+            return player;
+        }
+
+        /// <summary>The movement stick (fixed, bottom left) and the turning stick (floating, bottom right).</summary>
+        private static void Joysticks(Transform canvas)
+        {
+            var manager = Add<JoystickManager>("Joysticks", canvas);
+            var movement = Create("Movement", manager.transform, typeof(RectTransform)).AddComponent<FixedJoystick>();
+            movement.background = (RectTransform)movement.transform;
+            movement.background.anchoredPosition = new Vector2(240f, 240f);
+            movement.background.sizeDelta = new Vector2(240f, 240f);
+            movement.handle = (RectTransform)Create("Handle", movement.transform, typeof(RectTransform)).transform;
+            manager.Movement = movement;
+
+            var turning = Create("Turning", manager.transform, typeof(RectTransform)).AddComponent<FloatingJoystick>();
+            turning.background = (RectTransform)Create("Background", turning.transform, typeof(RectTransform)).transform;
+            turning.background.sizeDelta = new Vector2(240f, 240f);
+            turning.handle = (RectTransform)Create("Handle", turning.background, typeof(RectTransform)).transform;
+            manager.Turning = turning;
+        }
+
+        /// <summary>
+        /// The HUD: the equipped launcher's icon and energy, the spare's on the switch button, and the
+        /// rage meter on the rage button.
+        /// </summary>
+        private static void Hud(Transform canvas)
+        {
+            var hud = Create("HUD", canvas, typeof(RectTransform)).transform;
+            var equipped = Add<Image>("EquippedLauncher", hud);
+            equipped.gameObject.AddComponent<SetSpriteOnLauncherSwitched>().LauncherType = PlayerLauncherType.EquippedLauncher;
+            EnergyGauge(equipped.transform, PlayerLauncherType.EquippedLauncher);
+
+            var sparing = Button("SwitchLauncher", hud).gameObject;
+            sparing.AddComponent<OnButtonClickSwitchLauncher>();
+            sparing.AddComponent<SetSpriteOnLauncherSwitched>().LauncherType = PlayerLauncherType.SparingLauncher;
+            EnergyGauge(sparing.transform, PlayerLauncherType.SparingLauncher);
+
+            var rage = Button("RageShooting", hud).gameObject;
+            rage.AddComponent<OnButtonClickRageShooting>();
+            Add<Image>("Rage", rage.transform).gameObject.AddComponent<FillAmountOnRageValueChanged>();
+        }
+
+        private static void EnergyGauge(Transform parent, PlayerLauncherType type)
+        {
+            var energy = Add<Image>("Energy", parent).gameObject;
+            energy.AddComponent<FillAmountOnLauncherEnergyChanged>().LauncherType = type;
+            energy.AddComponent<FillAmountOnLauncherSwitched>().LauncherType = type;
+        }
+
+        /// <summary>
+        /// Stands the object on the planet at an arc's length from the player's start, in a direction
+        /// (degrees clockwise from ahead, +z), its up along the surface normal.
+        /// </summary>
+        private static void OnPlanet(Transform transform, float direction, float arc, Transform parent = null)
+        {
+            if (parent != null)
+            {
+                transform.SetParent(parent, false);
+            }
+            var turn = Quaternion.AngleAxis(direction, Vector3.up) * Quaternion.AngleAxis(arc / Radius * Mathf.Rad2Deg, Vector3.right);
+            transform.position = turn * new Vector3(0f, Radius, 0f);
+            transform.rotation = turn;
         }
     }
 }

@@ -17,6 +17,16 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
+        public Material sharedMaterial
+        {
+            get { return m_SharedMaterial; }
+            set
+            {
+                m_SharedMaterial = value;
+                instanced = false;
+            }
+        }
+
         /// <summary>
         /// This renderer's own copy of the shared material, made on first use (it then becomes the
         /// shared material too, as in Unity); null when the renderer has no material.
@@ -90,6 +100,12 @@ namespace UnityEngine
             return floats.ContainsKey(name) || colors.ContainsKey(name);
         }
 
+        /// <summary>The names of the properties of the type that have a value.</summary>
+        public string[] GetPropertyNames(MaterialPropertyType type)
+        {
+            return new List<string>(floats.Keys).ToArray();
+        }
+
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
@@ -105,6 +121,11 @@ namespace UnityEngine
         {
             colors[name] = value;
         }
+    }
+
+    public enum MaterialPropertyType
+    {
+        Float
     }
 
     public sealed class Shader : Object
