@@ -50,6 +50,7 @@ namespace GaldaRix.Host
             Runtime.RegisterScene(GameEndSceneBuilder.Name, () => GameEndSceneBuilder.Build(options));
             CharactersSceneBuilder.RegisterPrefabs();
             LevelPrefabs.Register();
+            MonsterPrefabs.Register();
             SceneManager.LoadScene(LoadingSceneBuilder.Name);
             Runtime.Frame(Runtime.FrameSeconds);
         }

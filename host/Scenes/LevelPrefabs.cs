@@ -1,3 +1,5 @@
+using System;
+using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.Components;
 using GameFramework.GameStructure.Game.ObjectModel.Abstract;
 using GaldaRix.GameStructure.Game.Components;
@@ -45,7 +47,7 @@ namespace GaldaRix.Host.Scenes
             Runtime.RegisterPrefab("Launchers/AutoFireLauncher", () => Launcher<AutoFireBulletLauncher>("AutoFireLauncher", "Repeater", "autofire", "Bullets/DefaultBullet", levels));
             Runtime.RegisterPrefab("Launchers/RagedLauncher", () => Launcher<DefaultBulletLauncher>("RagedLauncher", "Fury", "raged", "Bullets/DefaultBullet",
                 "\"LauncherLevels\":[{\"BulletDamageAmount\":2,\"BulletMovingSpeed\":8,\"BulletInterval\":0.25,\"BulletLifeTime\":1,\"ScatteringAngle\":360,\"Trajectories\":12}]"));
-            Runtime.RegisterPrefab("Launchers/LaserLauncher", LaserLauncher);
+            Runtime.RegisterPrefab("Launchers/LaserLauncher", () => LaserLauncher("LaserLauncher", 1.5f));
             Runtime.RegisterPrefab(Turret, TurretPrefab);
 
             for (var number = 1; number <= 3; number++)
@@ -59,12 +61,16 @@ namespace GaldaRix.Host.Scenes
             Runtime.RegisterPrefab(LaserPickup, () => Pickup("LaserPickup", new GameActionPlayerPickupLauncher { Launcher = Resources.Load<DefaultBulletLauncher>("Launchers/LaserLauncher"), InitEnergyValue = 20 }));
         }
 
-        /// <summary>A pickup: a trigger box on the ground that runs the actions when the player walks in.</summary>
+        /// <summary>
+        /// A pickup: a trigger box on the ground that runs the actions when the player walks in; it can
+        /// be taken 0.2 s after it appears.
+        /// </summary>
         public static GameObject Pickup(string name, params GameAction[] actions)
         {
             var runner = Add<PickupRunner>(name);
             var collider = runner.gameObject.AddComponent<BoxCollider>();
             collider.isTrigger = true;
+            runner.gameObject.AddComponent<DelayEnableColliders>();
             collider.center = new Vector3(0f, 0.25f, 0f);
             collider.size = new Vector3(0.5f, 0.5f, 0.5f);
             foreach (var action in actions)
@@ -86,7 +92,7 @@ namespace GaldaRix.Host.Scenes
             return renderer;
         }
 
-        private static GameObject Effect(string name)
+        public static GameObject Effect(string name)
         {
             var system = Add<ParticleSystem>(name);
             var main = system.main;
@@ -95,7 +101,7 @@ namespace GaldaRix.Host.Scenes
             return system.gameObject;
         }
 
-        private static GameObject Bullet<T>(string name) where T : DefaultBullet
+        public static GameObject Bullet<T>(string name) where T : DefaultBullet
         {
             var bullet = Add<T>(name);
             bullet.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
@@ -110,10 +116,10 @@ namespace GaldaRix.Host.Scenes
             return launcher.gameObject;
         }
 
-        /// <summary>The laser: a spare launcher that spends one energy a shot.</summary>
-        private static GameObject LaserLauncher()
+        /// <summary>A laser: as a spare launcher, it spends one energy a shot.</summary>
+        public static GameObject LaserLauncher(string name, float damage)
         {
-            var laser = Launcher<LaserBulletLauncher>("LaserLauncher", "Laser", "laser", "Bullets/DefaultBullet", "\"LauncherLevels\":[{\"BulletDamageAmount\":1.5}]");
+            var laser = Launcher<LaserBulletLauncher>(name, "Laser", "laser", "Bullets/DefaultBullet", FormattableString.Invariant($"\"LauncherLevels\":[{{\"BulletDamageAmount\":{damage}}}]"));
             laser.AddComponent<LineRenderer>().enabled = false;
             laser.AddComponent<Light>().enabled = false;
             laser.AddComponent<AudioSource>();

@@ -1,15 +1,24 @@
+using System.Collections.Generic;
+using System.Linq;
 using BeautifulTransitions.Scripts.Shake.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
+using GameFramework.GameStructure.GameItems.ObjectModel;
 using GameFramework.GameStructure.Levels;
+using GameFramework.GameStructure.Levels.ObjectModel;
 using GameFramework.GameStructure.Players.Components;
+using GameFramework.UI.Dialogs.Components;
 using GameFramework.UI.Joysticks.Components;
 using GaldaRix.GameObjects.Components.Cameras;
 using GaldaRix.GameObjects.Components.Maps;
+using GaldaRix.GameObjects.Components.Maps.Spawner;
 using GaldaRix.GameStructure.Game.Components;
 using GaldaRix.GameStructure.Game.GameActions;
+using GaldaRix.GameStructure.Monsters.Components;
 using GaldaRix.GameStructure.Players.Components;
 using GaldaRix.GameStructure.Players.Components.UI;
 using GaldaRix.GameStructure.Players.GameActions;
+using GaldaRix.UI.Dialogs.Components;
+using GaldaRix.UI.Other.Components;
 using ProPooling.Components;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,9 +28,10 @@ namespace GaldaRix.Host.Scenes
 {
     /// <summary>
     /// The level scenes "Level-1" to "Level-4", one builder for all: the level manager, the planet
-    /// with a building, the player (its model is the selected character's in-game prefab), the
-    /// pools, drops and buffers, the follow camera, the two joysticks and the HUD, and pickups lying
-    /// on the planet round the player.
+    /// with a building, the player (its model is the selected character's in-game prefab) with the
+    /// monster detector, the pools, drops and buffers, the waves, the hazards' spawner, the follow
+    /// camera, the two joysticks, the HUD, the boss bar, the progress bar and the end dialog, and
+    /// pickups lying on the planet round the player.
     /// </summary>
     internal static class LevelSceneBuilder
     {
@@ -34,9 +44,7 @@ namespace GaldaRix.Host.Scenes
 
         public static void Build(HostOptions options, int number)
         {
-            var level = Add<LevelManager>("LevelManager");
-            level.AutoStart = true;
-            level.gameObject.AddComponent<PlayerDecreaseLives>();
+            Add<LevelManager>("LevelManager").gameObject.AddComponent<PlayerDecreaseLives>();
 
             var planet = Add<FauxGravityAttractor>("Planet");
             planet.Radius = Radius;
@@ -48,6 +56,8 @@ namespace GaldaRix.Host.Scenes
             OnPlanet(building.transform, 0f, 5f);
 
             var player = Player();
+            var detector = Add<MonsterDetectorManager>("MonsterDetector", player.transform);
+            LevelPrefabs.Renderer<MeshRenderer>("Arrow", detector.transform, "Vector1_69584419");
 
             var pivot = Add<PivotBasedFollowCamera>("CameraPivot");
             pivot.Target = player.transform;
@@ -58,7 +68,7 @@ namespace GaldaRix.Host.Scenes
             camera.transform.localRotation = Quaternion.Euler(55f, 0f, 0f);
             camera.gameObject.AddComponent<ShakeCamera>();
 
-            Add<GlobalPools>("GlobalPools").Prefabs.AddRange(new[] { Resources.Load<GameObject>("Bullets/DefaultBullet"), Resources.Load<GameObject>("Bullets/TrackingBullet"), Resources.Load<GameObject>("Effects/Hit") });
+            Add<GlobalPools>("GlobalPools").Prefabs.AddRange(new[] { "Bullets/DefaultBullet", "Bullets/TrackingBullet", "Bullets/MonsterBullet", MonsterPrefabs.Meteor }.Select(Resources.Load<GameObject>));
             Add<DropsManager>("DropsManager").DropableItems = new[]
             {
                 new DropsManager.Dropable { Identifier = DropsManager.DEFAULT_ENERGY_BALL_ID, Prefab = Resources.Load<GameObject>(LevelPrefabs.EnergyBall) },
@@ -67,9 +77,32 @@ namespace GaldaRix.Host.Scenes
             };
             Add<EnvironmentBufferManager>("EnvironmentBufferManager");
 
+            Spawner(number, GameItem.LoadFromResources<Level>(number).IsBossLevel);
+            var hazards = Add<RandomSpawner>("RandomSpawner");
+            hazards.Configuration = new RandomSpawnerData { Prefab = Resources.Load<GameObject>(MonsterPrefabs.Meteor) };
+            for (var i = 0; i < 6; i++)
+            {
+                var point = Create("Point" + i, hazards.transform).transform;
+                OnPlanet(point, i * 60f, 2.5f, height: 4f);
+                point.rotation *= Quaternion.Euler(90f, 0f, 0f);
+            }
+
             var canvas = Canvas().transform;
             Joysticks(canvas);
             Hud(canvas);
+            var bossBar = Create("BossBar", canvas, typeof(RectTransform)).AddComponent<MonsterHealthBar>();
+            bossBar.Background = Add<Image>("Background", bossBar.transform);
+            bossBar.Fill = Add<Image>("Fill", bossBar.transform);
+            bossBar.Colors = MonsterPrefabs.LifeColors;
+            var progress = Add<ShowTimeProgressBar>("TimeProgressBar", canvas);
+            progress.ProgressBar = Create("Bar", progress.transform, typeof(RectTransform)).AddComponent<Slider>();
+            progress.InformationText = Text("Text", progress.transform);
+            var gameOver = Create("GameOver", canvas, typeof(RectTransform));
+            var dialog = gameOver.AddComponent<DialogInstance>();
+            dialog.Target = Create("Dialog", gameOver.transform, typeof(RectTransform));
+            dialog.Target.SetActive(false);
+            Text("Title", dialog.Target.transform);
+            gameOver.AddComponent<GaldaRixGameOver>();
 
             // Pickups round the player: the launcher ahead (up on the movement stick), the damage
             // behind, the balls to the sides, the turret and the rebound on the diagonals.
@@ -80,6 +113,56 @@ namespace GaldaRix.Host.Scenes
             OnPlanet(Object.Instantiate(Resources.Load<GameObject>(LevelPrefabs.RageBall), pickups).transform, 270f, 2f);
             OnPlanet(LevelPrefabs.Pickup("TurretPickup", new GameActionInstantiateOnPlayer { Prefab = Resources.Load<GameObject>(LevelPrefabs.Turret) }).transform, 45f, 2.5f, pickups);
             OnPlanet(LevelPrefabs.Pickup("ReboundPickup", new GameActionPlayerBulletRebound { Prefab = Resources.Load<GameObject>("Effects/Rebound"), BulletReboundSpeedAddPercent = 0.2f, BulletReboundLifeTimeAddPercent = 0.5f, Duration = 10f }).transform, 315f, 2.5f, pickups);
+        }
+
+        /// <summary>
+        /// The waves of the level, under the spawner with its spawn points behind the player, the
+        /// flyers' route round the player and two warp gates: scouts, then flyers, then (from Level-2)
+        /// gunners, more on each level, and a boss last on a boss level.
+        /// </summary>
+        private static void Spawner(int number, bool isBossLevel)
+        {
+            var spawner = Add<WaveBasedEnemySpawner>("WaveBasedEnemySpawner");
+            for (var i = 0; i < Mathf.Min(4, number + 1); i++)
+            {
+                var point = Create("SpawnPoint" + i, spawner.transform);
+                point.AddComponent<EnemySpawnPoint>();
+                point.AddComponent<ParticleSystem>();
+                OnPlanet(point.transform, new[] { 170f, 190f, 130f, 230f }[i], 6f);
+            }
+            var route = Add<SimpleRouteNodes>("Route", spawner.transform);
+            for (var i = 0; i < 6; i++)
+            {
+                OnPlanet(Create("Node" + i, route.transform).transform, i * 60f, 4f);
+            }
+            foreach (var direction in new[] { 90f, 270f })
+            {
+                var gate = Create("WarpGate" + direction, spawner.transform);
+                gate.AddComponent<WarpGate>();
+                gate.AddComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+                OnPlanet(gate.transform, direction, 4f);
+            }
+
+            var waves = new List<WaveBasedEnemySpawner.EnemySpawnWave>
+            {
+                Wave(2f, MonsterPrefabs.Scout, number + 1, 1f),
+                Wave(8f, MonsterPrefabs.Flyer, number / 2 + 1, 1.5f, route)
+            };
+            if (number >= 2)
+            {
+                waves.Add(Wave(14f, MonsterPrefabs.Gunner, number - 1, 1f));
+            }
+            if (isBossLevel)
+            {
+                waves.Add(Wave(20f, MonsterPrefabs.Boss, 1, 1f));
+            }
+            JsonUtility.FromJsonOverwrite("{\"EnemySpawnWaves\":[" + string.Join(",", waves.Select(wave => JsonUtility.ToJson(wave))) + "]}", spawner);
+        }
+
+        private static WaveBasedEnemySpawner.EnemySpawnWave Wave(float time, string monster, int amount, float delay, SimpleRouteNodes route = null)
+        {
+            var enemies = new WaveBasedEnemySpawner.Enemies { Enemy = Resources.Load<MonsterController>(monster), Amount = amount, DelayActiveSeconds = delay, TargetRoteNodes = route };
+            return new WaveBasedEnemySpawner.EnemySpawnWave { SpawnTime = time, Enemies = { enemies } };
         }
 
         /// <summary>
@@ -154,16 +237,16 @@ namespace GaldaRix.Host.Scenes
 
         /// <summary>
         /// Stands the object on the planet at an arc's length from the player's start, in a direction
-        /// (degrees clockwise from ahead, +z), its up along the surface normal.
+        /// (degrees clockwise from ahead, +z), at a height above the ground, its up along the surface normal.
         /// </summary>
-        private static void OnPlanet(Transform transform, float direction, float arc, Transform parent = null)
+        private static void OnPlanet(Transform transform, float direction, float arc, Transform parent = null, float height = 0f)
         {
             if (parent != null)
             {
                 transform.SetParent(parent, false);
             }
             var turn = Quaternion.AngleAxis(direction, Vector3.up) * Quaternion.AngleAxis(arc / Radius * Mathf.Rad2Deg, Vector3.right);
-            transform.position = turn * new Vector3(0f, Radius, 0f);
+            transform.position = turn * new Vector3(0f, Radius + height, 0f);
             transform.rotation = turn;
         }
     }

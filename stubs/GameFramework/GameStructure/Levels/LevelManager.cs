@@ -15,21 +15,12 @@ namespace GameFramework.GameStructure.Levels
         [SerializeField, Tooltip("Seconds from the level's end to the game over dialog.")]
         private float _showGameOverDialogDelay = 1f;
 
-        [SerializeField, Tooltip("Starts the level when the scene starts; off when a game object of the level starts it.")]
-        private bool _autoStart;
-
         private float timeScaleBeforePause = 1f;
 
         public float ShowGameOverDialogDelay
         {
             get { return _showGameOverDialogDelay; }
             set { _showGameOverDialogDelay = value; }
-        }
-
-        public bool AutoStart
-        {
-            get { return _autoStart; }
-            set { _autoStart = value; }
         }
 
         public Level Level { get; private set; }
@@ -44,14 +35,6 @@ namespace GameFramework.GameStructure.Levels
         {
             base.GameSetup();
             Level = GameManager.Instance.Levels.Selected;
-        }
-
-        private void Start()
-        {
-            if (AutoStart && !IsLevelStarted)
-            {
-                StartLevel();
-            }
         }
 
         public void StartLevel()

@@ -215,7 +215,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
                 // Single-life monsters always send (0, 0), which empties the bar and hides its
                 // background.
                 if (DefaultLives > 1)
-                    MonsterHealthBar.Instance.SetHealth(Lives, Health);
+                    MonsterHealthBar.Instance.SetHealth(Lives, Health / DefaultHealth);
                 else
                     MonsterHealthBar.Instance.SetHealth(0, 0f);
             }
