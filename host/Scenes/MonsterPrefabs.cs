@@ -50,7 +50,7 @@ namespace GaldaRix.Host.Scenes
                 new GameActionMonsterDeceleration { Prefab = Resources.Load<GameObject>("Effects/Slow"), MonsterSpeedAddPercent = -0.5f, Duration = 8f },
                 new GameActionShowTimeProgressBar { Duration = 8f, InfomationKey = "Progress.SlowMonsters" }));
 
-            Runtime.RegisterPrefab(Scout, () => Monster("Scout", 1, 2f, 1f, 5, (LevelPrefabs.EnergyBall, 0.9f), (LevelPrefabs.RageBall, 0.3f), (MeteorShower, 0.05f), (SlowMonsters, 0.05f)));
+            Runtime.RegisterPrefab(Scout, () => Monster("Scout", 1, 2f, 1f, 5, (LevelPrefabs.EnergyBall, 1f), (LevelPrefabs.RageBall, 0.3f), (MeteorShower, 0.05f), (SlowMonsters, 0.05f)));
             Runtime.RegisterPrefab(Flyer, () =>
             {
                 // A flyer hurts on contact through MonsterAttack alone, once each time it touches.

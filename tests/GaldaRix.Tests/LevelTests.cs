@@ -28,14 +28,18 @@ namespace GaldaRix.Tests
         public const string Movement = "Canvas/Joysticks/Movement";
         public const string Turning = "Canvas/Joysticks/Turning";
 
-        /// <summary>Boots, selects the character and loads Level-1; the player is then ready.</summary>
-        public static TestGame StartLevel(int character = 1)
+        /// <summary>Boots, selects the character and the level and loads it; the player is then ready.</summary>
+        public static TestGame StartLevel(int character = 1, int level = 1)
         {
             var game = new TestGame().Start();
             game.Run(0.1f);
             GameManager.Instance.Characters.SetSelected(character);
-            SceneManager.LoadScene("Level-1");
-            game.RunUntilScene("Level-1");
+            var world = GameManager.Instance.Worlds.Items.First(w => w.Levels.GetItem(level) != null);
+            GameManager.Instance.Worlds.SetSelected(world);
+            GameManager.Instance.Levels = world.Levels;
+            GameManager.Instance.Levels.SetSelected(level);
+            SceneManager.LoadScene("Level-" + level);
+            game.RunUntilScene("Level-" + level);
             game.Run(0.1f);
             Assert.True(PlayerController.Instance.IsReady);
             return game;

@@ -146,8 +146,8 @@ namespace GaldaRix.GameObjects.Components.Maps
             while (--step > 0 && Vector3.Distance(enemy.position, to) > 0.05f) { 
                 to = this.GetCenterPoint(enemy.position, to, center, radius);
             }
-            // The up vector is the direction from this spawn point to the attractor center.
-            Target.transform.LookAt(to, (center - this.transform.position).normalized);
+            // The up vector is the direction from the attractor center to this spawn point.
+            Target.transform.LookAt(to, (this.transform.position - center).normalized);
             Target.SetActive(true);
             Target = null;
         }
