@@ -48,6 +48,7 @@ namespace GaldaRix.Host
                 Runtime.RegisterScene(string.Format(LevelSceneBuilder.Name, number), () => LevelSceneBuilder.Build(options, number));
             }
             Runtime.RegisterScene(GameEndSceneBuilder.Name, () => GameEndSceneBuilder.Build(options));
+            Runtime.RegisterScene(GameEndSceneBuilder.AdsName, () => GameEndSceneBuilder.BuildAds(options));
             CharactersSceneBuilder.RegisterPrefabs();
             LevelPrefabs.Register();
             MonsterPrefabs.Register();

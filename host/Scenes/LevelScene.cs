@@ -3,7 +3,10 @@ using System.Linq;
 using BeautifulTransitions.Scripts.Shake.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GameFramework.GameStructure.GameItems.ObjectModel;
+using GameFramework.GameStructure.Game.Components;
 using GameFramework.GameStructure.Levels;
+using GameFramework.GameStructure.Levels.Components;
+using GameFramework.GameStructure.Levels.GameActions;
 using GameFramework.GameStructure.Levels.ObjectModel;
 using GameFramework.GameStructure.Players.Components;
 using GameFramework.UI.Dialogs.Components;
@@ -17,6 +20,7 @@ using GaldaRix.GameStructure.Monsters.Components;
 using GaldaRix.GameStructure.Players.Components;
 using GaldaRix.GameStructure.Players.Components.UI;
 using GaldaRix.GameStructure.Players.GameActions;
+using GaldaRix.UI.Buttons.Components;
 using GaldaRix.UI.Dialogs.Components;
 using GaldaRix.UI.Other.Components;
 using ProPooling.Components;
@@ -30,8 +34,8 @@ namespace GaldaRix.Host.Scenes
     /// The level scenes "Level-1" to "Level-4", one builder for all: the level manager, the planet
     /// with a building, the player (its model is the selected character's in-game prefab) with the
     /// monster detector, the pools, drops and buffers, the waves, the hazards' spawner, the follow
-    /// camera, the two joysticks, the HUD, the boss bar, the progress bar and the end dialog, and
-    /// pickups lying on the planet round the player.
+    /// camera, the two joysticks, the HUD, the boss bar, the progress bar, the end dialog, the pause
+    /// window and a settings dialog, and pickups lying on the planet round the player.
     /// </summary>
     internal static class LevelSceneBuilder
     {
@@ -97,12 +101,16 @@ namespace GaldaRix.Host.Scenes
             var progress = Add<ShowTimeProgressBar>("TimeProgressBar", canvas);
             progress.ProgressBar = Create("Bar", progress.transform, typeof(RectTransform)).AddComponent<Slider>();
             progress.InformationText = Text("Text", progress.transform);
-            var gameOver = Create("GameOver", canvas, typeof(RectTransform));
-            var dialog = gameOver.AddComponent<DialogInstance>();
-            dialog.Target = Create("Dialog", gameOver.transform, typeof(RectTransform));
-            dialog.Target.SetActive(false);
-            Text("Title", dialog.Target.transform);
-            gameOver.AddComponent<GaldaRixGameOver>();
+            var gameOver = Dialog<GaldaRixGameOver>("GameOver", canvas);
+            Text("Text", gameOver.Target.transform);
+            Button("Continue", gameOver.Target.transform, gameOver, nameof(DialogInstance.DoneOk));
+            var pause = Dialog<GaldaRixPauseWindow>("PauseWindow", canvas);
+            var window = pause.GetComponent<GaldaRixPauseWindow>();
+            Button("Resume", pause.Target.transform, window, nameof(GaldaRixPauseWindow.Resume));
+            Button("Options", pause.Target.transform, window, nameof(GaldaRixPauseWindow.CustomOptions));
+            Button("Quit", pause.Target.transform, window, nameof(GaldaRixPauseWindow.Quit));
+            var settings = Dialog<Settings>("Settings", canvas);
+            Button("OK", settings.Target.transform, settings, nameof(DialogInstance.DoneOk));
 
             // Pickups round the player: the launcher ahead (up on the movement stick), the damage
             // behind, the balls to the sides, the turret and the rebound on the diagonals.
@@ -117,7 +125,7 @@ namespace GaldaRix.Host.Scenes
 
         /// <summary>
         /// The waves of the level, under the spawner with its spawn points behind the player, the
-        /// flyers' route round the player and two warp gates: scouts, then flyers, then (from Level-2)
+        /// flyers' route round the player and two warp gates (walked into, they load the next level): scouts, then flyers, then (from Level-2)
         /// gunners, more on each level, and a boss last on a boss level.
         /// </summary>
         private static void Spawner(int number, bool isBossLevel)
@@ -140,6 +148,7 @@ namespace GaldaRix.Host.Scenes
                 var gate = Create("WarpGate" + direction, spawner.transform);
                 gate.AddComponent<WarpGate>();
                 gate.AddComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+                gate.AddComponent<PickupRunner>().AddAction(new GameActionLevelSelectNext());
                 OnPlanet(gate.transform, direction, 4f);
             }
 
@@ -208,8 +217,8 @@ namespace GaldaRix.Host.Scenes
         }
 
         /// <summary>
-        /// The HUD: the equipped launcher's icon and energy, the spare's on the switch button, and the
-        /// rage meter on the rage button.
+        /// The HUD: the equipped launcher's icon and energy, the spare's on the switch button, the pause
+        /// button, the time remaining, the run's coins, and the rage meter on the rage button.
         /// </summary>
         private static void Hud(Transform canvas)
         {
@@ -223,9 +232,27 @@ namespace GaldaRix.Host.Scenes
             sparing.AddComponent<SetSpriteOnLauncherSwitched>().LauncherType = PlayerLauncherType.SparingLauncher;
             EnergyGauge(sparing.transform, PlayerLauncherType.SparingLauncher);
 
+            Button("Pause", hud).gameObject.AddComponent<OnButtonClickPauseGaldaRixLevel>();
+            var timer = Text("TimeRemaining", hud).gameObject.AddComponent<LevelTimeRemaining>();
+            timer.CounterMode = LevelTimeRemaining.CounterModeType.Down;
+            timer.LimitFromLevelTimeTarget = true;
+            Text("Coins", hud).gameObject.AddComponent<ShowAdventureInfo>();
+
             var rage = Button("RageShooting", hud).gameObject;
             rage.AddComponent<OnButtonClickRageShooting>();
             Add<Image>("Rage", rage.transform).gameObject.AddComponent<FillAmountOnRageValueChanged>();
+        }
+
+        /// <summary>A singleton dialog of the type: its DialogInstance shows and hides the "Dialog" child, which holds the title.</summary>
+        private static DialogInstance Dialog<T>(string name, Transform canvas) where T : Component
+        {
+            var root = Create(name, canvas, typeof(RectTransform));
+            var dialog = root.AddComponent<DialogInstance>();
+            dialog.Target = Create("Dialog", root.transform, typeof(RectTransform));
+            dialog.Target.SetActive(false);
+            Text("Title", dialog.Target.transform);
+            root.AddComponent<T>();
+            return dialog;
         }
 
         private static void EnergyGauge(Transform parent, PlayerLauncherType type)

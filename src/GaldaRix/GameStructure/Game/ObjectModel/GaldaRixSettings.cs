@@ -383,7 +383,7 @@ namespace GaldaRix.GameStructure.Game.ObjectModel
 
             // Calculate coins add
             // 以怪物获取的金币获取数作为挑战成功的奖励系数
-            var addCoins = totalCostTime > 0 ? totalMonsterCoins * (totalTargetTime / totalCostTime) * wonLevelNumber : 0;
+            var addCoins = totalCostTime > 0 ? (int)(totalMonsterCoins * ((float)totalTargetTime / totalCostTime) * wonLevelNumber) : 0;
             // Stored until an ad result or doubling consumes it.
             PreferencesFactory.SetInt(kGameCoinsAdd, addCoins);
 

@@ -5,6 +5,7 @@ using GameFramework.GameStructure.Players.Messages;
 using GameFramework.Messaging;
 using GaldaRix.GameStructure.Characters.ObjectModel;
 using GaldaRix.GameStructure.Launcher.Components;
+using GaldaRix.UI.Dialogs.Components;
 using UnityEngine;
 
 namespace GaldaRix.GameStructure.Players.Components
@@ -12,7 +13,8 @@ namespace GaldaRix.GameStructure.Players.Components
 	/// <summary>
 	/// The player in a level. It puts the selected character's model in place, takes the character's
 	/// stats from its upgrades, keeps health (0..1, the Game Framework player's health), dies and
-	/// relives on the player messages, and hands the launchers their start once ready.
+	/// relives on the player messages (the last life lost ends the level, lost), and hands the
+	/// launchers their start once ready.
 	/// </summary>
 	public class PlayerController : Singleton<PlayerController>
 	{
@@ -173,6 +175,11 @@ namespace GaldaRix.GameStructure.Players.Components
 			if (effects != null)
 			{
 				effects.HandleDeath(Context);
+			}
+			// 最后一条命：本局失败
+			if (GameManager.Instance.Player.Lives <= 0 && GaldaRixGameOver.Instance != null)
+			{
+				GaldaRixGameOver.Instance.DelayShow(false);
 			}
 			return true;
 		}
