@@ -198,6 +198,10 @@ namespace GaldaRix.Host
                 {
                     parts.Add("toggle=" + (((Toggle)component).isOn ? "on" : "off"));
                 }
+                if (component is Behaviour && !((Behaviour)component).enabled)
+                {
+                    parts.Add("disabled=" + component.GetType().Name);
+                }
                 if (component is Selectable)
                 {
                     parts.Add("interactable=" + (((Selectable)component).interactable ? "true" : "false"));

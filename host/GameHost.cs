@@ -47,11 +47,13 @@ namespace GaldaRix.Host
                 var number = level;
                 Runtime.RegisterScene(string.Format(LevelSceneBuilder.Name, number), () => LevelSceneBuilder.Build(options, number));
             }
+            Runtime.RegisterScene(LevelSelectSceneBuilder.Name, () => LevelSelectSceneBuilder.Build(options));
             Runtime.RegisterScene(GameEndSceneBuilder.Name, () => GameEndSceneBuilder.Build(options));
             Runtime.RegisterScene(GameEndSceneBuilder.AdsName, () => GameEndSceneBuilder.BuildAds(options));
             CharactersSceneBuilder.RegisterPrefabs();
             LevelPrefabs.Register();
             MonsterPrefabs.Register();
+            LevelSelectSceneBuilder.RegisterPrefabs();
             SceneManager.LoadScene(LoadingSceneBuilder.Name);
             Runtime.Frame(Runtime.FrameSeconds);
         }

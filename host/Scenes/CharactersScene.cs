@@ -1,3 +1,4 @@
+using GameFramework.UI.Buttons.Components;
 using GameFramework.UI.Dialogs.Components;
 using GaldaRix.GameStructure.Characters.Components;
 using GaldaRix.Scenes.Adventure;
@@ -14,7 +15,9 @@ namespace GaldaRix.Host.Scenes
     /// <summary>
     /// The "Characters" scene: the characters in a row (CharactersScene), the button of the selected
     /// character (its lock holds the unlock button), the back button, the dialog manager, the coin
-    /// shop and the button that shows an ad for coins; and the prefabs it uses: each character's selection-menu model and the confirm dialog.
+    /// shop, the button that shows an ad for coins, the weapons menu with its video player, the
+    /// settings dialog and the button to the level select; and the prefabs it uses: each
+    /// character's selection-menu model and the confirm dialog.
     /// </summary>
     internal static class CharactersSceneBuilder
     {
@@ -52,6 +55,11 @@ namespace GaldaRix.Host.Scenes
             Button("Close", dialog, shop, nameof(GaldaRixPurchasing.Hide));
 
             Button("ButtonCoinsAd", canvas).gameObject.AddComponent<OnClickViewAdRewardCoins>();
+
+            Button("ButtonLaunchers", canvas, Menus.Launchers(canvas), nameof(GaldaRixBulletLaunchers.Show));
+            Menus.VideoPlayer(canvas);
+            Button("ButtonSettings", canvas, Menus.Settings(canvas), nameof(Settings.Show));
+            Button("ButtonWorlds", canvas).gameObject.AddComponent<OnButtonClickLoadAssetBundleScene>().SceneName = LevelSelectSceneBuilder.Name;
         }
 
         public static void RegisterPrefabs()

@@ -25,6 +25,7 @@ using GaldaRix.UI.Dialogs.Components;
 using GaldaRix.UI.Other.Components;
 using ProPooling.Components;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 using static GaldaRix.Host.Scenes.SceneBuilder;
 
@@ -35,7 +36,8 @@ namespace GaldaRix.Host.Scenes
     /// with a building, the player (its model is the selected character's in-game prefab) with the
     /// monster detector, the pools, drops and buffers, the waves, the hazards' spawner, the follow
     /// camera, the two joysticks, the HUD, the boss bar, the progress bar, the end dialog, the pause
-    /// window and a settings dialog, and pickups lying on the planet round the player.
+    /// window, the settings dialog, a post-processing volume, and pickups lying on the planet round
+    /// the player.
     /// </summary>
     internal static class LevelSceneBuilder
     {
@@ -109,8 +111,8 @@ namespace GaldaRix.Host.Scenes
             Button("Resume", pause.Target.transform, window, nameof(GaldaRixPauseWindow.Resume));
             Button("Options", pause.Target.transform, window, nameof(GaldaRixPauseWindow.CustomOptions));
             Button("Quit", pause.Target.transform, window, nameof(GaldaRixPauseWindow.Quit));
-            var settings = Dialog<Settings>("Settings", canvas);
-            Button("OK", settings.Target.transform, settings, nameof(DialogInstance.DoneOk));
+            Menus.Settings(canvas);
+            Add<PostProcessVolume>("PostProcessing");
 
             // Pickups round the player: the launcher ahead (up on the movement stick), the damage
             // behind, the balls to the sides, the turret and the rebound on the diagonals.

@@ -1,20 +1,27 @@
 using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure;
 using GaldaRix.Scenes.Loading;
+using GameFramework.UI.Other.Components;
 using UnityEngine;
+using UnityEngine.Rendering;
 using UnityEngine.UI;
 using static GaldaRix.Host.Scenes.SceneBuilder;
 
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The first scene, "Loading": the persistent GameManager object (GameManager, GameKernel), the
-    /// scene transition, the loading screen (LoadingScene with its slider and text) and the
-    /// AssetBundleUpdator dialog.
+    /// The first scene, "Loading": the persistent GameManager object (GameManager, GameKernel with its
+    /// Low, Medium and High render pipelines), the scene transition, the loading screen (LoadingScene
+    /// with its slider, the slider's percentage and text) and the AssetBundleUpdator dialog.
     /// </summary>
     internal static class LoadingSceneBuilder
     {
         public const string Name = "Loading";
+
+        /// <summary>A render pipeline asset (the project's pipelines are engine assets: here, names only).</summary>
+        private sealed class PipelineAssetStandIn : RenderPipelineAsset
+        {
+        }
 
         public static void Build(HostOptions options)
         {
@@ -23,6 +30,11 @@ namespace GaldaRix.Host.Scenes
             var kernel = manager.AddComponent<GameKernel>();
             kernel.AssetsBaseUrl = options.AssetsBaseUrl;
             kernel.AssetBundleEnabled = !string.IsNullOrEmpty(options.AssetsBaseUrl);
+            foreach (var pipeline in kernel.RenderPipelineAssets)
+            {
+                pipeline.Asset = ScriptableObject.CreateInstance<PipelineAssetStandIn>();
+                pipeline.Asset.name = pipeline.Name;
+            }
             SdkObjectsBuilder.Build();
 
             var transition = Create("SceneTransition", null, typeof(RectTransform));
@@ -36,6 +48,7 @@ namespace GaldaRix.Host.Scenes
             var loading = Add<LoadingScene>("LoadingScene", canvas);
             loading.sliderProgress = Add<Slider>("Slider", canvas);
             loading.textMessage = Text("TextMessage", canvas);
+            Text("SliderValue", canvas).gameObject.AddComponent<ToggleSliderValue>().TargetSlider = loading.sliderProgress;
 
             var updator = Add<AssetBundleUpdator>("AssetBundleUpdator", canvas);
             var dialog = Create("Dialog", updator.transform, typeof(RectTransform)).transform;

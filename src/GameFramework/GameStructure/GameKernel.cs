@@ -116,7 +116,26 @@ namespace GameFramework.GameStructure
                 Application.targetFrameRate = TargetFrameRate;
             }
 
+            SceneManager.sceneLoaded += SceneManagerSceneLoadedHandler;
             base.GameSetup();
+        }
+
+        protected override void GameDestroy()
+        {
+            SceneManager.sceneLoaded -= SceneManagerSceneLoadedHandler;
+            base.GameDestroy();
+        }
+
+        /// <summary>
+        /// Each scene loaded gets the stored graphics settings, so its post-processing volumes follow
+        /// the chosen render pipeline.
+        /// </summary>
+        private void SceneManagerSceneLoadedHandler(Scene scene, LoadSceneMode mode)
+        {
+            if (IsInitialised)
+            {
+                UpdateGraphicSettings();
+            }
         }
 
         private IEnumerator Start()

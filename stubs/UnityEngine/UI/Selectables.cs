@@ -1,4 +1,4 @@
-// Stand-in for the uGUI controls: Selectable, Button, Toggle, Slider and ScrollRect keep their values
+// Stand-in for the uGUI controls: Selectable, Button, Toggle (with ToggleGroup), Slider and ScrollRect keep their values
 // and raise their events as Unity's do; the host clicks them through IPointerClickHandler.
 using System;
 using UnityEngine.Events;
@@ -74,17 +74,34 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
+
+        /// <summary>In a group, turning on turns the others off; the last one on stays on unless the group allows none.</summary>
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set { m_Group = value; }
+        }
 
         public bool isOn
         {
             get { return m_IsOn; }
             set
             {
-                if (m_IsOn != value)
+                if (m_IsOn == value)
                 {
-                    m_IsOn = value;
+                    return;
+                }
+                m_IsOn = value;
+                if (m_Group != null && (m_IsOn || !m_Group.allowSwitchOff && !m_Group.AnyTogglesOn()))
+                {
+                    m_IsOn = true;
+                    m_Group.NotifyToggleOn(this);
+                }
+                if (m_IsOn == value)
+                {
                     onValueChanged.Invoke(value);
                 }
             }
@@ -95,6 +112,34 @@ namespace UnityEngine.UI
             if (IsActive() && IsInteractable())
             {
                 isOn = !isOn;
+            }
+        }
+    }
+
+    /// <summary>A group of toggles of which one at most is on (exactly one unless allowSwitchOff).</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] private bool m_AllowSwitchOff;
+
+        public bool allowSwitchOff
+        {
+            get { return m_AllowSwitchOff; }
+            set { m_AllowSwitchOff = value; }
+        }
+
+        public bool AnyTogglesOn()
+        {
+            return Array.Exists(FindObjectsOfType<Toggle>(true), toggle => toggle.group == this && toggle.isOn);
+        }
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var other in FindObjectsOfType<Toggle>(true))
+            {
+                if (other != toggle && other.group == this)
+                {
+                    other.isOn = false;
+                }
             }
         }
     }

@@ -37,9 +37,9 @@ namespace GaldaRix.Scenes.Adventure.LevelSelect
             this.TargetLevel = level;
 
 
-            this._levelButton = this.GetComponentInChildren<Button>();
+            this._levelButton = this.GetComponentInChildren<Button>(true);
 
-            this._levelName = this._levelButton.GetComponentInChildren<Text>();
+            this._levelName = this._levelButton.GetComponentInChildren<Text>(true);
 
             this._levelName.text = level.IsBossLevel ? "BOSS" : level.Number.ToString();
 

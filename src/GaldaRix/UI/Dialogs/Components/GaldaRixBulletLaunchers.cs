@@ -96,7 +96,7 @@ namespace GaldaRix.UI.Dialogs.Components
             // edge.
             _offsetX = _panel.rect.width;
 
-            _launcherItem = _dialog.GetComponentInChildren<BulletLaunchersItem>();
+            _launcherItem = _dialog.GetComponentInChildren<BulletLaunchersItem>(true);
             // The template is kept inactive so it is never shown, only cloned.
             _launcherItem.gameObject.SetActive(false);
         }
