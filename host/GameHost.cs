@@ -59,7 +59,8 @@ namespace GaldaRix.Host
         }
 
         /// <summary>
-        /// The object at a path of names from a root object of a loaded scene (active or not), or null.
+        /// The object at a path of names from a root object of a loaded scene (active or not), or null;
+        /// "Name[N]" picks the N-th of the children so named, from 0.
         /// </summary>
         public static GameObject Find(string path)
         {
@@ -81,10 +82,22 @@ namespace GaldaRix.Host
             {
                 return transform;
             }
+            // "Name[N]" is the N-th child of that name (from 0), for siblings that share a name.
+            var name = names[index];
+            var nth = -1;
+            var bracket = name.LastIndexOf('[');
+            if (name.EndsWith("]") && bracket > 0 && int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out nth))
+            {
+                name = name.Substring(0, bracket);
+            }
             foreach (Transform child in transform)
             {
-                var found = child.name == names[index] ? Descend(child, names, index + 1) : null;
-                if (found != null)
+                if (child.name != name || nth > 0 && nth-- > 0)
+                {
+                    continue;
+                }
+                var found = Descend(child, names, index + 1);
+                if (found != null || nth == 0)
                 {
                     return found;
                 }

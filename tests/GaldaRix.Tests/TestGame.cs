@@ -28,9 +28,11 @@ namespace GaldaRix.Tests
         public TestGame Start()
         {
             GameHost.Start(Options);
-            // A start is a fresh player process: no bundle or manifest is kept from the last one.
+            // A start is a fresh player process: no bundle or manifest is kept from the last one, nor
+            // the settings asset loaded by the last one.
             AssetBundleManager.UnloadAllAssetBundles();
             typeof(AssetBundleManager).GetMethod("SetManifest", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, null });
+            typeof(GaldaRix.GameStructure.Game.ObjectModel.GaldaRixSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             return this;
         }
 
