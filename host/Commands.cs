@@ -8,6 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using UnityEngine.Video;
 
 namespace GaldaRix.Host
 {
@@ -198,6 +199,21 @@ namespace GaldaRix.Host
                 {
                     parts.Add("toggle=" + (((Toggle)component).isOn ? "on" : "off"));
                 }
+                if (component is VideoPlayer)
+                {
+                    var video = (VideoPlayer)component;
+                    parts.Add(string.Format("video={0}{1}", video.clip != null ? video.clip.name : "none", video.isPlaying ? " playing" : string.Empty));
+                }
+                if (component is AudioSource)
+                {
+                    var source = (AudioSource)component;
+                    parts.Add(string.Format(CultureInfo.InvariantCulture, "audio={0}{1} volume={2:0.##}", source.clip != null ? source.clip.name : "none", source.isPlaying ? " playing" : string.Empty, source.volume));
+                    if (source.oneShotClip != null)
+                    {
+                        parts.Add("oneshot=" + source.oneShotClip.name);
+                    }
+                }
+                parts.AddRange(Runtime.GuiLabels(component).Select(label => string.Format("gui=\"{0}\"", label)));
                 if (component is Behaviour && !((Behaviour)component).enabled)
                 {
                     parts.Add("disabled=" + component.GetType().Name);
@@ -210,7 +226,8 @@ namespace GaldaRix.Host
             if (parts.Count == 1)
             {
                 var position = transform.position;
-                parts.Add(string.Format(CultureInfo.InvariantCulture, "position=({0:0.##}, {1:0.##}, {2:0.##})", position.x, position.y, position.z));
+                var rotation = transform.rotation.eulerAngles;
+                parts.Add(string.Format(CultureInfo.InvariantCulture, "position=({0:0.##}, {1:0.##}, {2:0.##}) rotation=({3:0.#}, {4:0.#}, {5:0.#})", position.x, position.y, position.z, rotation.x, rotation.y, rotation.z));
             }
             output.WriteLine("{0} {1}", path, string.Join(" ", parts));
             foreach (Transform child in transform)

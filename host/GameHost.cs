@@ -8,8 +8,8 @@ using UnityEngine.StandIn;
 namespace GaldaRix.Host
 {
     /// <summary>
-    /// What the player's device would set: the data folder, the language, the asset server and the
-    /// network state.
+    /// What the player's device would set: the data folder, the language, the asset server, the
+    /// network state and the screen; and whether the build is a debug build.
     /// </summary>
     public sealed class HostOptions
     {
@@ -22,6 +22,15 @@ namespace GaldaRix.Host
         public string AssetsBaseUrl { get; set; }
 
         public NetworkReachability Network { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        /// <summary>The device's screen width, in pixels.</summary>
+        public int ScreenWidth { get; set; } = 1920;
+
+        /// <summary>The device's screen height, in pixels.</summary>
+        public int ScreenHeight { get; set; } = 1080;
+
+        /// <summary>A debug build: the GameManager reports everything (DebugLevel Infomation).</summary>
+        public bool Debug { get; set; }
     }
 
     /// <summary>
@@ -39,6 +48,8 @@ namespace GaldaRix.Host
                 Application.systemLanguage = Enum.TryParse(options.Language, true, out language) ? language : Application.LanguageOf(options.Language);
             }
             Application.internetReachability = options.Network;
+            Screen.width = options.ScreenWidth;
+            Screen.height = options.ScreenHeight;
             Runtime.RegisterScene(LoadingSceneBuilder.Name, () => LoadingSceneBuilder.Build(options));
             Runtime.RegisterScene(LoginSceneBuilder.Name, () => LoginSceneBuilder.Build(options));
             Runtime.RegisterScene(CharactersSceneBuilder.Name, () => CharactersSceneBuilder.Build(options));

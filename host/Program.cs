@@ -7,6 +7,7 @@ namespace GaldaRix.Host
 {
     /// <summary>
     /// dotnet run --project host [-- --data DIR] [--language LANG] [--server URL] [--network none|mobile|lan]
+    /// [--screen WxH] [--debug on]
     /// then commands on standard input, one a line (see Commands).
     /// </summary>
     public static class Program
@@ -30,6 +31,14 @@ namespace GaldaRix.Host
                         break;
                     case "--network":
                         options.Network = args[i + 1] == "none" ? NetworkReachability.NotReachable : args[i + 1] == "mobile" ? NetworkReachability.ReachableViaCarrierDataNetwork : NetworkReachability.ReachableViaLocalAreaNetwork;
+                        break;
+                    case "--screen":
+                        var size = args[i + 1].Split('x');
+                        options.ScreenWidth = int.Parse(size[0]);
+                        options.ScreenHeight = int.Parse(size[1]);
+                        break;
+                    case "--debug":
+                        options.Debug = args[i + 1] == "on";
                         break;
                     default:
                         Console.Error.WriteLine("unknown option {0}", args[i]);

@@ -1,3 +1,4 @@
+using GameFramework.Audio.Components;
 using GameFramework.UI.Buttons.Components;
 using GameFramework.UI.Dialogs.Components;
 using GaldaRix.GameStructure.Characters.Components;
@@ -13,8 +14,9 @@ using static GaldaRix.Host.Scenes.SceneBuilder;
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The "Characters" scene: the characters in a row (CharactersScene), the button of the selected
-    /// character (its lock holds the unlock button), the back button, the dialog manager, the coin
+    /// The "Characters" scene: the GameManager object, the menus' music, the characters in a row
+    /// (CharactersScene), the button of the selected character (its lock holds the unlock button; it
+    /// has a click sound of its own), the back button, the dialog manager, the coin
     /// shop, the button that shows an ad for coins, the weapons menu with its video player, the
     /// settings dialog and the button to the level select; and the prefabs it uses: each
     /// character's selection-menu model and the confirm dialog.
@@ -27,8 +29,10 @@ namespace GaldaRix.Host.Scenes
 
         public static void Build(HostOptions options)
         {
+            GameManagerObject();
             var camera = MainCamera();
             camera.transform.position = new Vector3(0f, 1f, -6f);
+            Add<BackgroundMusicManager>("BackgroundMusic").Enable = BackgroundMusicManager.ModeType.Restore;
 
             var canvas = Canvas().transform;
             var scene = Add<CharactersScene>("CharactersScene");
@@ -43,6 +47,7 @@ namespace GaldaRix.Host.Scenes
             unlock.ConfirmDialogPrefab = Resources.Load<GameObject>(ConfirmDialog);
             unlock.ShowConfirmWindow = true;
             scene.ButtonCharacter = characterButton;
+            characterButton.gameObject.AddComponent<OnButtonClickPlayerEffectAudio>().EffectClip = Resources.Load<AudioClip>("Audio/Start");
 
             Add<DialogManager>("DialogManager", canvas);
 

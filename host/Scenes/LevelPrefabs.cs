@@ -1,5 +1,7 @@
 using System;
+using GameFramework.Display.Placement.Components;
 using GameFramework.GameObjects.Components;
+using GameFrameworkTutorials.Animation.ValueChanges.Scripts;
 using GameFramework.GameStructure.Game.Components;
 using GameFramework.GameStructure.Game.ObjectModel.Abstract;
 using GaldaRix.GameStructure.Game.Components;
@@ -26,6 +28,9 @@ namespace GaldaRix.Host.Scenes
         /// <summary>Shader floats of the player's model (hurt flash) and of its 3-D health bar.</summary>
         public const string HurtVector = "Vector1_72D9AEE4";
         public const string HealthBarVector = "Vector1_4C68E8DA";
+
+        /// <summary>The layer of the player's model, which sound track zones hear.</summary>
+        public const int PlayerLayer = 8;
 
         public static void Register()
         {
@@ -153,8 +158,9 @@ namespace GaldaRix.Host.Scenes
 
         /// <summary>
         /// A character in a level (and in the Characters scene): its context (launch point, raged
-        /// launcher, rage, effects), an animator, a skinned mesh that flashes when hurt, and a body
-        /// collider; it is tagged Player.
+        /// launcher, rage, effects), an animator (its animation events change the score), a skinned
+        /// mesh that flashes when hurt, and a body collider; it is tagged Player, on the player's
+        /// layer, and a drag spins it.
         /// </summary>
         private static GameObject CharacterInGame(string name)
         {
@@ -174,6 +180,9 @@ namespace GaldaRix.Host.Scenes
             context.DeathAudioClip = Resources.Load<AudioClip>("Audio/PlayerDeath");
             Renderer<SkinnedMeshRenderer>("Mesh", context.transform, HurtVector);
             context.tag = "Player";
+            context.gameObject.layer = PlayerLayer;
+            context.gameObject.AddComponent<MouseRotation>().StartYAngle = 135f;
+            context.gameObject.AddComponent<AnimationValueChanges>();
             var collider = context.gameObject.AddComponent<BoxCollider>();
             collider.center = new Vector3(0f, 0.75f, 0f);
             collider.size = new Vector3(0.6f, 1.5f, 0.6f);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BeautifulTransitions.Scripts.Shake.Components;
+using GameFramework.Audio.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GameFramework.GameStructure.GameItems.ObjectModel;
 using GameFramework.GameStructure.Game.Components;
@@ -11,9 +12,12 @@ using GameFramework.GameStructure.Levels.ObjectModel;
 using GameFramework.GameStructure.Players.Components;
 using GameFramework.UI.Dialogs.Components;
 using GameFramework.UI.Joysticks.Components;
+using GameFramework.UI.Other.Components;
+using GaldaRix.GameObjects.Components;
 using GaldaRix.GameObjects.Components.Cameras;
 using GaldaRix.GameObjects.Components.Maps;
 using GaldaRix.GameObjects.Components.Maps.Spawner;
+using GaldaRix.GameObjects.Components.Maps.Tools;
 using GaldaRix.GameStructure.Game.Components;
 using GaldaRix.GameStructure.Game.GameActions;
 using GaldaRix.GameStructure.Monsters.Components;
@@ -27,13 +31,15 @@ using ProPooling.Components;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using static GaldaRix.Host.Scenes.SceneBuilder;
 
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The level scenes "Level-1" to "Level-4", one builder for all: the level manager, the planet
-    /// with a building, the player (its model is the selected character's in-game prefab) with the
+    /// The level scenes "Level-1" to "Level-4", one builder for all: the GameManager object, the level
+    /// manager, the level's music, the planet with a building (its lights flip from the HUD's animator
+    /// tester), a beacon, a movie billboard and the building's sound track zones, the player (its model is the selected character's in-game prefab) with the
     /// monster detector, the pools, drops and buffers, the waves, the hazards' spawner, the follow
     /// camera, the two joysticks, the HUD, the boss bar, the progress bar, the end dialog, the pause
     /// window, the settings dialog, a post-processing volume, and pickups lying on the planet round
@@ -50,7 +56,10 @@ namespace GaldaRix.Host.Scenes
 
         public static void Build(HostOptions options, int number)
         {
+            GameManagerObject();
             Add<LevelManager>("LevelManager").gameObject.AddComponent<PlayerDecreaseLives>();
+            Add<BackgroundMusicManager>("BackgroundMusic").BackgroundMusic = Resources.Load<AudioClip>("Audio/Level" + number);
+            Add<SphereMapMaker>("SphereMapMaker");
 
             var planet = Add<FauxGravityAttractor>("Planet");
             planet.Radius = Radius;
@@ -60,6 +69,19 @@ namespace GaldaRix.Host.Scenes
             wall.center = new Vector3(0f, 1f, 0f);
             wall.size = new Vector3(4f, 2f, 1f);
             OnPlanet(building.transform, 0f, 5f);
+            var lights = building.AddComponent<Animator>();
+            OnPlanet(Add<LookAtPlayer>("Beacon", planet.transform).transform, 30f, 6f);
+            var billboard = Create("Billboard", null, typeof(VideoPlayer), typeof(AudioSource), typeof(MeshRenderer));
+            JsonUtility.FromJsonOverwrite("{\"_videoClip\":\"Videos/Intro\"}", billboard.AddComponent<MoviePlayer>());
+            OnPlanet(billboard.transform, 330f, 6f);
+
+            // The soundtrack of the building's surroundings, with the yard round it and the porch inside
+            // the yard; the zones hear the player's layer only.
+            var soundTrack = Add<SoundTrack>("SoundTrack", planet.transform);
+            JsonUtility.FromJsonOverwrite("{\"_tracks\":[{\"Name\":\"Yard\",\"Clip\":\"Audio/Yard\"},{\"Name\":\"Porch\",\"Clip\":\"Audio/Porch\"}]}", soundTrack);
+            var yard = Zone("Yard", soundTrack.transform, new Vector3(6f, 3f, 4f));
+            OnPlanet(yard.transform, 0f, 4f);
+            OnPlanet(Zone("Porch", yard.transform, new Vector3(2f, 3f, 1f)).transform, 0f, 4.2f);
 
             var player = Player();
             var detector = Add<MonsterDetectorManager>("MonsterDetector", player.transform);
@@ -96,6 +118,15 @@ namespace GaldaRix.Host.Scenes
             var canvas = Canvas().transform;
             Joysticks(canvas);
             Hud(canvas);
+            var tester = Button("AnimatorTester", canvas.Find("HUD")).gameObject.AddComponent<AnimatorTester>();
+            tester.animator = lights;
+            tester.isBool = true;
+            tester.boolName = "IsLit";
+            tester.isTrigger = true;
+            tester.triggerName = "Flash";
+            var tips = Add<ScrollingTips>("ScrollingTips", canvas);
+            tips.TipsItem = Text("Tip", tips.transform).gameObject.AddComponent<ScrollingTipsItem>();
+            tips.TipsItem.gameObject.SetActive(false);
             var bossBar = Create("BossBar", canvas, typeof(RectTransform)).AddComponent<MonsterHealthBar>();
             bossBar.Background = Add<Image>("Background", bossBar.transform);
             bossBar.Fill = Add<Image>("Fill", bossBar.transform);
@@ -225,6 +256,7 @@ namespace GaldaRix.Host.Scenes
         private static void Hud(Transform canvas)
         {
             var hud = Create("HUD", canvas, typeof(RectTransform)).transform;
+            Add<Image>("Frame", hud).gameObject.AddComponent<DisableOnWideScreen>();
             var equipped = Add<Image>("EquippedLauncher", hud);
             equipped.gameObject.AddComponent<SetSpriteOnLauncherSwitched>().LauncherType = PlayerLauncherType.EquippedLauncher;
             EnergyGauge(equipped.transform, PlayerLauncherType.EquippedLauncher);
@@ -243,6 +275,17 @@ namespace GaldaRix.Host.Scenes
             var rage = Button("RageShooting", hud).gameObject;
             rage.AddComponent<OnButtonClickRageShooting>();
             Add<Image>("Rage", rage.transform).gameObject.AddComponent<FillAmountOnRageValueChanged>();
+        }
+
+        /// <summary>A sound track zone: a trigger box that hears the player's layer.</summary>
+        private static SoundTrackVolume Zone(string name, Transform parent, Vector3 size)
+        {
+            var zone = Add<SoundTrackVolume>(name, parent);
+            zone.layers = 1 << LevelPrefabs.PlayerLayer;
+            var box = zone.gameObject.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = size;
+            return zone;
         }
 
         /// <summary>A singleton dialog of the type: its DialogInstance shows and hides the "Dialog" child, which holds the title.</summary>

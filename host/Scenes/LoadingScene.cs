@@ -10,9 +10,11 @@ using static GaldaRix.Host.Scenes.SceneBuilder;
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The first scene, "Loading": the persistent GameManager object (GameManager, GameKernel with its
-    /// Low, Medium and High render pipelines), the scene transition, the loading screen (LoadingScene
-    /// with its slider, the slider's percentage and text) and the AssetBundleUpdator dialog.
+    /// The first scene, "Loading": the persistent GameManager object (GameManager with the menu music
+    /// playing, the buttons' click sound and the FPS label, GameKernel with its Low, Medium and High
+    /// render pipelines), the scene transition, the loading screen (a background fitted to the
+    /// screen, LoadingScene with its slider, the slider's percentage and text) and the
+    /// AssetBundleUpdator dialog.
     /// </summary>
     internal static class LoadingSceneBuilder
     {
@@ -25,8 +27,15 @@ namespace GaldaRix.Host.Scenes
 
         public static void Build(HostOptions options)
         {
-            var manager = Create("GameManager");
-            manager.AddComponent<GameManager>();
+            var manager = GameManagerObject();
+            var music = manager.AddComponent<AudioSource>();
+            music.clip = Resources.Load<AudioClip>("Audio/Menu");
+            music.Play();
+            if (options.Debug)
+            {
+                manager.GetComponent<GameManager>().DebugLevel = DebugLevel.Infomation;
+            }
+            manager.AddComponent<DisplayFPSAtRectangle>();
             var kernel = manager.AddComponent<GameKernel>();
             kernel.AssetsBaseUrl = options.AssetsBaseUrl;
             kernel.AssetBundleEnabled = !string.IsNullOrEmpty(options.AssetsBaseUrl);
@@ -45,6 +54,7 @@ namespace GaldaRix.Host.Scenes
             MainCamera();
 
             var canvas = Canvas().transform;
+            Background(canvas);
             var loading = Add<LoadingScene>("LoadingScene", canvas);
             loading.sliderProgress = Add<Slider>("Slider", canvas);
             loading.textMessage = Text("TextMessage", canvas);

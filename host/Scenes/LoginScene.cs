@@ -5,7 +5,8 @@ using static GaldaRix.Host.Scenes.SceneBuilder;
 namespace GaldaRix.Host.Scenes
 {
     /// <summary>
-    /// The "Login" scene: the login button, with the Animator that gets "Attention".
+    /// The "Login" scene: a background fitted to the screen and the login button, with the Animator
+    /// that gets "Attention".
     /// </summary>
     internal static class LoginSceneBuilder
     {
@@ -13,8 +14,11 @@ namespace GaldaRix.Host.Scenes
 
         public static void Build(HostOptions options)
         {
+            GameManagerObject();
             MainCamera();
-            var button = Button("ButtonLogin", Canvas().transform);
+            var canvas = Canvas().transform;
+            Background(canvas);
+            var button = Button("ButtonLogin", canvas);
             button.gameObject.AddComponent<Animator>();
             button.gameObject.AddComponent<ButtonLogin>();
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using GameFramework.UI.Buttons.Components;
 using GameFramework.UI.Dialogs.Components;
 using GaldaRix.UI.Dialogs.Components;
 using GaldaRix.UI.Dialogs.Components.BulletLaunchers;
@@ -16,8 +17,9 @@ namespace GaldaRix.Host.Scenes
     internal static class Menus
     {
         /// <summary>
-        /// The settings dialog "Settings": quality levels 0 to 5, the Low, Medium and High pipelines and
-        /// the languages, each a toggle group, with OK and Cancel.
+        /// The settings dialog "Settings": its sections (a button group, whose Close is not in the
+        /// group), quality levels 0 to 5, the Low, Medium and High pipelines and the languages, each a
+        /// toggle group, with OK and Cancel.
         /// </summary>
         public static CustomSettings Settings(Transform canvas)
         {
@@ -27,6 +29,10 @@ namespace GaldaRix.Host.Scenes
             dialog.Target.SetActive(false);
             var target = dialog.Target.transform;
             Text("Title", target);
+            var sections = Add<ColorBasedButtonGroup>("Sections", target).transform;
+            Button("Graphics", sections);
+            Button("Language", sections);
+            Button("Close", sections, dialog, nameof(DialogInstance.DoneCancel)).gameObject.AddComponent<ButtonGroupElement>().IgnoreGroup = true;
             Button("GraphicButton", target);
             Text("GraphicQualitySettings", target);
             var quality = Group("QualityArea", target);

@@ -1,4 +1,7 @@
 using System;
+using GameFramework.GameStructure;
+using GameFramework.Scripts.Audio.Components;
+using GameFramework.UI.Other.Components;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -24,6 +27,28 @@ namespace GaldaRix.Host.Scenes
         public static T Add<T>(string name, Transform parent = null) where T : Component
         {
             return Create(name, parent).AddComponent<T>();
+        }
+
+        /// <summary>
+        /// The "GameManager" object that each scene holds, as in the project's scenes: GameManager and
+        /// ButtonAudioEffectManager. The first one (Loading's) stays; a later one gives its scene's
+        /// buttons the click sound, then destroys itself as a duplicate GameManager does.
+        /// </summary>
+        public static GameObject GameManagerObject()
+        {
+            var manager = Create("GameManager");
+            manager.AddComponent<GameManager>();
+            manager.AddComponent<ButtonAudioEffectManager>().EffectClip = Resources.Load<AudioClip>("Audio/Click");
+            return manager;
+        }
+
+        /// <summary>A background image that the ScreenBackground fits to the screen, behind the canvas's other children.</summary>
+        public static Image Background(Transform canvas)
+        {
+            var background = Add<Image>("Background", canvas);
+            background.rectTransform.sizeDelta = new Vector2(1024f, 768f);
+            background.gameObject.AddComponent<ScreenBackground>();
+            return background;
         }
 
         public static Camera MainCamera()

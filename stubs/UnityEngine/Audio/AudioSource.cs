@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: AudioSource. It keeps its clip, volume, pitch and whether it
-// plays, and makes no sound.
+// Stand-in for the Unity engine: AudioSource. It keeps its clip, volume, pitch, whether it plays and
+// the last one-shot clip, and makes no sound.
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
@@ -44,9 +44,13 @@ namespace UnityEngine
             playing = false;
         }
 
+        /// <summary>The clip that PlayOneShot last played (the stand-in's record of a sound effect).</summary>
+        public AudioClip oneShotClip { get; private set; }
+
         /// <summary>Plays a clip over the current one (nothing is heard).</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
+            oneShotClip = clip;
         }
     }
 }

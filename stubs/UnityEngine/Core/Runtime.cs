@@ -42,6 +42,8 @@ namespace UnityEngine.StandIn
         private static int deferDepth;
         private static int assetDepth;
         private static int frame;
+        private static readonly Dictionary<Component, List<string>> guiLabels = new Dictionary<Component, List<string>>();
+        private static MonoBehaviour guiOwner;
 
         /// <summary>Every message Debug writes; by default they go to standard error.</summary>
         public static event Action<LogType, string> LogReceived;
@@ -100,6 +102,7 @@ namespace UnityEngine.StandIn
             coroutines.Clear();
             destroyQueue.Clear();
             deferred.Clear();
+            guiLabels.Clear();
             pendingSceneWork.Clear();
             deferDepth = 0;
             assetDepth = 0;
@@ -134,7 +137,7 @@ namespace UnityEngine.StandIn
             }
         }
 
-        /// <summary>One frame: scene loads, Start, fixed steps, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>One frame: scene loads, Start, fixed steps, Update, coroutines, LateUpdate, OnGUI, end of frame, destroys.</summary>
         public static void Frame(float seconds)
         {
             frame++;
@@ -158,6 +161,16 @@ namespace UnityEngine.StandIn
             CallAll("Update");
             ResumeCoroutines(c => c.waitFrame < frame && IsDue(c));
             CallAll("LateUpdate");
+            guiLabels.Clear();
+            foreach (var behaviour in behaviours.ToArray())
+            {
+                if (behaviour.started && behaviour.enabledState && behaviour.IsAlive && Find(behaviour.GetType(), "OnGUI") != null)
+                {
+                    guiOwner = behaviour;
+                    Call(behaviour, "OnGUI");
+                }
+            }
+            guiOwner = null;
             ResumeCoroutines(c => c.waitingFor is WaitForEndOfFrame);
             for (var i = 0; i < destroyQueue.Count; i++)
             {
@@ -170,6 +183,27 @@ namespace UnityEngine.StandIn
             }
             behaviours.RemoveAll(b => b.destroyed);
             Input.EndFrame();
+        }
+
+        /// <summary>The labels that the behaviour's OnGUI drew in the last frame.</summary>
+        public static IReadOnlyList<string> GuiLabels(Component component)
+        {
+            List<string> labels;
+            return guiLabels.TryGetValue(component, out labels) ? labels : (IReadOnlyList<string>)new string[0];
+        }
+
+        internal static void DrawLabel(string text)
+        {
+            List<string> labels;
+            if (guiOwner == null)
+            {
+                return;
+            }
+            if (!guiLabels.TryGetValue(guiOwner, out labels))
+            {
+                guiLabels[guiOwner] = labels = new List<string>();
+            }
+            labels.Add(text);
         }
 
         internal static void Log(LogType type, string message)

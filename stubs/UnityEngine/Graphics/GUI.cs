@@ -1,11 +1,13 @@
-// Stand-in for the Unity engine: the immediate-mode GUI (draws nothing), SpriteAlignment and
-// RectTransformUtility's screen point.
+// Stand-in for the Unity engine: the immediate-mode GUI (draws nothing: it records each frame's
+// labels by the behaviour that drew them), SpriteAlignment and RectTransformUtility's screen point.
 namespace UnityEngine
 {
     public class GUI
     {
+        /// <summary>Records the label for the behaviour whose OnGUI draws it (the host shows it).</summary>
         public static void Label(Rect position, string text, GUIStyle style)
         {
+            StandIn.Runtime.DrawLabel(text);
         }
     }
 

@@ -84,7 +84,7 @@ namespace GameFramework.UI.Other.Components
                 // or the debug level is above Infomation.
                 if (!GameManager.IsActive || GameManager.Instance.DebugLevel > DebugLevel.Infomation)
                 {
-                    Destroy(gameObject);
+                    Destroy(this);
                 }
             }
         }
