@@ -288,18 +288,6 @@ namespace GaldaRix.Host.Scenes
             return zone;
         }
 
-        /// <summary>A singleton dialog of the type: its DialogInstance shows and hides the "Dialog" child, which holds the title.</summary>
-        private static DialogInstance Dialog<T>(string name, Transform canvas) where T : Component
-        {
-            var root = Create(name, canvas, typeof(RectTransform));
-            var dialog = root.AddComponent<DialogInstance>();
-            dialog.Target = Create("Dialog", root.transform, typeof(RectTransform));
-            dialog.Target.SetActive(false);
-            Text("Title", dialog.Target.transform);
-            root.AddComponent<T>();
-            return dialog;
-        }
-
         private static void EnergyGauge(Transform parent, PlayerLauncherType type)
         {
             var energy = Add<Image>("Energy", parent).gameObject;

@@ -23,12 +23,8 @@ namespace GaldaRix.Host.Scenes
         /// </summary>
         public static CustomSettings Settings(Transform canvas)
         {
-            var root = Create("Settings", canvas, typeof(RectTransform));
-            var dialog = root.AddComponent<DialogInstance>();
-            dialog.Target = Create("Dialog", root.transform, typeof(RectTransform));
-            dialog.Target.SetActive(false);
+            var dialog = Dialog<CustomSettings>("Settings", canvas);
             var target = dialog.Target.transform;
-            Text("Title", target);
             var sections = Add<ColorBasedButtonGroup>("Sections", target).transform;
             Button("Graphics", sections);
             Button("Language", sections);
@@ -54,7 +50,7 @@ namespace GaldaRix.Host.Scenes
             }
             Button("OK", target, dialog, nameof(DialogInstance.DoneOk));
             Button("Cancel", target, dialog, nameof(DialogInstance.DoneCancel));
-            return root.AddComponent<CustomSettings>();
+            return dialog.GetComponent<CustomSettings>();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using GameFramework.GameStructure;
 using GameFramework.Scripts.Audio.Components;
+using GameFramework.UI.Dialogs.Components;
 using GameFramework.UI.Other.Components;
 using UnityEngine;
 using UnityEngine.Events;
@@ -70,6 +71,18 @@ namespace GaldaRix.Host.Scenes
             var label = Add<Text>(name, parent);
             label.text = text;
             return label;
+        }
+
+        /// <summary>A singleton dialog of the type: its DialogInstance shows and hides the "Dialog" child, which holds the title.</summary>
+        public static DialogInstance Dialog<T>(string name, Transform canvas) where T : Component
+        {
+            var root = Create(name, canvas, typeof(RectTransform));
+            var dialog = root.AddComponent<DialogInstance>();
+            dialog.Target = Create("Dialog", root.transform, typeof(RectTransform));
+            dialog.Target.SetActive(false);
+            Text("Title", dialog.Target.transform);
+            root.AddComponent<T>();
+            return dialog;
         }
 
         /// <summary>A button with its label; the call is wired as in the inspector (kept when cloned).</summary>
