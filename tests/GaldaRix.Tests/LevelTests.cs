@@ -45,13 +45,13 @@ namespace GaldaRix.Tests
             return game;
         }
 
-        public static void Execute(string command)
+        internal static void Execute(string command)
         {
             Commands.Execute(command, TextWriter.Null);
         }
 
         /// <summary>Pushes the stick from its centre in a direction (x right, y up) and holds it.</summary>
-        public static void Push(string stick, float x, float y)
+        internal static void Push(string stick, float x, float y)
         {
             var centre = stick == Movement ? new Vector2(240f, 240f) : new Vector2(1600f, 240f);
             Execute(FormattableString.Invariant($"press {stick} {centre.x} {centre.y}"));
@@ -76,7 +76,7 @@ namespace GaldaRix.Tests
         }
 
         /// <summary>Walks with the movement stick in a direction for the seconds, then lets it go.</summary>
-        public static void Walk(TestGame game, float x, float y, float seconds)
+        internal static void Walk(TestGame game, float x, float y, float seconds)
         {
             Push(Movement, x, y);
             game.Run(seconds);

@@ -47,7 +47,7 @@ namespace GaldaRix.Tests
             return game.Find(Rows).GetComponentsInChildren<Text>().Single(t => t.name == "Name" && t.text == name).transform.parent;
         }
 
-        public static void Tap(float x, float y)
+        internal static void Tap(float x, float y)
         {
             Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", x, y));
         }

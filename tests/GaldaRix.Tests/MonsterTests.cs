@@ -29,7 +29,7 @@ namespace GaldaRix.Tests
         }
 
         /// <summary>Removes the level's waves (once they have started the level), for a test that places its own monsters.</summary>
-        public static void WithoutWaves(TestGame game)
+        internal static void WithoutWaves(TestGame game)
         {
             Object.Destroy(game.Find("WaveBasedEnemySpawner"));
             game.Run(Runtime.FrameSeconds);
@@ -87,7 +87,7 @@ namespace GaldaRix.Tests
         }
 
         /// <summary>Holds the turning stick toward the monster (in the player's own frame).</summary>
-        public static void Aim(MonsterController monster)
+        internal static void Aim(MonsterController monster)
         {
             var player = PlayerController.Instance.transform;
             var local = Quaternion.Inverse(player.rotation) * (monster.transform.position - player.position);

@@ -22,7 +22,7 @@ namespace GaldaRix.Tests
     public class RunTests
     {
         /// <summary>Kills every monster of every wave as it comes, until the level is won.</summary>
-        public static void ClearLevel(TestGame game)
+        internal static void ClearLevel(TestGame game)
         {
             for (var time = 0f; time < 40f && !game.Find("Canvas/GameOver/Dialog").activeSelf; time += 0.5f)
             {
@@ -37,7 +37,7 @@ namespace GaldaRix.Tests
         }
 
         /// <summary>Loses every life left, as the player does at zero health each time.</summary>
-        public static void LoseAllLives(TestGame game)
+        internal static void LoseAllLives(TestGame game)
         {
             while (GameManager.Instance.Player.Lives > 0)
             {
