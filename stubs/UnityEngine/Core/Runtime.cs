@@ -43,7 +43,7 @@ namespace UnityEngine.StandIn
         private static int assetDepth;
         private static int frame;
         private static readonly Dictionary<Component, List<string>> guiLabels = new Dictionary<Component, List<string>>();
-        private static MonoBehaviour guiOwner;
+        private static Component calling;
 
         /// <summary>Every message Debug writes; by default they go to standard error.</summary>
         public static event Action<LogType, string> LogReceived;
@@ -162,15 +162,7 @@ namespace UnityEngine.StandIn
             ResumeCoroutines(c => c.waitFrame < frame && IsDue(c));
             CallAll("LateUpdate");
             guiLabels.Clear();
-            foreach (var behaviour in behaviours.ToArray())
-            {
-                if (behaviour.started && behaviour.enabledState && behaviour.IsAlive && Find(behaviour.GetType(), "OnGUI") != null)
-                {
-                    guiOwner = behaviour;
-                    Call(behaviour, "OnGUI");
-                }
-            }
-            guiOwner = null;
+            CallAll("OnGUI");
             ResumeCoroutines(c => c.waitingFor is WaitForEndOfFrame);
             for (var i = 0; i < destroyQueue.Count; i++)
             {
@@ -185,7 +177,7 @@ namespace UnityEngine.StandIn
             Input.EndFrame();
         }
 
-        /// <summary>The labels that the behaviour's OnGUI drew in the last frame.</summary>
+        /// <summary>The labels that the behaviour's OnGUI drew in the last frame (GUI.Label records them for the behaviour being called).</summary>
         public static IReadOnlyList<string> GuiLabels(Component component)
         {
             List<string> labels;
@@ -195,13 +187,13 @@ namespace UnityEngine.StandIn
         internal static void DrawLabel(string text)
         {
             List<string> labels;
-            if (guiOwner == null)
+            if (calling == null)
             {
                 return;
             }
-            if (!guiLabels.TryGetValue(guiOwner, out labels))
+            if (!guiLabels.TryGetValue(calling, out labels))
             {
-                guiLabels[guiOwner] = labels = new List<string>();
+                guiLabels[calling] = labels = new List<string>();
             }
             labels.Add(text);
         }
@@ -608,6 +600,8 @@ namespace UnityEngine.StandIn
             {
                 return false;
             }
+            var previous = calling;
+            calling = component;
             try
             {
                 var result = method.Invoke(component, method.GetParameters().Length == 0 ? null : new[] { argument });
@@ -621,6 +615,10 @@ namespace UnityEngine.StandIn
             catch (TargetInvocationException exception)
             {
                 Debug.LogException(exception.InnerException);
+            }
+            finally
+            {
+                calling = previous;
             }
             return true;
         }
