@@ -27,7 +27,7 @@ namespace GaldaRix.Tests
         }
 
         /// <summary>Taps the screen where the character with the number stands.</summary>
-        private static void TapCharacter(int number)
+        internal static void TapCharacter(int number)
         {
             var model = GameObject.Find(string.Format("Character{0}(Clone)", number));
             var point = Camera.main.WorldToScreenPoint(model.transform.position + Vector3.up);

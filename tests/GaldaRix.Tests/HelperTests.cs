@@ -9,6 +9,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
+using static GaldaRix.Tests.CharacterTests;
 using static GaldaRix.Tests.LevelTests;
 using static GaldaRix.Tests.MenuTests;
 
@@ -85,12 +86,6 @@ namespace GaldaRix.Tests
                 game.Click("Canvas/ButtonCharacter");
                 Assert.Equal("Start", OneShot.name);
             }
-        }
-
-        private static void TapCharacter(int number)
-        {
-            var point = Camera.main.WorldToScreenPoint(GameObject.Find(string.Format("Character{0}(Clone)", number)).transform.position + Vector3.up);
-            Tap(point.x, point.y);
         }
 
         [Fact]

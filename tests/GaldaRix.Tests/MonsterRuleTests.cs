@@ -26,17 +26,6 @@ namespace GaldaRix.Tests
     /// </summary>
     public class MonsterRuleTests
     {
-        /// <summary>Kills every monster that has finished fading in; keeps the player alive.</summary>
-        private static void KillAll(TestGame game)
-        {
-            foreach (var monster in All<MonsterController>().Where(m => m.IsMonsterMovable || m.Lives > 0))
-            {
-                monster.TakeDamage(100f);
-            }
-            PlayerController.Instance.AddHealth(1f);
-            game.Run(0.5f);
-        }
-
         [Fact]
         public void WavesKeepToTheLevelsRunningTimeAndTheLastLevelIsWonWithoutAGate()
         {

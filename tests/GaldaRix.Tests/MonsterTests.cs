@@ -28,6 +28,17 @@ namespace GaldaRix.Tests
             return Object.FindObjectsOfType<MonsterController>(true).Where(m => name == null || m.name == name + "(Clone)").ToArray();
         }
 
+        /// <summary>Kills every monster that has finished fading in, keeps the player alive, and runs half a second.</summary>
+        internal static void KillAll(TestGame game)
+        {
+            foreach (var monster in All<MonsterController>().Where(m => m.IsMonsterMovable || m.Lives > 0))
+            {
+                monster.TakeDamage(100f);
+            }
+            PlayerController.Instance.AddHealth(1f);
+            game.Run(0.5f);
+        }
+
         /// <summary>Removes the level's waves (once they have started the level), for a test that places its own monsters.</summary>
         internal static void WithoutWaves(TestGame game)
         {

@@ -26,12 +26,7 @@ namespace GaldaRix.Tests
         {
             for (var time = 0f; time < 40f && !game.Find("Canvas/GameOver/Dialog").activeSelf; time += 0.5f)
             {
-                foreach (var monster in All<MonsterController>().Where(m => m.IsMonsterMovable))
-                {
-                    monster.TakeDamage(100f);
-                }
-                PlayerController.Instance.AddHealth(1f);
-                game.Run(0.5f);
+                KillAll(game);
             }
             Assert.True(game.Find("Canvas/GameOver/Dialog").activeSelf);
         }
