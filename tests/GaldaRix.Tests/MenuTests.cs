@@ -96,6 +96,20 @@ namespace GaldaRix.Tests
             }
         }
 
+        [Fact]
+        public void CoinsSpentOnALauncherStaySpentAfterTheGameQuits()
+        {
+            using (var game = StartAtCharacters(1000))
+            {
+                game.Click("Canvas/ButtonLaunchers");
+                game.Run(0.3f);
+                Execute("click " + Rows + "/LauncherItem(Clone)[3]/Select");
+                Runtime.Shutdown();
+                game.Start().Run(0.1f);
+                Assert.Equal(200, GameManager.Instance.Player.Coins);
+            }
+        }
+
         /// <summary>Presses the mouse at one x and drags it to another, holding it there.</summary>
         private static void Drag(TestGame game, float fromX, float toX)
         {

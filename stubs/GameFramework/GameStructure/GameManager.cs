@@ -11,6 +11,7 @@ namespace GameFramework.GameStructure
     using Localisation;
     using Messaging;
     using Players.ObjectModel;
+    using Preferences;
     using UnityEngine;
     using Worlds.Messages;
     using Worlds.ObjectModel;
@@ -28,7 +29,8 @@ namespace GameFramework.GameStructure
     /// The persistent game manager: it loads the localisation, the player and the game items (characters,
     /// worlds and levels from the resources "Characters/1", "Characters/2"... until one is missing),
     /// then reports initialised; it loads resources
-    /// (game-specific first), maps scene names, and delivers queued messages to listeners in its Update.
+    /// (game-specific first), maps scene names, delivers queued messages to listeners in its Update, and writes
+    /// the player to the preferences as the game quits.
     /// </summary>
     public class GameManager : SingletonPersistant<GameManager>
     {
@@ -126,6 +128,16 @@ namespace GameFramework.GameStructure
                         handler(message);
                     }
                 }
+            }
+        }
+
+        /// <summary>Writes the player's coins and score and saves the preferences, as the game quits.</summary>
+        private void OnApplicationQuit()
+        {
+            if (Instance == this)
+            {
+                Player.UpdatePlayerPrefs();
+                PreferencesFactory.Save();
             }
         }
 

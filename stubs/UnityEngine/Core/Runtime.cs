@@ -77,11 +77,12 @@ namespace UnityEngine.StandIn
             scenes.Add(activeScene);
         }
 
-        /// <summary>Ends the run as the player does on quitting: preferences saved, every object destroyed.</summary>
+        /// <summary>Ends the run as the player does on quitting: OnApplicationQuit sent, preferences saved, every object destroyed.</summary>
         public static void Shutdown()
         {
             if (Application.persistentDataPath != null)
             {
+                CallAll("OnApplicationQuit");
                 PlayerPrefs.Save();
             }
             foreach (var scene in scenes.ToArray())
