@@ -5,6 +5,7 @@ using GameFramework.GameStructure.Levels.Messages;
 using GameFramework.Preferences;
 using GaldaRix.GameStructure.Game.ObjectModel;
 using GaldaRix.GameStructure.Monsters.Components;
+using GaldaRix.UI.Dialogs.Components;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static GaldaRix.Tests.LevelTests;
@@ -13,7 +14,7 @@ namespace GaldaRix.Tests
 {
     /// <summary>
     /// The rules under a run: the per-level records, the settlement at the end, the ads flag and the
-    /// ad's results, doubling the coins, and the next level across worlds.
+    /// ad's results, doubling the coins, unlocking the next level, and the next level across worlds.
     /// </summary>
     public class RunRuleTests
     {
@@ -121,6 +122,25 @@ namespace GaldaRix.Tests
                 Assert.Equal(coins + 75, GameManager.Instance.Player.Coins);
                 Assert.Equal(20, GaldaRixSettings.Instance.GameCoins);
                 Assert.Equal(130, GaldaRixSettings.Instance.GameCoinsAdd);
+            }
+        }
+
+        [Fact]
+        public void AWonLevelUnlocksTheNextOneAndAcrossWorldsItsWorldButALostOneNothing()
+        {
+            using (StartLevel())
+            {
+                GaldaRixGameOver.Instance.DelayShow(true);
+                Assert.True(PreferencesFactory.GetBool("Level2.IsU"));
+                Assert.False(PreferencesFactory.HasKey("World2.IsU"));
+            }
+            using (StartLevel(1, 2))
+            {
+                GaldaRixGameOver.Instance.DelayShow(false);
+                Assert.False(PreferencesFactory.HasKey("Level3.IsU") || PreferencesFactory.HasKey("World2.IsU"));
+                GaldaRixGameOver.Instance.DelayShow(true);
+                Assert.True(GameManager.Instance.Worlds.GetItem(2).IsUnlocked);
+                Assert.True(PreferencesFactory.GetBool("World2.IsU") && PreferencesFactory.GetBool("Level3.IsU"));
             }
         }
 

@@ -15,8 +15,9 @@ namespace GaldaRix.UI.Dialogs.Components
     /// <summary>
     /// 游戏结束界面: keeps the level's results in GaldaRixSettings (the level's start, each monster's
     /// death, the level's income), and once the level is won or lost shows them after the level
-    /// manager's game over delay. When the run ends (lost, or the last level of the game won) it
-    /// settles the run; its Continue then goes to the ads scene or to the end of the game.
+    /// manager's game over delay; a win unlocks the next level, and its world. When the run ends (lost,
+    /// or the last level of the game won) it settles the run; its Continue then goes to the ads scene or
+    /// to the end of the game.
     /// </summary>
     public class GaldaRixGameOver : CustomGameOver
     {
@@ -78,6 +79,10 @@ namespace GaldaRix.UI.Dialogs.Components
             var settings = GaldaRixSettings.Instance;
             var costTime = (int)LevelManager.Instance.SecondsRunning;
             settings.UpdateLastLevelIncome(LevelManager.Instance.Level, isWon, costTime);
+            if (isWon)
+            {
+                UnlockNextLevel();
+            }
             IsGameEnd = !isWon || GameHelper.IsCurrentLevelLastInGame();
             if (IsGameEnd)
             {
@@ -85,6 +90,25 @@ namespace GaldaRix.UI.Dialogs.Components
                 settings.HandleGameEnd();
             }
             StartCoroutine(ShowAfterDelay(LevelManager.Instance.ShowGameOverDialogDelay, costTime));
+        }
+
+        /// <summary>
+        /// 解锁并保存下一个关卡：当前世界的下一关，否则下一个世界（同时解锁该世界）的第一关
+        /// </summary>
+        private static void UnlockNextLevel()
+        {
+            var manager = GameManager.Instance;
+            var level = manager.Levels.GetNextItem();
+            var world = level == null && manager.Worlds.Selected != null ? manager.Worlds.GetNextItem() : null;
+            if (world != null && world.Levels.Items.Length > 0)
+            {
+                manager.Worlds.Unlocked.Invoke(world);
+                level = world.Levels.Items[0];
+            }
+            if (level != null)
+            {
+                manager.Levels.Unlocked.Invoke(level);
+            }
         }
 
         private IEnumerator ShowAfterDelay(float delay, int costTime)
