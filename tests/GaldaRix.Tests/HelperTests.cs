@@ -179,10 +179,10 @@ namespace GaldaRix.Tests
         {
             using (var game = StartAtCharacters())
             {
+                // The scene's first Restore, which creates the switcher, keeps the default clip playing.
                 game.Run(3f);
                 var switcher = BackgroundMusickSwitcher.Instance;
-                switcher.PlayDefault();
-                game.Run(4f);
+                Assert.True(Music.isPlaying);
                 Assert.Equal("Menu", Music.clip.name);
                 Assert.Equal(1f, Music.volume);
 

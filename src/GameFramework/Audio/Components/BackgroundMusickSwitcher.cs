@@ -44,10 +44,10 @@ namespace GameFramework.Audio.Components
         private float increaseFadeVelocity;
         private float decreaseFadeVelocity;
 
-        private void Start()
+        private void Awake()
         {
-            // The default clip is read once, here. Later changes to the GameManager clip are not
-            // picked up.
+            // The default clip is read once, as the switcher is created. Later changes to the
+            // GameManager clip are not picked up.
             defaultBackgroundMusic = GameManager.Instance.BackGroundAudioSource.clip;
         }
 
