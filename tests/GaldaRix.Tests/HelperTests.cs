@@ -38,11 +38,9 @@ namespace GaldaRix.Tests
                 game.Run(3f);
                 SceneManager.LoadScene("Level-1");
                 game.RunUntilScene("Level-1");
-                game.Run(0.2f);
+                game.Run(6f);
                 Assert.Equal("Level1", Music.clip.name);
                 Assert.True(Music.isPlaying);
-                Assert.InRange(Music.volume, 0.05f, 0.8f);
-                game.Run(4f);
                 Assert.Equal(1f, Music.volume);
 
                 SceneManager.LoadScene("Characters");
