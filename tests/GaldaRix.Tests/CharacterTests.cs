@@ -4,8 +4,8 @@ using GameFramework.GameStructure.Characters.ObjectModel;
 using GaldaRix.GameStructure.Characters.ObjectModel;
 using GaldaRix.Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static GaldaRix.Tests.MenuTests;
 
 namespace GaldaRix.Tests
 {
@@ -14,18 +14,6 @@ namespace GaldaRix.Tests
     /// </summary>
     public class CharacterTests
     {
-        private static TestGame StartAtCharacters(int coins = 0)
-        {
-            var game = new TestGame();
-            Directory.CreateDirectory(game.Options.DataPath);
-            File.WriteAllText(Path.Combine(game.Options.DataPath, PlayerPrefs.FileName), "{ \"P0.Coins\": " + coins + " }");
-            game.Start().Run(0.1f);
-            SceneManager.LoadScene("Characters");
-            game.RunUntilScene("Characters");
-            game.Run(0.1f);
-            return game;
-        }
-
         /// <summary>Taps the screen where the character with the number stands.</summary>
         internal static void TapCharacter(int number)
         {
