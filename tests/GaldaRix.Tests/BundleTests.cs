@@ -174,7 +174,7 @@ namespace GaldaRix.Tests
             using (var server = new BundleServer())
             using (var game = new TestGame())
             {
-                server.Publish(2, ("scenes/level-1", "l1", "scene Level-1", "extra"), ("extra", "e1", "asset Localisation", ""));
+                server.Publish(2, ("scenes/level-1", "l1", "scene Level-1", "extra"), ("scenes/level-2", "l2", "scene Level-2", "extra"), ("extra", "e1", "asset Localisation", ""));
                 Start(server, game);
                 Runtime.RegisterScene("Level-1", () => { });
                 UpdateToLogin(game);
@@ -185,6 +185,15 @@ namespace GaldaRix.Tests
                 Assert.Equal("Login", SceneManager.GetActiveScene().name);
                 GameKernel.LoadScene("GameEnd");
                 game.RunUntilScene("GameEnd", 2f);
+
+                // A damaged scene bundle with dependencies fails its load, and again when the load is retried.
+                File.WriteAllText(Cache(game, "scenes/level-2"), "damaged");
+                GameKernel.LoadLevelByNumber(2);
+                game.Run(0.5f);
+                GameKernel.LoadLevelByNumber(2);
+                game.Run(0.5f);
+                GameKernel.LoadScene("Login");
+                game.RunUntilScene("Login", 2f);
             }
         }
     }

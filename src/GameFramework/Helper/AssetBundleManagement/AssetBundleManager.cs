@@ -130,7 +130,7 @@ namespace GameFramework.Helper.AssetBundleManagement
             for (int i = 0; i < dependencies.Length; i++)
                 dependencies[i] = RemapVariantName(dependencies[i]);
 
-            mDependencies.Add(bundleName, dependencies);
+            mDependencies[bundleName] = dependencies;
             foreach (var dependency in dependencies)
                 LoadAssetBundleInternal(dependency);
         }
