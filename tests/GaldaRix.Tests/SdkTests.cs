@@ -101,6 +101,12 @@ namespace GaldaRix.Tests
                 game.Run(0.1f);
                 Assert.Equal(new[] { "clicked", "skipped", "failed", "finished" }, fired);
 
+                // A failed ad asks again from its callback: the second answer reaches the second request.
+                fired.Clear();
+                SdkAdvertising.Instance.ShowLevelAds(null, null, null, () => SdkAdvertising.Instance.ShowLevelAds(null, null, null, () => fired.Add("failed again")));
+                game.Run(0.1f);
+                Assert.Equal(new[] { "failed again" }, fired);
+
                 fired.Clear();
                 UnityEngine.Object.Destroy(PlatformSdkHelper.Instance.gameObject);
                 game.Run(0.05f);

@@ -101,33 +101,38 @@ namespace UniRx.Sdk
 		}
 
 		/// <summary>
-		/// Each callback fires once and is then cleared, so a repeated native message is ignored.
+		/// Each callback is cleared as it fires, so a repeated native message is ignored, and a request
+		/// made from within the callback keeps its own callbacks.
 		/// </summary>
 		void HandleAdsFinished() {
 			if (finishedCallback != null) {
-				finishedCallback.Invoke();
+				var callback = finishedCallback;
 				finishedCallback = null;
+				callback.Invoke();
 			}
 		}
 
 		void HandleAdsClicked() {
 			if (clickedCallback != null) {
-				clickedCallback.Invoke();
+				var callback = clickedCallback;
 				clickedCallback = null;
+				callback.Invoke();
 			}
 		}
 
 		void HandleAdsFailed() {
 			if (failedCallback != null) {
-				failedCallback.Invoke();
+				var callback = failedCallback;
 				failedCallback = null;
+				callback.Invoke();
 			}
 		}
 
 		void HandleAdsSkipped() {
 			if (skippedCallback != null) {
-				skippedCallback.Invoke();
+				var callback = skippedCallback;
 				skippedCallback = null;
+				callback.Invoke();
 			}
 		}
 
