@@ -168,7 +168,9 @@ namespace UniRx.Sdk {
 
         protected virtual void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this) {
+                Instance = null;
+            }
         }
 
         protected virtual void Update()
