@@ -146,7 +146,7 @@ namespace UniRx.Sdk {
 
         /// <summary>
         /// This receives messages sent to this object by name. With no subscribers, messages are
-        /// dropped, and parse errors are logged only in debug.
+        /// dropped (traced only in debug); a parse error or a subscriber's exception is logged.
         /// </summary>
         protected void JsonMessage(string json)
         {
@@ -162,7 +162,7 @@ namespace UniRx.Sdk {
             }
             catch (Exception ex)
             {
-                if (IsDebug) Debug.LogErrorFormat("JsonMessage({0}) {1}", json, ex.Message);
+                Debug.LogErrorFormat("JsonMessage({0}) {1}", json, ex.Message);
             }
         }
 
