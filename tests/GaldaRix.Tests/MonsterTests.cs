@@ -169,13 +169,15 @@ namespace GaldaRix.Tests
                 Assert.Equal(0.9f, PlayerController.Instance.Health, 3);
                 Object.Destroy(flyer.gameObject);
 
-                // A meteor falling on a monster takes 2 from it.
-                var gunner = Place(game, "Monsters/Gunner", 3f, 90f);
+                // A meteor falling on two monsters side by side takes 2 from one of them, once.
+                var gunner = Place(game, "Monsters/Gunner", 3f, 90f, 0f);
+                var other = Place(game, "Monsters/Gunner", 3f, 90f);
                 var meteor = ProPooling.Components.GlobalPools.Instance.Spawn(Resources.Load<GameObject>("Hazards/Meteor"), gunner.transform.position + gunner.transform.up * 2f, Quaternion.LookRotation(-gunner.transform.up));
                 game.Run(1f);
-                Assert.Equal(1f, gunner.Health, 3);
+                Assert.Equal(new[] { 1f, 3f }, new[] { gunner.Health, other.Health }.OrderBy(health => health));
                 Assert.False(meteor.activeInHierarchy);
                 Object.Destroy(gunner.gameObject);
+                Object.Destroy(other.gameObject);
 
                 // The second character's tracking bullets, fired ahead, turn onto a scout ahead right.
                 var scout = Place(game, "Monsters/Scout", 3f, 30f);

@@ -193,8 +193,9 @@ namespace GaldaRix.GameStructure.Game.Components
         /// <param name="target"></param>
         private void TryTakeDamage(GameObject target)
         {
-            // Ignores hits once removal has begun so one projectile cannot damage again.
-            if (isDestroying)
+            // Ignores hits once the projectile has hit or removal has begun, so one projectile
+            // cannot damage again.
+            if (isDestroying || isDamaged)
             {
                 return;
             }
