@@ -192,6 +192,7 @@ namespace GaldaRix.Tests
         {
             using (var game = StartLevel())
             {
+                MonsterTests.WithoutWaves(game);
                 Push(Movement, 0.7f, 0.7f);
                 BatteryBulletLauncher turret = null;
                 for (var frame = 0; frame < 90 && turret == null; frame++)
@@ -209,6 +210,13 @@ namespace GaldaRix.Tests
                 Assert.True(turret.GetComponent<Animator>().GetBool("Ended"));
                 game.Run(3.5f);
                 Assert.True(turret == null);
+
+                // A turret whose left mount point holds no launcher fires from the right one.
+                var prefab = Resources.Load<GameObject>("Turrets/Turret");
+                prefab.GetComponent<BatteryBulletLauncher>().LauncherMountPoints[0].Launcher = null;
+                new GaldaRix.GameStructure.Players.GameActions.GameActionInstantiateOnPlayer { Prefab = prefab }.ExecuteAction();
+                game.Run(0.6f);
+                Assert.Single(Bullets());
             }
         }
 

@@ -57,10 +57,12 @@ namespace GaldaRix.GameStructure.Launcher.Components
             for (var i = 0; i < LauncherMountPoints.Length; i++)
             {
                 var mountPoint = LauncherMountPoints[i];
-                // A mount point with no launcher or point adds null to the list, which Fire would
-                // then call into.
+                // A mount point with no launcher or point gets no launcher.
                 var launcher = InstantiateLauncher(mountPoint.Launcher, mountPoint.Point);
-                launchers.Add(launcher);
+                if (launcher != null)
+                {
+                    launchers.Add(launcher);
+                }
             }
         }
 
