@@ -221,6 +221,26 @@ namespace GaldaRix.Tests
         }
 
         [Fact]
+        public void TheLaserBendsRoundAPlanetAwayFromTheOrigin()
+        {
+            using (var game = StartLevel())
+            {
+                foreach (var root in All<Transform>().Where(t => t.parent == null && !(t is RectTransform)))
+                {
+                    root.position += new Vector3(20f, 0f, 0f);
+                }
+
+                // The laser, picked up ahead, hits the building along the planet's surface.
+                Walk(game, 0f, 1f, 1f);
+                var beam = PlayerController.Instance.Context.GetComponentInChildren<LaserBulletLauncher>().GetComponent<LineRenderer>();
+                Push(Turning, 0f, 1f);
+                game.Run(0.2f);
+                Assert.InRange(beam.positionCount, 2, 5);
+                Assert.Contains(All<ParticleSystem>(), p => p.name == "Hit(Clone)");
+            }
+        }
+
+        [Fact]
         public void ALauncherPickupGivesASpareTheSwitchButtonSwapsThemAndEnergyBallsChargeTheDefault()
         {
             using (var game = StartLevel())

@@ -137,7 +137,8 @@ namespace GaldaRix.GameStructure.Launcher.Components
                     // Pulls the cursor back onto the sphere at the fixed hovering height so the
                     // beam curves around the surface.
                     cursor.transform.position = (cursor.transform.position - Singleton<FauxGravityAttractor>.Instance.transform.position).normalized
-                        * (Singleton<FauxGravityAttractor>.Instance.Radius + cursorHoveringHeight);
+                        * (Singleton<FauxGravityAttractor>.Instance.Radius + cursorHoveringHeight)
+                        + Singleton<FauxGravityAttractor>.Instance.transform.position;
 
                     up = (cursor.transform.position - Singleton<FauxGravityAttractor>.Instance.transform.position).normalized;
                 }
