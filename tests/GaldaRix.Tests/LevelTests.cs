@@ -175,8 +175,17 @@ namespace GaldaRix.Tests
                 Assert.True(beam.enabled);
                 Assert.InRange(beam.positionCount, 2, 5);
                 Assert.Contains(All<ParticleSystem>(), p => p.name == "Hit(Clone)");
+                // Let go just after a shot, while its light is on: the light goes off with the beam.
+                var light = laser.GetComponent<Light>();
+                for (var frame = 0; frame < 10 && !light.enabled; frame++)
+                {
+                    game.Run(Runtime.FrameSeconds);
+                }
+                Assert.True(light.enabled);
                 Execute("release " + Turning);
                 Assert.False(beam.enabled);
+                game.Run(0.2f);
+                Assert.False(light.enabled);
 
                 // A monster's tracking bullet, fired past the player, turns and hits them.
                 var tracking = GameObject.FindObjectOfType<ProPooling.Components.GlobalPools>().Spawn(Resources.Load<GameObject>("Bullets/TrackingBullet"), new Vector3(-3f, 10f, 0f), Quaternion.identity).GetComponent<TrackingBullet>();

@@ -227,6 +227,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
         {
             playLaserAudio = false;
             isFireStarted = false;
+            PlayEffects(false);
 
             if (faceParticles != null && faceParticles.activeSelf)
             {
