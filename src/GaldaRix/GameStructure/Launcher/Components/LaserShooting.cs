@@ -83,7 +83,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 points.Add(shootRay.origin + step * i);
 
                 // If the raycast hits...
-                if (Physics.Raycast(shootRay, out shootHit, laserRange))
+                if (Physics.Raycast(new Ray(shootRay.origin + step * i, shootRay.direction), out shootHit, laserRange))
                 {
                     points.Add(shootHit.point);
                 }
