@@ -106,6 +106,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
             // At most maxLaserRanges segments of laserRange length each; for example, 10 and 1.0
             // reach about 10 units along the curve.
+            var stopped = false;
             for (var i = 0; i < maxLaserRanges; i++)
             {
                 if (Physics.Raycast(shootRay, out shootHit, laserRange))
@@ -117,6 +118,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
                     if (TakeDamageOrDestroy(shootHit.collider))
                     {
                         PlayHitParticleSystem(shootHit.point);
+                        stopped = true;
                         break;
                     }
                 }
@@ -150,6 +152,12 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
                 shootRay.direction = cursor.transform.forward;
                 shootRay.origin = cursor.transform.position;
+            }
+
+            // A beam that nothing stopped ends at the end of its last segment.
+            if (!stopped)
+            {
+                positions.Add(shootRay.origin);
             }
 
             gunLine.positionCount = positions.Count;
