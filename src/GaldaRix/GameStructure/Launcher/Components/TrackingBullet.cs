@@ -50,8 +50,11 @@ namespace GaldaRix.GameStructure.Launcher.Components
         public override void OnDespawned(PoolItem poolItem)
         {
             base.OnDespawned(poolItem);
-            // Pooled bullets are reused, so the old target must not carry over to the next spawn.
+            // Pooled bullets are reused, so the old target, the tracking delay and the speed bonus
+            // must not carry over to the next spawn.
             trackingTarget = null;
+            turnTimer = 0;
+            moveingSpeedAdd = 0;
         }
 
         private void Tracking()
