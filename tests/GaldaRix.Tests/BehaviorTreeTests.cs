@@ -163,6 +163,24 @@ namespace GaldaRix.Tests
         }
 
         [Fact]
+        public void AfterALaterChildEndsTheTickASelectorOrSequenceStartsAgainFromItsFirstChild()
+        {
+            using (new TestGame().Start())
+            {
+                ScriptedBehavior.Log.Clear();
+                // b runs, then fails and c succeeds: the next tick tries a first again.
+                var selector = Root(Tree(Node(new SelectorBehaviors(), 1, 2, 3), Node(Leaf("a", Failure)), Node(Leaf("b", Running, Failure)), Node(Leaf("c", Success))));
+                Assert.Equal(new[] { Running, Success, Running }, new[] { Frame(selector), Frame(selector), Frame(selector) });
+                Assert.Equal(2, Ticks("a"));
+
+                // e runs, then succeeds and f fails: the next tick restarts at d.
+                var sequence = Root(Tree(Node(new SequenceBehaviors(), 1, 2, 3), Node(Leaf("d", Success)), Node(Leaf("e", Running, Success)), Node(Leaf("f", Failure))));
+                Assert.Equal(new[] { Running, Failure, Running }, new[] { Frame(sequence), Frame(sequence), Frame(sequence) });
+                Assert.Equal(2, Ticks("d"));
+            }
+        }
+
+        [Fact]
         public void AChildsExceptionCountsAsFailureButTheRootsIsNotCaught()
         {
             using (new TestGame().Start())

@@ -113,6 +113,11 @@ namespace GameFramework.GameStructure.Game.AI.Behaviors
                     {
                         indexOfRunningChild = i;
                     }
+                    else
+                    {
+                        // A success ends this run, so the next tick starts again from the first child.
+                        indexOfRunningChild = -1;
+                    }
 
                     if (result == BehaviorState.Running)
                     {

@@ -108,10 +108,15 @@ namespace GameFramework.GameStructure.Game.AI.Behaviors
                 }
 
                 // The index is stored only for a Running result, and only with more than one
-                // child.
+                // child. Any other result clears it, so after a failure the next tick restarts
+                // the sequence from the first child.
                 if ((keepLastRunningChild && childCount > 1) && result == BehaviorState.Running)
                 {
                     indexOfRunningChild = i;
+                }
+                else
+                {
+                    indexOfRunningChild = -1;
                 }
 
                 if (result != BehaviorState.Success)
