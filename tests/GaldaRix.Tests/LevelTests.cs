@@ -6,6 +6,7 @@ using GameFramework.GameObjects.Components.FauxGravity;
 using GameFramework.GameStructure;
 using GameFramework.GameStructure.Levels;
 using GameFramework.GameStructure.Levels.GameActions;
+using GameFramework.UI.Joysticks.Components;
 using GaldaRix.GameObjects.Components.Cameras;
 using GaldaRix.GameStructure.Game.Components;
 using GaldaRix.GameStructure.Launcher.Components;
@@ -123,6 +124,26 @@ namespace GaldaRix.Tests
                 Execute("release " + Turning);
                 game.Run(1.2f);
                 Assert.Empty(Bullets());
+            }
+        }
+
+        [Fact]
+        public void OnACanvasDrawnThroughTheCameraTheMovementStickIsCentredWhereTheCameraShowsIt()
+        {
+            using (var game = StartLevel())
+            {
+                SceneManager.sceneLoaded += (scene, mode) =>
+                {
+                    var canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
+                    canvas.renderMode = RenderMode.ScreenSpaceCamera;
+                    canvas.worldCamera = Camera.main;
+                };
+                SceneManager.LoadScene("Level-1");
+                game.Run(0.1f);
+                Push(Movement, 1f, 0f);
+                var input = game.Find<FixedJoystick>(Movement).inputVector;
+                Assert.Equal(100f / 120f, input.x, 2);
+                Assert.Equal(0f, input.y, 2);
             }
         }
 

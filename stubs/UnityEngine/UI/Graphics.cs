@@ -97,14 +97,53 @@ namespace UnityEngine.UI
 
 namespace UnityEngine
 {
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
+    /// <summary>
+    /// A canvas: its units are screen pixels from the bottom-left corner. Rendered through a camera,
+    /// it is placed (as its mode or camera is set) on the camera's plane at the plane distance, turned
+    /// with the camera, so that each unit still covers one pixel there.
+    /// </summary>
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         [SerializeField] private float m_ScaleFactor = 1f;
+        [SerializeField] private RenderMode m_RenderMode;
+        [SerializeField] private Camera m_Camera;
+        [SerializeField] private float m_PlaneDistance = 100f;
 
         public Rect pixelRect
         {
             get { return new Rect(0f, 0f, Screen.width, Screen.height); }
+        }
+
+        public RenderMode renderMode
+        {
+            get { return m_RenderMode; }
+            set { m_RenderMode = value; Place(); }
+        }
+
+        public Camera worldCamera
+        {
+            get { return m_Camera; }
+            set { m_Camera = value; Place(); }
+        }
+
+        private void Place()
+        {
+            if (m_RenderMode != RenderMode.ScreenSpaceCamera || m_Camera == null)
+            {
+                return;
+            }
+            var origin = m_Camera.ScreenToWorldPoint(new Vector3(0f, 0f, m_PlaneDistance));
+            transform.position = origin;
+            transform.rotation = m_Camera.transform.rotation;
+            transform.localScale = Vector3.one * Vector3.Distance(origin, m_Camera.ScreenToWorldPoint(new Vector3(1f, 0f, m_PlaneDistance)));
         }
 
         public float scaleFactor

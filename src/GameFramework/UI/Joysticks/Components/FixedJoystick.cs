@@ -27,9 +27,9 @@ namespace GameFramework.UI.Joysticks.Components
         private bool bgAutoHide;
 
         /// <summary>
-        /// 用于计算摇杆屏幕坐标的相机
+        /// 用于计算摇杆屏幕坐标的相机（画布经相机渲染时为画布的相机，覆盖屏幕的画布为空）
         /// </summary>
-        private readonly Camera cam = new Camera();
+        private Camera cam;
 
         /// <summary>
         /// 摇杆开始拖动时的坐标
@@ -41,6 +41,9 @@ namespace GameFramework.UI.Joysticks.Components
         /// </summary>
         private void Start()
         {
+            Canvas canvas = GetComponentInParent<Canvas>();
+            cam = canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+
             // The joystick centre is measured once at start, so it does not follow the background
             // if the background moves later.
             joystickPosition = RectTransformUtility.WorldToScreenPoint(cam, background.position);
