@@ -119,6 +119,10 @@ namespace GaldaRix.Tests
                 Assert.True(tip.transform.localPosition.y > start + 100f);
                 game.Run(2f);
                 Assert.False(tip.activeSelf);
+                tip.GetComponent<ScrollingTipsItem>().ScrollingSpeed = 7f;
+                ScrollingTips.Show("Rage full");
+                game.Run(2f);
+                Assert.False(tip.activeSelf);
             }
         }
 

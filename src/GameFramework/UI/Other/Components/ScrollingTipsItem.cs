@@ -95,8 +95,9 @@ namespace GameFramework.UI.Other.Components
 
                 label.color = color;
 
-                // The item ends and becomes reusable within 1 unit of the end point.
-                if (Vector3.Distance(transform.localPosition, toPoint) < 1f)
+                // The item ends and becomes reusable within 1 unit of the end point, or once a
+                // frame's step has carried it past.
+                if (transform.localPosition.y > toPoint.y - 1f)
                 {
                     isScrolling = false;
                     gameObject.SetActive(false);
