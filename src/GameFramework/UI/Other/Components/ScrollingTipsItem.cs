@@ -83,12 +83,12 @@ namespace GameFramework.UI.Other.Components
 
                 float newAlphaValue = color.a + alphaFactor * ColorFadeSpeed * Time.deltaTime;
 
-                // The alpha rises from ColorAlphaFrom until it reaches 1, then falls. With the
-                // defaults the peak comes after 0.6 s.
-                if (newAlphaValue >= 1f)
+                // The alpha rises from ColorAlphaFrom until it reaches ColorAlphaTo, then falls.
+                // With the defaults the peak comes after 0.6 s.
+                if (newAlphaValue >= ColorAlphaTo)
                 {
                     alphaFactor = -1;
-                    newAlphaValue = 1f;
+                    newAlphaValue = ColorAlphaTo;
                 }
 
                 color.a = newAlphaValue;
