@@ -124,6 +124,10 @@ namespace GameFramework.Audio.Components
             if (immediately)
             {
                 GameManager.Instance.BackGroundAudioSource.Stop();
+                // A fade in progress and its queued clip end too, so the music stays stopped.
+                isVolumeIncreasing = false;
+                isVolumeDecreasing = false;
+                targetAudioClip = null;
             }
             else
             {
