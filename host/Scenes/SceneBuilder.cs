@@ -43,9 +43,16 @@ namespace GaldaRix.Host.Scenes
             return manager;
         }
 
-        /// <summary>A background image that the ScreenBackground fits to the screen, behind the canvas's other children.</summary>
+        /// <summary>
+        /// A background image that the ScreenBackground fits to the screen, behind the canvas's other
+        /// children; the canvas scales with the screen from 1920x1080, matching its height.
+        /// </summary>
         public static Image Background(Transform canvas)
         {
+            var scaler = canvas.GetComponent<CanvasScaler>();
+            scaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
+            scaler.referenceResolution = new Vector2(1920f, 1080f);
+            scaler.matchWidthOrHeight = 1f;
             var background = Add<Image>("Background", canvas);
             background.rectTransform.sizeDelta = new Vector2(1024f, 768f);
             background.gameObject.AddComponent<ScreenBackground>();

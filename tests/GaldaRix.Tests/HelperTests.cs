@@ -124,6 +124,16 @@ namespace GaldaRix.Tests
                 game.Run(2f);
                 Assert.False(tip.activeSelf);
             }
+            // A wide screen and a 4:3 one: the background covers the canvas, which keeps their shapes.
+            foreach (var (width, size) in new[] { (2400, new Vector2(2400f, 1800f)), (1440, new Vector2(1440f, 1080f)) })
+            {
+                using (var game = new TestGame())
+                {
+                    game.Options.ScreenWidth = width;
+                    game.Start().Run(0.5f);
+                    Assert.Equal(size, game.Find<Image>("Canvas/Background").rectTransform.sizeDelta);
+                }
+            }
         }
 
         [Fact]

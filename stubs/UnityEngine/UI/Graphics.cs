@@ -73,24 +73,47 @@ namespace UnityEngine.UI
 
         [SerializeField] private ScaleMode m_UiScaleMode;
         [SerializeField] private Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
+        [SerializeField] private float m_MatchWidthOrHeight;
         [SerializeField] private float m_ScaleFactor = 1f;
 
         public ScaleMode uiScaleMode
         {
             get { return m_UiScaleMode; }
-            set { m_UiScaleMode = value; }
+            set { m_UiScaleMode = value; Handle(); }
         }
 
         public Vector2 referenceResolution
         {
             get { return m_ReferenceResolution; }
-            set { m_ReferenceResolution = value; }
+            set { m_ReferenceResolution = value; Handle(); }
+        }
+
+        public float matchWidthOrHeight
+        {
+            get { return m_MatchWidthOrHeight; }
+            set { m_MatchWidthOrHeight = value; Handle(); }
         }
 
         public float scaleFactor
         {
             get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value; }
+            set { m_ScaleFactor = value; Handle(); }
+        }
+
+        private void OnEnable()
+        {
+            Handle();
+        }
+
+        /// <summary>
+        /// Gives the canvas its scale factor as the engine's scaler does (here as it is enabled and as its
+        /// values are set): scaling with the screen size, from the screen's width over the reference width
+        /// (match 0) to its height over the reference height (match 1) on a log scale; else the constant one.
+        /// </summary>
+        private void Handle()
+        {
+            GetComponent<Canvas>().scaleFactor = m_UiScaleMode != ScaleMode.ScaleWithScreenSize ? m_ScaleFactor
+                : Mathf.Pow(2f, Mathf.Lerp(Mathf.Log(Screen.width / m_ReferenceResolution.x, 2f), Mathf.Log(Screen.height / m_ReferenceResolution.y, 2f), m_MatchWidthOrHeight));
         }
     }
 }

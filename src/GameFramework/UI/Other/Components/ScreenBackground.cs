@@ -39,11 +39,12 @@ namespace GameFramework.UI.Other.Components
             Vector2 canvasPixelRect = new Vector2(canvas.pixelRect.width, canvas.pixelRect.height);
             Vector2 screenPixelSize = canvasPixelRect;
 
-            // 当画布的缩放模式为指定设配屏幕时，画布即为设配时的屏幕大小
+            // 当画布的缩放模式为指定设配屏幕时，画布大小为屏幕大小除以画布的缩放因子
             if (canvasScaler.uiScaleMode == CanvasScaler.ScaleMode.ScaleWithScreenSize)
             {
-                // In ScaleWithScreenSize mode the reference resolution is used as the screen size.
-                screenPixelSize = canvas.transform.GetComponent<CanvasScaler>().referenceResolution;
+                // In ScaleWithScreenSize mode the scaler sets the canvas's scale factor from the
+                // reference resolution, and the canvas keeps the screen's aspect ratio.
+                screenPixelSize = canvasPixelRect / canvas.scaleFactor;
             }
             else
             {
@@ -58,12 +59,12 @@ namespace GameFramework.UI.Other.Components
 
             // 计算适配后大小
             float screenAspect = screenPixelSize.x / screenPixelSize.y;
-            // When the aspect ratios are equal, neither branch runs and the size is kept.
+            // When the aspect ratios are equal, the first branch sizes the image to the screen.
             float imageAspect = sourceSize.x / sourceSize.y;
             Vector2 resizedSize = sourceSize;
 
             // 使图像适配屏幕大小
-            if (imageAspect < screenAspect && Overflow || imageAspect > screenAspect && !Overflow)
+            if (imageAspect <= screenAspect && Overflow || imageAspect >= screenAspect && !Overflow)
             {
                 // Width matches the screen. Example: for a 1920x1080 screen and a 1000x1000 image
                 // with Overflow on, the result is 1920x1920, which covers the screen and spills
