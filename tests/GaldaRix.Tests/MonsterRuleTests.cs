@@ -60,6 +60,24 @@ namespace GaldaRix.Tests
         }
 
         [Fact]
+        public void AFlyerOnARouteOfOneNodeStaysThereUprightOnThePlanet()
+        {
+            using (var game = StartLevel())
+            {
+                var route = game.Find("WaveBasedEnemySpawner/Route").transform;
+                for (var i = route.childCount - 1; i > 0; i--)
+                {
+                    Object.Destroy(route.GetChild(i).gameObject);
+                }
+                game.Run(8.5f);
+                var flyer = Monsters("Flyer").Single();
+                var node = route.GetChild(0).position;
+                Assert.True(Vector3.Distance(node, flyer.transform.position) < 0.1f);
+                Assert.True(Vector3.Dot(flyer.transform.up, node.normalized) > 0.999f);
+            }
+        }
+
+        [Fact]
         public void AMonsterLosesALifeAtATimeAndDiesOnceAtTheLast()
         {
             using (var game = StartLevel())

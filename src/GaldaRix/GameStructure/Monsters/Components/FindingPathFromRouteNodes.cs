@@ -22,8 +22,8 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
 		private List<Vector3> mPoints = new List<Vector3>();
 		/// <summary>
-		/// Starts at 1, so the monster heads for the second point first; the route needs at least
-		/// two points or FixedUpdate indexes out of range.
+		/// Starts at 1, so the monster heads for the second point first; on a route of one point
+		/// it wraps to that point, and with no points the monster stays where it is.
 		/// </summary>
 		private int index = 1;
 
@@ -56,12 +56,12 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
 		private void FixedUpdate()
 		{
-			if (ctrl.IsMonsterDead)
+			if (ctrl.IsMonsterDead || mPoints.Count == 0)
 			{
 				return;
 			}
 
-			var targetPoint = mPoints[index];
+			var targetPoint = mPoints[index % mPoints.Count];
 			var forward = (targetPoint - transform.position).normalized;
 			var moveDelta = Time.fixedDeltaTime;
 			// Step length is MovingSpeed times the fixed step, e.g. speed 2 at 0.02 s moves 0.04

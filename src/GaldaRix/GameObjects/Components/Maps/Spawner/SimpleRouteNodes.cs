@@ -5,7 +5,7 @@ namespace GaldaRix.GameObjects.Components.Maps.Spawner
 {
     /// <summary>
     /// A route made of this object's child nodes, in their order: enemies spawn at the first and
-    /// then loop through the rest, so a route needs at least two nodes.
+    /// then loop through the rest (with no rest they stay at the first), so a route needs a node.
     /// </summary>
     public class SimpleRouteNodes : MonoBehaviour
     {
