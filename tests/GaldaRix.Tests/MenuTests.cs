@@ -140,6 +140,7 @@ namespace GaldaRix.Tests
                 Input.SetKey(KeyCode.Mouse0, false);
                 game.Run(1.5f);
                 Assert.Equal(-1.5f, row.localPosition.x, 1);
+                Assert.Equal(0.65f, worlds[0].transform.position.z, 2);
                 Assert.False(game.Find("Canvas/WorldDialog/Dialog").activeSelf);
 
                 // Back to the first world, and a tap on it opens its dialog.

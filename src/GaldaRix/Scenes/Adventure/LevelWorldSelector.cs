@@ -173,9 +173,9 @@ namespace GaldaRix.Scenes.Adventure
             // 根据每个世界到原点的距离，以及 offset 定义的偏移，设置其位置信息
             foreach (var item in Worlds)
             {
-                // Distance from centre in units of world spacing; farther worlds are lifted by
-                // offset.y and pushed back by offset.z per step, giving the curved row.
-                float offsetY = (Vector3.Distance(item.transform.position, originLocalPosition) / offset.x);
+                // Horizontal distance from centre in units of world spacing; farther worlds are
+                // lifted by offset.y and pushed back by offset.z per step, giving the curved row.
+                float offsetY = (Mathf.Abs(item.transform.position.x - originLocalPosition.x) / offset.x);
                 item.transform.position = new Vector3(item.transform.position.x, offsetY * offset.y, offsetY * offset.z);
             }
 
