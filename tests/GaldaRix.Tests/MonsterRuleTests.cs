@@ -164,6 +164,34 @@ namespace GaldaRix.Tests
             }
         }
 
+        [Fact]
+        public void AtThirtyFramesASecondAMonsterWalksAtItsSpeedAndIsKnockedBackAsFar()
+        {
+            using (var game = StartLevel())
+            {
+                WithoutWaves(game);
+                var walker = Place(game, "Monsters/Scout", 7f, 180f);
+                var near = Place(game, "Monsters/Scout", 1.5f, 90f, 0f);
+                walker.GetComponent<MonsterShooting>().enabled = false;
+                near.GetComponent<MonsterShooting>().enabled = false;
+                var start = walker.transform.position;
+                for (var i = 0; i < 30; i++)
+                {
+                    Runtime.Frame(1f / 30f);
+                }
+                Assert.Equal(walker.MovingSpeed, Vector3.Distance(start, walker.transform.position), 1);
+
+                // Knocked back on relive out to 3 from the player, as at 60 frames a second.
+                PlayerController.Instance.AddHealth(-1f);
+                game.Run(2.9f);
+                for (var i = 0; i < 15; i++)
+                {
+                    Runtime.Frame(1f / 30f);
+                }
+                Assert.True(Vector3.Distance(near.transform.position, PlayerController.Instance.transform.position) > 2.9f);
+            }
+        }
+
         /// <summary>The tree's nodes, built for the monster; the root comes first.</summary>
         private static IBehavior Node(MonsterController monster, string type, string data)
         {

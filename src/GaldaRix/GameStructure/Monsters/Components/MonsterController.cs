@@ -529,9 +529,9 @@ namespace GaldaRix.GameStructure.Monsters.Components
             if (player == null)
                 return false;
             if (Vector3.Distance (transform.position, player.position) < distance) {
-                // A negative speed moves backwards along the monster's facing. This relies on
-                // LookAtPlayer having just turned it toward the player.
-                MoveToPlayer(Time.fixedDeltaTime, -1 * speed);
+                // A negative speed moves backwards along the monster's facing, timed as in
+                // MoveToPlayer. This relies on LookAtPlayer having just turned it toward the player.
+                MoveToPlayer(Mathf.Max(Time.deltaTime, Time.fixedDeltaTime), -1 * speed);
                 // Velocity is cleared after each MovePosition, so physics pushes do not add drift
                 // on top of scripted motion.
                 rb.velocity = Vector3.zero;
@@ -572,7 +572,9 @@ namespace GaldaRix.GameStructure.Monsters.Components
                     movingSpeed = movingSpeed * (1 + bufferData.MonsterSpeedAddPercent);
                 }
             }
-            MoveToPlayer(Time.fixedDeltaTime, movingSpeed);
+            // MovePosition takes effect at the next physics step and the last call before it
+            // counts, so a frame moves by its own time, but by no less than one physics step.
+            MoveToPlayer(Mathf.Max(Time.deltaTime, Time.fixedDeltaTime), movingSpeed);
             rb.velocity = Vector3.zero;
             // walking animation
             SetWalking(true);
