@@ -107,6 +107,23 @@ namespace GaldaRix.Tests
             }
         }
 
+        [Fact]
+        public void AWarningShorterThanItsBlinkEndsWithTheMonsterUnlit()
+        {
+            using (var game = StartLevel())
+            {
+                WithoutWaves(game);
+                var scout = Place(game, "Monsters/Scout", 5f, 180f);
+                var ended = false;
+                scout.GetComponent<MonsterEffectsManager>().OnWarning(0.05f, () => ended = true);
+                var mesh = scout.GetComponentInChildren<SkinnedMeshRenderer>().material;
+                Assert.Equal(0.5f, mesh.GetFloat("Vector1_8B51E322"));
+                game.Run(0.2f);
+                Assert.True(ended);
+                Assert.Equal(0f, mesh.GetFloat("Vector1_8B51E322"));
+            }
+        }
+
         /// <summary>Kills a scout with 20 energy-ball drops at the rate, and counts the pickups that fall.</summary>
         private static int Loot(TestGame game, float rate)
         {

@@ -76,11 +76,12 @@ namespace GaldaRix.GameStructure.Monsters.Components
             if (isWarning) { 
                 warningTotalTimer += Time.deltaTime;
                 warningTimer += Time.deltaTime;
-                // The total duration is checked before the blink step, so the final frame fires
-                // the callback rather than toggling again.
+                // The total duration is checked before the blink step, so the final frame puts
+                // the value back to min and fires the callback rather than toggling again.
                 if (warningTotalTimer >= warningDuration) {
                     warningTotalTimer = 0f;
                     isWarning = false;
+                    SetVector(warningVectorMin, warningVectorNames);
                     OnWarningEnd();
                 }
                 else if (warningTimer >= warningKeepSeconds) {
