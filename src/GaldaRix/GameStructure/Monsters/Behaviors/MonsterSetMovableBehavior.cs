@@ -23,9 +23,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
 
         protected override BehaviorState Update()
         {
-            // Reads the player singleton without a null check; the other behaviours check it
-            // first.
-            if (ctrl == null || ctrl.IsMonsterDead || !Singleton<PlayerController>.Instance.IsReady)
+            if (ctrl == null || ctrl.IsMonsterDead || !Singleton<PlayerController>.IsActive || !Singleton<PlayerController>.Instance.IsReady)
             {
                 return BehaviorState.Failure;
             }
