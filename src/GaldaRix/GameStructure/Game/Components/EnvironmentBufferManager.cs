@@ -46,8 +46,14 @@ namespace GaldaRix.GameStructure.Game.Components
             }
             if (!PlayerController.IsActive || !PlayerController.Instance.IsReady)
             {
-                // Ends every buffer once the player is no longer ready; their effect objects are
-                // left in the scene.
+                // Ends every buffer once the player is no longer ready, with its effect object.
+                foreach (var buffer in Buffers.Values)
+                {
+                    if (buffer.ReferenceGameObject != null)
+                    {
+                        Destroy(buffer.ReferenceGameObject);
+                    }
+                }
                 Buffers.Clear(); //结算成功或玩家死亡时
                 return;
             }
