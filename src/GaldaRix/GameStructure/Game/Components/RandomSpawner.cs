@@ -114,7 +114,7 @@ namespace GaldaRix.GameStructure.Game.Components
                     spawnWaveTimer = 0;
 
                     //批量生成新对象在
-                    int count = Random.Range(spawnerData.SpawnMinCount, Mathf.Min(spawnerData.SpawnMaxCount, spawnPoints.Count));
+                    int count = Random.Range(spawnerData.SpawnMinCount, Mathf.Min(spawnerData.SpawnMaxCount, spawnPoints.Count) + 1);
                     var ids = RandomPointIds(count);
                     for (int i = 0; i < ids.Count; i++)
                     {
