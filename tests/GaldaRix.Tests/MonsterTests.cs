@@ -179,12 +179,12 @@ namespace GaldaRix.Tests
                 Object.Destroy(gunner.gameObject);
                 Object.Destroy(other.gameObject);
 
-                // The second character's tracking bullets, fired ahead, turn onto a scout ahead right.
-                var scout = Place(game, "Monsters/Scout", 3f, 30f);
-                Push(Turning, 0f, 1f);
-                game.Run(0.6f);
-                Execute("release " + Turning);
+                // The second character's tracking bullet, fired ahead, turns back onto a scout behind the player.
+                var scout = Place(game, "Monsters/Scout", 3f, 180f);
+                Shoot(game, 0f, 1f);
+                game.Run(2f);
                 Assert.True(scout.Health < 2f || scout.IsMonsterDead);
+                Object.Destroy(scout.gameObject);
 
                 // The laser, picked up ahead, burns a scout in its beam.
                 Walk(game, 0f, 1f, 1f);

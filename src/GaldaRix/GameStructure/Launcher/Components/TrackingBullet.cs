@@ -100,7 +100,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
             var towards = transform.position - gravity;
             // Using the bullet's offset from the gravity centre as up keeps the bullet upright on
             // the sphere.
-            var targetRotation = Quaternion.LookRotation(gravityCenterPosition, towards.normalized);
+            var targetRotation = Quaternion.LookRotation(gravityCenterPosition - transform.position, towards.normalized);
 
             // Inside lockedDistance the bullet snaps to face the target and doubles its tracking
             // speed boost.
