@@ -97,7 +97,7 @@ namespace GaldaRix.Tests
         }
 
         [Fact]
-        public void CoinsSpentOnALauncherStaySpentAfterTheGameQuits()
+        public void CoinsSpentOnALauncherStaySpentAndItStaysEquippedAfterTheGameQuits()
         {
             using (var game = StartAtCharacters(1000))
             {
@@ -107,6 +107,12 @@ namespace GaldaRix.Tests
                 Runtime.Shutdown();
                 game.Start().Run(0.1f);
                 Assert.Equal(200, GameManager.Instance.Player.Coins);
+
+                SceneManager.LoadScene("Characters");
+                game.RunUntilScene("Characters");
+                game.Click("Canvas/ButtonLaunchers");
+                game.Run(0.3f);
+                Assert.Equal("Equipped", Row(game, "Laser").Find("Select/Text").GetComponent<Text>().text);
             }
         }
 

@@ -6,6 +6,7 @@ using GameFramework.GameStructure.Characters.ObjectModel;
 using GameFramework.GameStructure.GameItems.ObjectModel;
 using GameFramework.Helper.Utils;
 using GameFramework.Preferences;
+using GaldaRix.GameStructure.Game.ObjectModel;
 using GaldaRix.GameStructure.Launcher.Components;
 using UnityEngine;
 
@@ -270,11 +271,15 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
                 {
                     LauncherProperty info = new LauncherProperty();
                     JsonUtility.FromJsonOverwrite(properties, info);
-                    // A failed or empty parse leaves the default launcher in place; parse errors
-                    // are only logged.
-                    if (info.Launcher != null)
+                    // The launcher is found again by name among the game's launcher items. A
+                    // failed or empty parse, or a name not found, leaves the default launcher in
+                    // place; parse errors are only logged.
+                    foreach (var item in GaldaRixSettings.Instance.LauncherItems)
                     {
-                        BulletLauncher = info.Launcher;
+                        if (item.Launcher != null && item.Launcher.name == info.Launcher)
+                        {
+                            BulletLauncher = item.Launcher;
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -301,7 +306,8 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
         {
             BulletLauncher = original; //替换发射器
             LauncherProperty info = new LauncherProperty();
-            info.Launcher = original;
+            // Saved by name: an object reference would hold only for this session.
+            info.Launcher = original.name;
 
             string launcherJson = JsonUtility.ToJson(info);
 
@@ -430,7 +436,7 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
         [Serializable]
         public class LauncherProperty
         {
-            public DefaultBulletLauncher Launcher;
+            public string Launcher;
         }
 
         /// <summary>
