@@ -304,6 +304,12 @@ namespace GaldaRix.Tests
                 Assert.Equal("launcher", Sprite(game, "Canvas/HUD/EquippedLauncher"));
                 Assert.Null(Sprite(game, "Canvas/HUD/SwitchLauncher"));
                 Assert.Null(PlayerController.Instance.Context.GetComponentInChildren<LaserBulletLauncher>());
+
+                // The spent spare does not come back in the next level.
+                new GameActionLevelSelectNext().ExecuteAction();
+                game.RunUntilScene("Level-2");
+                game.Run(0.2f);
+                Assert.Null(PlayerController.Instance.Context.GetComponentInChildren<LaserBulletLauncher>());
             }
         }
 

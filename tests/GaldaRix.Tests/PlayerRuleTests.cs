@@ -1,6 +1,7 @@
 using System.Linq;
 using GameFramework.GameStructure;
 using GameFramework.GameStructure.Levels;
+using GameFramework.GameStructure.Levels.GameActions;
 using GaldaRix.GameStructure.Characters.ObjectModel;
 using GaldaRix.GameStructure.Launcher.Components;
 using GaldaRix.GameStructure.Players.Components;
@@ -80,6 +81,12 @@ namespace GaldaRix.Tests
                 Assert.True(laser == null);
                 Assert.Null(Sprite(game, "Canvas/HUD/SwitchLauncher"));
                 Assert.Equal("launcher", Sprite(game, "Canvas/HUD/EquippedLauncher"));
+
+                // The spare lost stays lost in the next level.
+                new GameActionLevelSelectNext().ExecuteAction();
+                game.RunUntilScene("Level-2");
+                game.Run(0.2f);
+                Assert.Null(Launcher("LaserLauncher"));
             }
         }
 

@@ -415,6 +415,7 @@ namespace GaldaRix.GameStructure.Players.Components
 				this.sparingLauncher.EndFire();
 				UnityEngine.Object.Destroy(this.sparingLauncher.gameObject);
 				this.sparingLauncher = null;
+				this.sparingLauncherOriginal = null;
 			}
 
 			this.defaultLauncherEnergyValue = 0;
@@ -717,6 +718,7 @@ namespace GaldaRix.GameStructure.Players.Components
 
 						Destroy(this.sparingLauncher.gameObject);
 						this.sparingLauncher = null;
+						this.sparingLauncherOriginal = null;
 
 						GameManager.SafeQueueMessage(new PlayerLauncherSwitchedMessage());
 					}
