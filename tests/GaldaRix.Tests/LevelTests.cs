@@ -310,6 +310,18 @@ namespace GaldaRix.Tests
                 game.RunUntilScene("Level-2");
                 game.Run(0.2f);
                 Assert.Null(PlayerController.Instance.Context.GetComponentInChildren<LaserBulletLauncher>());
+
+                // A launcher picked up goes in hand, with another spare in hand or just after a switch.
+                var manager = PlayerLauncherManager.Instance;
+                manager.PickupLauncher(Resources.Load<DefaultBulletLauncher>("Launchers/LaserLauncher"), 20f);
+                game.Run(0.3f);
+                Assert.True(manager.PickupLauncher(Resources.Load<DefaultBulletLauncher>("Launchers/TrackingLauncher"), 20f));
+                game.Run(0.3f);
+                Assert.Equal("tracking", Sprite(game, "Canvas/HUD/EquippedLauncher"));
+                game.Click("Canvas/HUD/SwitchLauncher");
+                Assert.True(manager.PickupLauncher(Resources.Load<DefaultBulletLauncher>("Launchers/LaserLauncher"), 20f));
+                game.Run(0.1f);
+                Assert.Equal("laser", Sprite(game, "Canvas/HUD/EquippedLauncher"));
             }
         }
 

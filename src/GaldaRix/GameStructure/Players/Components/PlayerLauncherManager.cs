@@ -498,7 +498,10 @@ namespace GaldaRix.GameStructure.Players.Components
 				this.sparingLauncher = newLauncher;
 				this.sparingLauncher.SetAsSparingLauncher(initEnergyValue);
 
-				// switching to spraing launcher
+				// switching to spraing launcher, whichever was in hand and even within the switch
+				// lock
+				this.isLauncherSwitched = false;
+				this.isSwitchingLauncher = false;
 				SwitchLauncher();
 
 				return true;
