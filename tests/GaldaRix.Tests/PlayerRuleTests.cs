@@ -1,5 +1,6 @@
 using System.Linq;
 using GameFramework.GameStructure;
+using GameFramework.GameStructure.Game.Components;
 using GameFramework.GameStructure.Levels;
 using GameFramework.GameStructure.Levels.GameActions;
 using GaldaRix.GameStructure.Characters.ObjectModel;
@@ -76,9 +77,12 @@ namespace GaldaRix.Tests
                 Assert.False(PlayerLauncherManager.Instance.PickupLauncher(Resources.Load<DefaultBulletLauncher>("Launchers/LaserLauncher"), 20f));
                 Assert.Equal(left, laser.EnergyValue);
 
+                // Death takes the spare, and drops it for the seeded draws.
+                Random.InitState(39);
                 PlayerController.Instance.AddHealth(-1f);
                 game.Run(0.1f);
                 Assert.True(laser == null);
+                Assert.Contains(All<PickupRunner>(), p => p.name == "LaserPickup(Clone)" && p.transform.parent == null);
                 Assert.Null(Sprite(game, "Canvas/HUD/SwitchLauncher"));
                 Assert.Equal("launcher", Sprite(game, "Canvas/HUD/EquippedLauncher"));
 

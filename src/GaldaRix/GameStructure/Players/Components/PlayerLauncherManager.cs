@@ -256,9 +256,9 @@ namespace GaldaRix.GameStructure.Players.Components
 
             if (this.sparingLauncher != null)
             {
-				// Range(0, 1) with ints excludes the upper bound and always returns 0, so this
-				// condition is never true as written.
-				if (UnityEngine.Random.value <= 0.4f && UnityEngine.Random.Range(0, 1) == 1)
+				// A 40% chance, then a coin toss (the int Range excludes its upper bound): the spare
+				// drops one time in five.
+				if (UnityEngine.Random.value <= 0.4f && UnityEngine.Random.Range(0, 2) == 1)
 				{
 					dropCount = DropSparingLauncher(dropCount);
 				}
