@@ -295,6 +295,11 @@ namespace GaldaRix.Tests
                 var screen = Camera.main.WorldToScreenPoint(scout.transform.position) - Camera.main.WorldToScreenPoint(PlayerController.Instance.transform.position);
                 var angle = Mathf.Atan2(screen.x, screen.y) * Mathf.Rad2Deg;
                 Assert.Equal(1f - (angle < 0 ? angle + 360f : angle) / 360f, arrow.GetComponent<MeshRenderer>().material.GetFloat("Vector1_69584419"), 2);
+
+                // A dead monster lying far away is passed over.
+                Place(game, "Monsters/Scout", 8f, 270f, 0.1f).Die();
+                game.Run(0.1f);
+                Assert.True(arrow.activeSelf);
                 Walk(game, 1f, 0f, 2f);
                 Assert.False(arrow.activeSelf);
             }

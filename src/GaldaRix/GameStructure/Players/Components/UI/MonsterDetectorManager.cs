@@ -116,10 +116,12 @@ namespace GaldaRix.GameStructure.Players.Components.UI
                 // - Distance between Monster and player
                 float distanceOfMonster = Vector3.Distance(monsterController.transform.position, playerTransform.position);
 
-                // One dead monster, or any monster inside WarningDistance, hides the arrow for the
-                // whole frame, even if other monsters are far away. The result depends on the
-                // order of the search.
-                if (monsterController.IsMonsterDead || distanceOfMonster < WarningDistance)
+                // A dead monster is passed over; any living monster inside WarningDistance hides
+                // the arrow for the whole frame, even if other monsters are far away.
+                if (monsterController.IsMonsterDead)
+                    continue;
+
+                if (distanceOfMonster < WarningDistance)
                 {
                     // - no monster
                     angle = -1;
@@ -142,7 +144,7 @@ namespace GaldaRix.GameStructure.Players.Components.UI
                     angle += 360;
             }
 
-            // -1 marks "nothing to point at": no monsters, a dead one, or a near one.
+            // -1 marks "nothing to point at": no living monsters, or a near one.
             if (angle < 0)
             {
                 // - Turn off this detector when no monster
