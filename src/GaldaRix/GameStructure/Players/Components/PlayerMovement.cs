@@ -71,8 +71,11 @@ namespace GaldaRix.GameStructure.Players.Components
 			if (!Singleton<PlayerController>.IsActive || Singleton<PlayerController>.Instance.IsPlayerDead || !JoystickManager.IsActive || JoystickManager.Instance.MovementEnabled == false)
 			{
 				// Velocity is zeroed every physics step so only MovePosition moves the player and
-				// collisions leave no drift.
-				Singleton<PlayerController>.Instance.SetWalking(false);
+				// collisions leave no drift; with no controller there is no walk to stop.
+				if (Singleton<PlayerController>.IsActive)
+				{
+					Singleton<PlayerController>.Instance.SetWalking(false);
+				}
 				rb.velocity = Vector3.zero;
                 return;
 			}
