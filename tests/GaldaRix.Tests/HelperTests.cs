@@ -154,6 +154,7 @@ namespace GaldaRix.Tests
                 Assert.Null(GameObject.Find("SphereMapMaker"));
                 var beacon = game.Find("Planet/Beacon").transform;
                 Assert.NotEqual(Quaternion.identity, beacon.rotation);
+                Assert.InRange(Vector3.Angle(beacon.forward, Camera.main.transform.position - beacon.position), 0f, 1f);
 
                 var movie = game.Find<VideoPlayer>("Billboard");
                 Assert.False(movie.isPlaying);

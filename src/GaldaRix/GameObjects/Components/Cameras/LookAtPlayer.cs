@@ -12,9 +12,10 @@ namespace GaldaRix.GameObjects.Components.Cameras
         {
             //变换坐标到屏幕坐标系下，让对象面向主摄像机
             Vector3 p = Camera.main.WorldToScreenPoint(transform.position);
-            // Drops the depth returned by WorldToScreenPoint, leaving only the pixel x and y.
+            // Drops the depth returned by WorldToScreenPoint: at depth 0 the screen point maps
+            // back onto the main camera itself, which the object then faces.
             p.z = 0;
-            transform.LookAt(p);
+            transform.LookAt(Camera.main.ScreenToWorldPoint(p));
         }
 
         /// <summary>
