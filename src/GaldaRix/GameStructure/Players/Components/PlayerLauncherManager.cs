@@ -186,12 +186,12 @@ namespace GaldaRix.GameStructure.Players.Components
 			int level = LevelManager.IsActive ? LevelManager.Instance.Level.Number : -1;
 			// Same level number as last time counts as a restart. Then the default launcher comes
 			// back fresh from the player's own prefab and any spare launcher is not rebuilt.
-			var shouldPreserve = resetOnLevelRestart && level == lastLevelNumber;
+			var isRestart = resetOnLevelRestart && level == lastLevelNumber;
 			var playerContext = PlayerController.Instance.Context;
             // Updated before the branches below so the next call compares against this level.
             lastLevelNumber = level;
 
-			if (!shouldPreserve && defaultLauncherOriginal != null)
+			if (!isRestart && defaultLauncherOriginal != null)
             {
 				// The energy is re-applied because a new clone starts with none of the energy
 				// gathered before.
@@ -204,7 +204,7 @@ namespace GaldaRix.GameStructure.Players.Components
 				defaultLauncherOriginal = PlayerController.Instance.DefaultLauncher;
 			}
 
-			if (!shouldPreserve && sparingLauncherOriginal != null)
+			if (!isRestart && sparingLauncherOriginal != null)
 			{
 				sparingLauncher = InstantiateLauncher(sparingLauncherOriginal, playerContext.DefaultLaunchPoint);
 				sparingLauncher.SetAsSparingLauncher(sparingLauncherEnergyValue);
@@ -223,7 +223,7 @@ namespace GaldaRix.GameStructure.Players.Components
 			GameManager.SafeAddListener<PlayerDeathMessage>(PlayerDeathHandler);
 			SceneManager.sceneLoaded += SceneManagerSceneLoadedHandler;
 		}
-		private void SceneManagerSceneLoadedHandler(Scene arg0, LoadSceneMode arg1)
+		private void SceneManagerSceneLoadedHandler(Scene scene, LoadSceneMode mode)
 		{
 			// A burst running during a scene load is stopped here, because Update would keep
 			// firing a launcher that belongs to the old scene.
@@ -296,20 +296,20 @@ namespace GaldaRix.GameStructure.Players.Components
 				dropCount = DropEnergyValue(Convert.ToInt32(energyValue), dropCount);
 			}
         }
-		private float EnergyValueDropValue(float count, float rageMin, float rageMaX, float rageDrop)
+		private float EnergyValueDropValue(float requiredEnergy, float minShare, float maxShare, float extraChance)
         {
-			float min = count * rageMin;
-			float max = count * rageMaX;
+			float min = requiredEnergy * minShare;
+			float max = requiredEnergy * maxShare;
 
-			// With probability 1 - rageDrop only the minimum share drops. Example: count 100,
-			// 0.08/0.2/0.3 gives 8 about 70% of the time, otherwise 8 to 20.
-			return rageDrop <= UnityEngine.Random.value ? count * rageMin : UnityEngine.Random.Range(min, max);
+			// With probability 1 - extraChance only the minimum share drops. Example: requiredEnergy
+			// 100, 0.08/0.2/0.3 gives 8 about 70% of the time, otherwise 8 to 20.
+			return extraChance <= UnityEngine.Random.value ? min : UnityEngine.Random.Range(min, max);
 		}
 		private int DropEnergyValue(int count, int start = 0)
         {
 			if (DropsManager.IsActive && count > 0)
 			{
-				var dropable = DropsManager.Instance.Get("DEFAULT_ENERGY_BALL");
+				var dropable = DropsManager.Instance.Get(DEFAULT_ENERGY_BALL_ID);
 				if (dropable != null && dropable.Prefab != null)
 				{
 					return Drop(dropable.Prefab, count, start);
@@ -322,7 +322,7 @@ namespace GaldaRix.GameStructure.Players.Components
 		{
 			if (DropsManager.IsActive && count > 0)
 			{
-				var dropable = DropsManager.Instance.Get("DEFAULT_RAGE_BALL");
+				var dropable = DropsManager.Instance.Get(DEFAULT_RAGE_BALL_ID);
 				if (dropable != null && dropable.Prefab != null)
 				{
 					return Drop(dropable.Prefab, count, start);
@@ -341,11 +341,11 @@ namespace GaldaRix.GameStructure.Players.Components
 			var rotation = PlayerController.Instance.transform.rotation.eulerAngles;
 			var position = PlayerController.Instance.transform.position;
 			var ballCounter = 6;
-			var yIncrement = Convert.ToInt32(360 / ballCounter);
+			var yIncrement = 360 / ballCounter;
 
-			float yOffset = 0.25f;
+			float baseDistance = 0.25f;
 
-			float yOffset2 = 0;
+			float ringDistance = 0;
 			
 			// Replays the ring radius growth for balls already dropped, so this call continues at
 			// the right distance.
@@ -354,7 +354,7 @@ namespace GaldaRix.GameStructure.Players.Components
 				var rotationIndex = i % ballCounter;
 				if (rotationIndex == 0)
 				{
-					yOffset2 += 0.5f;
+					ringDistance += 0.5f;
 				}
 			}
 
@@ -365,17 +365,17 @@ namespace GaldaRix.GameStructure.Players.Components
 
                 if (rotationIndex == 0)
 				{
-					yOffset2 += 0.5f;
+					ringDistance += 0.5f;
 				}
 
 				rotation.y = rotationIndex * yIncrement;
 
-				var energyObject = GameObject.Instantiate(prefab);
-				energyObject.transform.position = position;
-				energyObject.transform.rotation = Quaternion.Euler(rotation);
-				energyObject.transform.position += energyObject.transform.forward * (yOffset + yOffset2);
+				var dropObject = GameObject.Instantiate(prefab);
+				dropObject.transform.position = position;
+				dropObject.transform.rotation = Quaternion.Euler(rotation);
+				dropObject.transform.position += dropObject.transform.forward * (baseDistance + ringDistance);
 
-				FauxGravityAttractor.SetAsFauxGravityBody(energyObject, null, true, 0f);
+				FauxGravityAttractor.SetAsFauxGravityBody(dropObject, null, true, 0f);
 			}
 
 			return index;
@@ -413,7 +413,7 @@ namespace GaldaRix.GameStructure.Players.Components
 			if (this.sparingLauncher != null)
 			{
 				this.sparingLauncher.EndFire();
-				UnityEngine.Object.Destroy(this.sparingLauncher.gameObject);
+				Destroy(this.sparingLauncher.gameObject);
 				this.sparingLauncher = null;
 				this.sparingLauncherOriginal = null;
 			}
@@ -490,7 +490,7 @@ namespace GaldaRix.GameStructure.Players.Components
 				if (this.sparingLauncher != null)
 				{
 					this.sparingLauncher.EndFire();
-					UnityEngine.Object.Destroy(this.sparingLauncher.gameObject);
+					Destroy(this.sparingLauncher.gameObject);
 				}
 
 				// set new launcher
@@ -681,7 +681,7 @@ namespace GaldaRix.GameStructure.Players.Components
 				return;
             }
 
-			// Must mirror PlayErag spawn path: pooled objects are despawned, others destroyed.
+			// Must mirror the PlayRagedEffects spawn path: pooled objects are despawned, others destroyed.
 			if (GlobalPools.IsActive && GlobalPools.Instance.IsInitialised)
 			{
 				GlobalPools.Instance.Despawn(rageEffect);
