@@ -127,7 +127,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
             isRebound = false;
 
             rb = GetComponent<Rigidbody>();
-            fauxGravity = Singleton<FauxGravityAttractor>.IsActive;
+            fauxGravity = FauxGravityAttractor.IsActive;
 
             var colliders = GetComponentsInChildren<Collider>();
 
@@ -174,9 +174,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 
                 // The monster speed buffer also speeds up monster bullets; for example,
                 // MonsterSpeedAddPercent 0.5 turns speed 4 into 6.
-                if (DamageTarget == DamageTargetType.Player && Singleton<EnvironmentBufferManager>.IsActive)
+                if (DamageTarget == DamageTargetType.Player && EnvironmentBufferManager.IsActive)
                 {
-                    var bufferData = Singleton<EnvironmentBufferManager>.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
+                    var bufferData = EnvironmentBufferManager.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
 
                     if (bufferData != null)
                     {
@@ -264,7 +264,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
         {
             // Bullets deal damage only while a level is running and their amount is positive; they
             // are still destroyed on contact.
-            get { return DamageAmount > 0 && Singleton<LevelManager>.IsActive && Singleton<LevelManager>.Instance.IsLevelRunning; }
+            get { return DamageAmount > 0 && LevelManager.IsActive && LevelManager.Instance.IsLevelRunning; }
         }
         
         protected virtual void TryDamage(GameObject target)
@@ -276,9 +276,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
             {
                 // Only player bullets rebound, and only once; the isRebound check stops a bullet
                 // bouncing again off the same or another building.
-                if (!isRebound && DamageTarget == DamageTargetType.Monster && Singleton<EnvironmentBufferManager>.IsActive)
+                if (!isRebound && DamageTarget == DamageTargetType.Monster && EnvironmentBufferManager.IsActive)
                 {
-                    var bufferData = Singleton<EnvironmentBufferManager>.Instance.GetBufferData(EnvironmentBufferType.PlayerBulletRebound);
+                    var bufferData = EnvironmentBufferManager.Instance.GetBufferData(EnvironmentBufferType.PlayerBulletRebound);
 
                     if (bufferData != null)
                     {
@@ -335,9 +335,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
             {
                 if (DamageTarget == DamageTargetType.Player)
                 {
-                    if (IsDamagable && Singleton<PlayerController>.IsActive)
+                    if (IsDamagable && PlayerController.IsActive)
                     {
-                        Singleton<PlayerController>.Instance.TakeDamage(DamageAmount);
+                        PlayerController.Instance.TakeDamage(DamageAmount);
                     }
 
                     DestroySelf(true);

@@ -321,9 +321,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
                 var bulletIntervalTotal = bulletInterval;
 
-                if (DamageTarget == DamageTargetType.Player && Singleton<EnvironmentBufferManager>.IsActive)
+                if (DamageTarget == DamageTargetType.Player && EnvironmentBufferManager.IsActive)
                 {
-                    var bufferData = Singleton<EnvironmentBufferManager>.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
+                    var bufferData = EnvironmentBufferManager.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
 
                     if (bufferData != null)
                     {
@@ -337,9 +337,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 {
                     timer = 0;
 
-                    if (playAudioEffect && fireAudioEffect != null && Singleton<GameManager>.IsActive)
+                    if (playAudioEffect && fireAudioEffect != null && GameManager.IsActive)
                     {
-                        Singleton<GameManager>.Instance.PlayEffect(fireAudioEffect);
+                        GameManager.Instance.PlayEffect(fireAudioEffect);
                     }
 
                     RotateParent(rotateAngle);

@@ -63,10 +63,10 @@ namespace GaldaRix.GameStructure.Launcher.Components
         
         private void Start()
         {
-            if (Singleton<FauxGravityAttractor>.IsActive)
+            if (FauxGravityAttractor.IsActive)
             {
                 // Hover height above the attractor surface, kept by every laser segment.
-                cursorHoveringHeight = Vector3.Distance(transform.position, Singleton<FauxGravityAttractor>.Instance.transform.position) - Singleton<FauxGravityAttractor>.Instance.Radius;
+                cursorHoveringHeight = Vector3.Distance(transform.position, FauxGravityAttractor.Instance.transform.position) - FauxGravityAttractor.Instance.Radius;
             }
         }
 
@@ -134,15 +134,15 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 // Without an attractor, up is taken from the world origin.
                 var up = cursor.transform.position.normalized;
 
-                if (Singleton<FauxGravityAttractor>.IsActive)
+                if (FauxGravityAttractor.IsActive)
                 {
                     // Pulls the cursor back onto the sphere at the fixed hovering height so the
                     // beam curves around the surface.
-                    cursor.transform.position = (cursor.transform.position - Singleton<FauxGravityAttractor>.Instance.transform.position).normalized
-                        * (Singleton<FauxGravityAttractor>.Instance.Radius + cursorHoveringHeight)
-                        + Singleton<FauxGravityAttractor>.Instance.transform.position;
+                    cursor.transform.position = (cursor.transform.position - FauxGravityAttractor.Instance.transform.position).normalized
+                        * (FauxGravityAttractor.Instance.Radius + cursorHoveringHeight)
+                        + FauxGravityAttractor.Instance.transform.position;
 
-                    up = (cursor.transform.position - Singleton<FauxGravityAttractor>.Instance.transform.position).normalized;
+                    up = (cursor.transform.position - FauxGravityAttractor.Instance.transform.position).normalized;
                 }
 
                 // Realigns the cursor's up with the surface normal while keeping its heading, so
@@ -205,9 +205,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
             }
             else if (target.CompareTag("Player"))
             {
-                if (DamageTarget == DamageTargetType.Player && IsDamagable && Singleton<PlayerController>.IsActive)
+                if (DamageTarget == DamageTargetType.Player && IsDamagable && PlayerController.IsActive)
                 {
-                    Singleton<PlayerController>.Instance.TakeDamage(bulletDamageAmount);
+                    PlayerController.Instance.TakeDamage(bulletDamageAmount);
                 }
 
                 return true;
@@ -218,7 +218,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
         private bool IsDamagable
         {
-            get { return bulletDamageAmount > 0 && Singleton<LevelManager>.IsActive && Singleton<LevelManager>.Instance.IsLevelRunning; }
+            get { return bulletDamageAmount > 0 && LevelManager.IsActive && LevelManager.Instance.IsLevelRunning; }
         }
 
         /// <summary>
@@ -260,9 +260,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
             {
                 timer = 0;
 
-                if (playLaserAudio && fireAudioEffect != null && Singleton<GameManager>.IsActive)
+                if (playLaserAudio && fireAudioEffect != null && GameManager.IsActive)
                 {
-                    Singleton<GameManager>.Instance.PlayEffect(fireAudioEffect);
+                    GameManager.Instance.PlayEffect(fireAudioEffect);
                 }
 
                 if (faceParticles != null && !faceParticles.activeSelf)

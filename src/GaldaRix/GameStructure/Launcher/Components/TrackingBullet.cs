@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GaldaRix.GameStructure.Monsters.Components;
 using GaldaRix.GameStructure.Players.Components;
@@ -31,7 +30,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
             base.Update();
             turnTimer += Time.deltaTime;
             // Tracking starts only after the delay and only while the player exists and is ready.
-            if (turnTimer > trackingStartDelay && Singleton<PlayerController>.IsActive && Singleton<PlayerController>.Instance.IsReady)
+            if (turnTimer > trackingStartDelay && PlayerController.IsActive && PlayerController.Instance.IsReady)
             {
                 if (addingSpeed < movingSpeedAddOnTracking)
                 {
@@ -65,7 +64,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 addingSpeed = 0;
                 if (DamageTarget == DamageTargetType.Player)
                 {
-                    trackingTarget = Singleton<PlayerController>.Instance.transform;
+                    trackingTarget = PlayerController.Instance.transform;
                 }
                 else
                 {
@@ -85,8 +84,8 @@ namespace GaldaRix.GameStructure.Launcher.Components
             }
             if (trackingTarget == null) return;
 
-            var gravity = Singleton<FauxGravityAttractor>.Instance.transform.position;
-            var radius = Singleton<FauxGravityAttractor>.Instance.Radius;
+            var gravity = FauxGravityAttractor.Instance.transform.position;
+            var radius = FauxGravityAttractor.Instance.Radius;
             var gravityCenterPosition = trackingTarget.position;
 
             // Repeats the surface midpoint step until the point is within 0.05 of the bullet,

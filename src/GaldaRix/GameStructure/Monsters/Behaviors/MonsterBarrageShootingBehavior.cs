@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GaldaRix.GameStructure.Game.Components;
 using GaldaRix.GameStructure.Launcher.Components;
@@ -85,7 +84,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
 
         protected override BehaviorState Update()
         {
-            if (ctrl == null || ctrl.IsMonsterDead || launcher == null || Singleton<PlayerController>.Instance == null || !Singleton<PlayerController>.Instance.IsReady)
+            if (ctrl == null || ctrl.IsMonsterDead || launcher == null || PlayerController.Instance == null || !PlayerController.Instance.IsReady)
             {
                 return BehaviorState.Failure;
             }
@@ -99,9 +98,9 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
             if (isReciprocating)
             {
                 float interval = reciprocatingInterval;
-                if (Singleton<EnvironmentBufferManager>.IsActive)
+                if (EnvironmentBufferManager.IsActive)
                 {
-                    var monsterSpeedBuffer = Singleton<EnvironmentBufferManager>.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
+                    var monsterSpeedBuffer = EnvironmentBufferManager.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
                     if (monsterSpeedBuffer != null)
                     {
                         // Divides the wait by the speed factor: a 1 s interval with a +50% buffer
@@ -125,9 +124,9 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
             if (launcherRotatingAngle > 0)
             {
                 float rotateSpeed = launcherRotatingSpeed;
-                if (Singleton<EnvironmentBufferManager>.IsActive)
+                if (EnvironmentBufferManager.IsActive)
                 {
-                    var monsterSpeedBuffer = Singleton<EnvironmentBufferManager>.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
+                    var monsterSpeedBuffer = EnvironmentBufferManager.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
                     if (monsterSpeedBuffer != null)
                     {
                         rotateSpeed *= 1f + monsterSpeedBuffer.MonsterSpeedAddPercent;

@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GaldaRix.GameStructure.Game.Components;
 using GaldaRix.GameStructure.Monsters.Components;
@@ -26,7 +25,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
         {
             // The active deceleration buffer blocks this condition, so raged attacks cannot start
             // while it lasts.
-            if (Singleton<EnvironmentBufferManager>.IsActive && Singleton<EnvironmentBufferManager>.Instance.HasBuffer(EnvironmentBufferType.MonsterDeceleration))
+            if (EnvironmentBufferManager.IsActive && EnvironmentBufferManager.Instance.HasBuffer(EnvironmentBufferType.MonsterDeceleration))
             {
                 return false;
             }

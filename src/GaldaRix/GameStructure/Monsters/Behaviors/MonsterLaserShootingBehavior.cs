@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GaldaRix.GameStructure.Launcher.Components;
 using GaldaRix.GameStructure.Monsters.Components;
@@ -64,7 +63,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
 
         protected override BehaviorState Update()
         {
-            if (ctrl == null || ctrl.IsMonsterDead || launcher == null || Singleton<PlayerController>.Instance == null || !Singleton<PlayerController>.Instance.IsReady)
+            if (ctrl == null || ctrl.IsMonsterDead || launcher == null || PlayerController.Instance == null || !PlayerController.Instance.IsReady)
             {
                 // The launcher can exist while the monster is dead or the player is not ready; the
                 // beam still has to be turned off.

@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GaldaRix.GameStructure.Monsters.Components;
 using GaldaRix.GameStructure.Players.Components;
@@ -54,7 +53,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
 
         protected override BehaviorState Update()
         {
-            if (ctrl == null || ctrl.IsMonsterDead || duration <= 0f || string.IsNullOrEmpty(stateOrClipName) || Singleton<PlayerController>.Instance == null || !Singleton<PlayerController>.Instance.IsReady)
+            if (ctrl == null || ctrl.IsMonsterDead || duration <= 0f || string.IsNullOrEmpty(stateOrClipName) || PlayerController.Instance == null || !PlayerController.Instance.IsReady)
             {
                 return BehaviorState.Failure;
             }

@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GaldaRix.GameStructure.Monsters.Components;
 using GaldaRix.GameStructure.Players.Components;
@@ -41,14 +40,14 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
 
         protected override BehaviorState Update()
         {
-            if (ctrl == null || ctrl.IsMonsterDead || !Singleton<PlayerController>.IsActive)
+            if (ctrl == null || ctrl.IsMonsterDead || !PlayerController.IsActive)
             {
                 return BehaviorState.Failure;
             }
 
             if (!isFinished && !isQuickened)
             {
-                if (Vector3.Distance(gameObject.transform.position, Singleton<PlayerController>.Instance.transform.position) <= SpeedUpDistance)
+                if (Vector3.Distance(gameObject.transform.position, PlayerController.Instance.transform.position) <= SpeedUpDistance)
                 {
                     ctrl.SpeedNew(NewSpeed);
                     isQuickened = true;
@@ -70,7 +69,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
                 quickenTimer += Time.deltaTime;
                 // Ending early when the player is not ready still restores the monster's normal
                 // speed.
-                if (!Singleton<PlayerController>.Instance.IsReady || quickenTimer >= SpeedUpDuration)
+                if (!PlayerController.Instance.IsReady || quickenTimer >= SpeedUpDuration)
                 {
                     isFinished = true;
                     ctrl.SpeedReset();

@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GaldaRix.GameStructure.Launcher.Components;
 using GaldaRix.GameStructure.Monsters.Components;
@@ -50,7 +49,7 @@ namespace GaldaRix.GameStructure.Monsters.Behaviors
 
         protected override BehaviorState Update()
         {
-            if (ctrl == null || ctrl.IsMonsterDead || launcher == null || Singleton<PlayerController>.Instance == null || !Singleton<PlayerController>.Instance.IsReady)
+            if (ctrl == null || ctrl.IsMonsterDead || launcher == null || PlayerController.Instance == null || !PlayerController.Instance.IsReady)
             {
                 return BehaviorState.Failure;
             }

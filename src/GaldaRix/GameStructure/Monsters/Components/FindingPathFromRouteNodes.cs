@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GaldaRix.GameObjects.Components;
 using GaldaRix.GameObjects.Components.Maps.Spawner;
@@ -76,9 +75,9 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
 			// Without an active attractor the world origin is taken as the planet centre.
 			var up = transform.position.normalized;
-			if (Singleton<FauxGravityAttractor>.IsActive)
+			if (FauxGravityAttractor.IsActive)
 			{
-				up = (transform.position - Singleton<FauxGravityAttractor>.Instance.transform.position).normalized;
+				up = (transform.position - FauxGravityAttractor.Instance.transform.position).normalized;
 			}
 			// Re-aligning up after the look rotation keeps the monster standing on the surface
 			// while it turns.

@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GaldaRix.GameStructure.Players.Components;
 using UnityEngine;
 
@@ -44,7 +43,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
 		private void Update()
 		{
-			if (!Singleton<PlayerController>.IsActive || !Singleton<PlayerController>.Instance.IsReady || DamageAmount <= 0f || !playerInRange || ctrl.IsMonsterDead)
+			if (!PlayerController.IsActive || !PlayerController.Instance.IsReady || DamageAmount <= 0f || !playerInRange || ctrl.IsMonsterDead)
 			{
 				return;
 			}
@@ -61,7 +60,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
 				{
 					playerInRange = false;
 				}
-				Singleton<PlayerController>.Instance.TakeDamage(DamageAmount);
+				PlayerController.Instance.TakeDamage(DamageAmount);
 			}
 
 

@@ -1,7 +1,6 @@
 using GameFramework.GameStructure.Game.AI.Behaviors;
 using GameFramework.GameStructure.Levels;
 using GameFramework.GameStructure.Variables.ObjectModel;
-using GameFramework.GameObjects.Components;
 using GaldaRix.GameStructure.Players.Components;
 using System.Collections.Generic;
 using UnityEngine;
@@ -146,19 +145,19 @@ namespace GaldaRix.GameStructure.Monsters.Components
 		/// </summary>
 		public void Upstatus(MonsterController ctrl, float deltaTime)
 		{
-			PlayerPosition = Singleton<PlayerController>.Instance.transform.position;
+			PlayerPosition = PlayerController.Instance.transform.position;
 
-			IsLevelRunning = Singleton<LevelManager>.IsActive && Singleton<LevelManager>.Instance.IsLevelRunning;
+			IsLevelRunning = LevelManager.IsActive && LevelManager.Instance.IsLevelRunning;
 			// Straight-line distance only, so on a sphere a FieldOfView larger than its diameter
 			// makes the player always visible.
 			IsPlayerInSight = Vector3.Distance(PlayerPosition, ctrl.transform.position) <= FieldOfView;
-			IsPlayerDead = Singleton<PlayerController>.Instance.IsPlayerDead;
+			IsPlayerDead = PlayerController.Instance.IsPlayerDead;
 			IsMonsterMovable = ctrl.IsMonsterMovable;
 			IsMonsterDead = ctrl.IsMonsterDead;
 
 			// Shooting needs a ready, living player within range, a running level and a living
 			// monster.
-			IsMonsterShootable = Singleton<PlayerController>.Instance.IsReady && IsPlayerInSight && IsLevelRunning && !IsMonsterDead && !IsPlayerDead;
+			IsMonsterShootable = PlayerController.Instance.IsReady && IsPlayerInSight && IsLevelRunning && !IsMonsterDead && !IsPlayerDead;
 
 			// Each tag looked up here must exist in _variables, so a new state needs both a
 			// variable entry and a constant.

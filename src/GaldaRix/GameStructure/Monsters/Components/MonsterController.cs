@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameFramework.GameObjects.Components;
 using GameFramework.GameObjects.Components.FauxGravity;
 using GameFramework.GameStructure;
 using GameFramework.GameStructure.Levels;
@@ -82,7 +81,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
         {
             // Read in Awake so that Start and LookAtPlayer know whether to align to the attractor
             // sphere or to look in plain 3D.
-            fauxGravity = Singleton<FauxGravityAttractor>.IsActive;
+            fauxGravity = FauxGravityAttractor.IsActive;
             rb = GetComponent<Rigidbody>();
         }
 
@@ -264,7 +263,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
             foreach (MonsterCharacterContext.DropsEntry entry in Context.Drops) {
                 // Luck is added to each rate, so a rate of 0.3 with luck 0.2 drops whenever the
                 // random value is at most 0.5.
-                float rate = entry.Rate + Singleton<PlayerController>.Instance.LuckyValue;
+                float rate = entry.Rate + PlayerController.Instance.LuckyValue;
                 if (entry.Prefab != null && rate >= UnityEngine.Random.value)
                     drop_index = Drop(entry.Prefab, 1, drop_index);
             }
@@ -478,7 +477,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
         #region Monster Behaviours
         public void LookAtPlayer() {
-            if (!Singleton<LevelManager>.IsActive || !Singleton<LevelManager>.Instance.IsLevelRunning ||
+            if (!LevelManager.IsActive || !LevelManager.Instance.IsLevelRunning ||
                 player == null || Context == null || IsMonsterDead)
                 return;
 
@@ -487,8 +486,8 @@ namespace GaldaRix.GameStructure.Monsters.Components
             else
             {
                 // find a point that is vertical (parallel to the floor) 
-                Vector3 sphereCenter = Singleton<FauxGravityAttractor>.Instance.transform.position;
-                float sphereRadius = Singleton<FauxGravityAttractor>.Instance.Radius;
+                Vector3 sphereCenter = FauxGravityAttractor.Instance.transform.position;
+                float sphereRadius = FauxGravityAttractor.Instance.Radius;
                 Vector3 endPoint = player.position;
                 // Each pass replaces endPoint with a point on the sphere surface, moving it toward
                 // this monster. The step cap stops the loop when it does not come within 0.05.
@@ -555,7 +554,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
             // or self is dead
             // or target target is null
             // or the monster is not movable
-            if (!Singleton<LevelManager>.IsActive || !Singleton<LevelManager>.Instance.IsLevelRunning ||
+            if (!LevelManager.IsActive || !LevelManager.Instance.IsLevelRunning ||
                 player == null || Context == null || IsMonsterDead || !IsMonsterMovable)
             {
                 rb.velocity = Vector3.zero;
@@ -565,8 +564,8 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
             // Environment Buffer Event update monster speed
             float movingSpeed = MovingSpeed;
-            if (Singleton<EnvironmentBufferManager>.IsActive) {
-                EnvironmentBufferData bufferData = Singleton<EnvironmentBufferManager>.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
+            if (EnvironmentBufferManager.IsActive) {
+                EnvironmentBufferData bufferData = EnvironmentBufferManager.Instance.GetBufferData(EnvironmentBufferType.MonsterDeceleration);
                 if (bufferData != null) {
                     // The buffer's percent scales speed, so a value of -0.3 moves at 70% speed.
                     movingSpeed = movingSpeed * (1 + bufferData.MonsterSpeedAddPercent);
@@ -609,7 +608,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
         private void Update()
         {
-            if(Singleton<PlayerController>.IsActive && isCurrentPlayerRelive) {
+            if(PlayerController.IsActive && isCurrentPlayerRelive) {
                 playerReliveTimer += Time.deltaTime;
                 // Back-off is limited in time as well as in distance: it ends after
                 // backOffMaxDuration even if the player is still close.
@@ -640,7 +639,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
             // Player is not dead. The game is running. The monster is alive. that's the pre-condition.
             // The player is immune to the attack of monsters when being relived.
-            if (!Singleton<PlayerController>.IsActive || !Singleton<PlayerController>.Instance.IsReady || IsMonsterDead)
+            if (!PlayerController.IsActive || !PlayerController.Instance.IsReady || IsMonsterDead)
                 return;
             // find player in ShootingBehaviour
             if (flyingScript == null && IsMonsterMovable) {
@@ -656,7 +655,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
                 attackTimer += Time.deltaTime;
                 if (attackTimer >= DamageInterval)
                 {
-                    Singleton<PlayerController>.Instance.TakeDamage(DamageAmount);
+                    PlayerController.Instance.TakeDamage(DamageAmount);
                     attackTimer = 0f;
                     // Start keeps DamageInterval above zero, so this only applies if it is set to
                     // zero or less later.

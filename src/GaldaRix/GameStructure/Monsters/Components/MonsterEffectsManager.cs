@@ -99,8 +99,8 @@ namespace GaldaRix.GameStructure.Monsters.Components
         #region deathing
         private void PlayDeathEffects ()
         {
-            if (Singleton<GameManager>.IsActive && ctrl.Context.DeathAudioClip != null)
-                Singleton<GameManager>.Instance.PlayEffect(ctrl.Context.DeathAudioClip);
+            if (GameManager.IsActive && ctrl.Context.DeathAudioClip != null)
+                GameManager.Instance.PlayEffect(ctrl.Context.DeathAudioClip);
             if (ctrl.Context.DeathEffect == null)
                 return;
             GameObject fx = null;

@@ -22,7 +22,7 @@ namespace GaldaRix.GameStructure.Players.Components
 		/// </summary>
 		private void Start()
 		{
-			fauxGravity = Singleton<FauxGravityAttractor>.IsActive;
+			fauxGravity = FauxGravityAttractor.IsActive;
 			rb = GetComponent<Rigidbody>();
 
 			if (fauxGravity)
@@ -38,12 +38,12 @@ namespace GaldaRix.GameStructure.Players.Components
         {
 			// Turning is visual only: it rotates the character model, not this body, so movement
 			// stays relative to the body.
-			if (!Singleton<PlayerController>.IsActive || Singleton<PlayerController>.Instance.IsPlayerDead || !JoystickManager.IsActive || JoystickManager.Instance.TurningEnabled == false)
+			if (!PlayerController.IsActive || PlayerController.Instance.IsPlayerDead || !JoystickManager.IsActive || JoystickManager.Instance.TurningEnabled == false)
 			{
 				return;
 			}
 
-			PlayerCharacterContext context = Singleton<PlayerController>.Instance.Context;
+			PlayerCharacterContext context = PlayerController.Instance.Context;
 
             var deltaTime = Time.deltaTime;
 
@@ -68,19 +68,19 @@ namespace GaldaRix.GameStructure.Players.Components
 
 		private void FixedUpdate()
         {
-			if (!Singleton<PlayerController>.IsActive || Singleton<PlayerController>.Instance.IsPlayerDead || !JoystickManager.IsActive || JoystickManager.Instance.MovementEnabled == false)
+			if (!PlayerController.IsActive || PlayerController.Instance.IsPlayerDead || !JoystickManager.IsActive || JoystickManager.Instance.MovementEnabled == false)
 			{
 				// Velocity is zeroed every physics step so only MovePosition moves the player and
 				// collisions leave no drift; with no controller there is no walk to stop.
-				if (Singleton<PlayerController>.IsActive)
+				if (PlayerController.IsActive)
 				{
-					Singleton<PlayerController>.Instance.SetWalking(false);
+					PlayerController.Instance.SetWalking(false);
 				}
 				rb.velocity = Vector3.zero;
                 return;
 			}
 
-            PlayerCharacterContext context = Singleton<PlayerController>.Instance.Context;
+            PlayerCharacterContext context = PlayerController.Instance.Context;
 
             var deltaTime = Time.fixedDeltaTime;
 
@@ -91,7 +91,7 @@ namespace GaldaRix.GameStructure.Players.Components
             }
             else
             {
-                Singleton<PlayerController>.Instance.SetWalking(false);
+                PlayerController.Instance.SetWalking(false);
             }
 
 			rb.velocity = Vector3.zero;
@@ -100,10 +100,10 @@ namespace GaldaRix.GameStructure.Players.Components
 		private void MovePlayer(float deltaTime, float speed, Vector2 vector)
 		{
 			bool isWalking = vector != Vector2.zero;
-			Singleton<PlayerController>.Instance.SetWalking(isWalking);
+			PlayerController.Instance.SetWalking(isWalking);
 			// The speed argument is replaced by the controller's MovingSpeed, so
 			// context.MovingSpeed has no effect.
-			speed = Singleton<PlayerController>.Instance.MovingSpeed;
+			speed = PlayerController.Instance.MovingSpeed;
 
 			// character displacement
 			if (isWalking)

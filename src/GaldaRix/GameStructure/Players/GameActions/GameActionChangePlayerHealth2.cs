@@ -1,6 +1,5 @@
 using GaldaRix.GameStructure.Players;
 using GaldaRix.GameStructure.Players.Components;
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.ObjectModel.Abstract;
 using GameFramework.Helper;
 using UnityEngine;
@@ -54,7 +53,7 @@ namespace GaldaRix.GameStructure.Players.GameActions
         protected override void Execute(bool isStart)
         {
             if (PlayerController.IsActive)
-                Singleton<PlayerController>.Instance.AddHealth(Amount);
+                PlayerController.Instance.AddHealth(Amount);
         }
     }
 }

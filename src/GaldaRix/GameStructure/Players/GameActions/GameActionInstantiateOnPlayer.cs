@@ -1,6 +1,5 @@
 using GaldaRix.GameStructure.Players;
 using GaldaRix.GameStructure.Players.Components;
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure.Game.ObjectModel.Abstract;
 using GameFramework.Helper;
 using UnityEngine;
@@ -63,7 +62,7 @@ namespace GaldaRix.GameStructure.Players.GameActions
             if (null == Prefab || !PlayerController.IsActive)
                 return;
 
-            var playerGameObject = Singleton<PlayerController>.Instance.gameObject;
+            var playerGameObject = PlayerController.Instance.gameObject;
             if (null != playerGameObject)
             {
                 var ins = Object.Instantiate(Prefab, playerGameObject.transform);

@@ -1,4 +1,3 @@
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure;
 using GameFramework.GameStructure.Characters.Messages;
 using GameFramework.GameStructure.Characters.ObjectModel;
@@ -98,7 +97,7 @@ namespace GaldaRix.UI.Dialogs.Components.BulletLaunchers
         public void Initialize(LauncherItem item)
         {
             // 当前角色
-            var character = Singleton<GameManager>.Instance.Characters.Selected;
+            var character = GameManager.Instance.Characters.Selected;
             // Loaded before reading the extension so the equipped launcher comparison uses the
             // saved state, not stale data.
             character.LoadData();
@@ -159,9 +158,9 @@ namespace GaldaRix.UI.Dialogs.Components.BulletLaunchers
                 {
                     // The player may be absent from the scene; the click then does nothing rather
                     // than throwing.
-                    if (Singleton<GaldaRixVideoPlayer>.IsActive)
+                    if (GaldaRixVideoPlayer.IsActive)
                     {
-                        Singleton<GaldaRixVideoPlayer>.Instance.Show(item.MoveClip, item.Launcher.Name);
+                        GaldaRixVideoPlayer.Instance.Show(item.MoveClip, item.Launcher.Name);
                     }
                 });
             }
@@ -264,7 +263,7 @@ namespace GaldaRix.UI.Dialogs.Components.BulletLaunchers
                         {
                             _buttonSelect.onClick.AddListener(() =>
                             {
-                                Singleton<GaldaRixBulletLaunchers>.Instance.Cancel();
+                                GaldaRixBulletLaunchers.Instance.Cancel();
                             });
                         }
                         break;
@@ -278,9 +277,9 @@ namespace GaldaRix.UI.Dialogs.Components.BulletLaunchers
 
                                 GameManager.SafeQueueMessage(
                                     new CharacterChangedMessage(
-                                        Singleton<GameManager>.Instance.Characters.Selected));
+                                        GameManager.Instance.Characters.Selected));
 
-                                Singleton<GaldaRixBulletLaunchers>.Instance.Done();
+                                GaldaRixBulletLaunchers.Instance.Done();
                             });
                         }
                         break;
@@ -288,7 +287,7 @@ namespace GaldaRix.UI.Dialogs.Components.BulletLaunchers
                         {
                             _buttonSelect.onClick.AddListener(() =>
                             {
-                                var player = Singleton<GameManager>.Instance.Player;
+                                var player = GameManager.Instance.Player;
                                 // Equal coins are enough: 100 coins with a price of 100 buys it
                                 // and leaves 0.
                                 if (player.Coins >= item.CoinsToUnlock)
@@ -301,15 +300,15 @@ namespace GaldaRix.UI.Dialogs.Components.BulletLaunchers
 
                                     GameManager.SafeQueueMessage(
                                         new CharacterChangedMessage(
-                                            Singleton<GameManager>.Instance.Characters.Selected));
-                                    Singleton<GaldaRixBulletLaunchers>.Instance.Done();
+                                            GameManager.Instance.Characters.Selected));
+                                    GaldaRixBulletLaunchers.Instance.Done();
                                 }
                                 else
                                 {
                                     // Not enough coins: open the shop and slide this menu away
                                     // instead of changing anything.
-                                    Singleton<GaldaRixPurchasing>.Instance.Show();
-                                    Singleton<GaldaRixBulletLaunchers>.Instance.Cancel();
+                                    GaldaRixPurchasing.Instance.Show();
+                                    GaldaRixBulletLaunchers.Instance.Cancel();
                                 }
                             });
                         }
