@@ -229,7 +229,7 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
             {
                 // The price of the next level is the entry at index Level; at max level it returns
                 // 0.
-                return Level >= 0 && Level < (MaxLevel) ? _extensionProperties[Level].Price : 0;
+                return Level >= 0 && Level < MaxLevel ? _extensionProperties[Level].Price : 0;
             }
         }
 
@@ -264,13 +264,13 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
         private void LoadBulletLauncher()
         {
             // Nothing saved keeps the default launcher set just before this call.
-            string properties = PreferencesFactory.GetString(FullKey("Launcher"));
-            if (!string.IsNullOrEmpty(properties))
+            string launcherJson = PreferencesFactory.GetString(FullKey("Launcher"));
+            if (!string.IsNullOrEmpty(launcherJson))
             {
                 try
                 {
                     LauncherProperty info = new LauncherProperty();
-                    JsonUtility.FromJsonOverwrite(properties, info);
+                    JsonUtility.FromJsonOverwrite(launcherJson, info);
                     // The launcher is found again by name among the game's launcher items. A
                     // failed or empty parse, or a name not found, leaves the default launcher in
                     // place; parse errors are only logged.
@@ -390,13 +390,13 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
         /// The first row is a header and is only checked for column count; rows are read until the
         /// first one with fewer than six columns.
         /// </summary>
-        public static List<ExtensionProperty> LoadCsv(System.IO.TextReader rdr)
+        public static List<ExtensionProperty> LoadCsv(TextReader rdr)
         {
-            bool isSecond = true;
+            bool isHeader = true;
             List<ExtensionProperty> list = new List<ExtensionProperty>();
             foreach (IList<string> line in FileHelper.LoadCsvFromReader(rdr))
             {
-                if (isSecond == true)
+                if (isHeader)
                 {
                     //导入Csv 文件的第一行，是标题分类信息
                     if (line.Count < 6)
@@ -404,7 +404,7 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
                         Debug.LogWarning("File should contain at least 6 columns(Level,Price,DamageValue,MovingSpeed,LuckyValue,Health).");
                         break;
                     }
-                    isSecond = false;
+                    isHeader = false;
                 }
                 else
                 {
@@ -416,7 +416,7 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
 
                     // Column order here must match the header written by WriteCsv; a non-numeric
                     // cell throws to the caller.
-                    ExtensionProperty ex = new ExtensionProperty()
+                    ExtensionProperty property = new ExtensionProperty()
                     {
                         Price = Convert.ToInt32(line[1]),
                         DamageValue = Convert.ToSingle(line[2]),
@@ -425,7 +425,7 @@ namespace GaldaRix.GameStructure.Characters.ObjectModel
                         Health = Convert.ToSingle(line[5])
                     };
 
-                    list.Add(ex);
+                    list.Add(property);
                 }
             }
             return list;

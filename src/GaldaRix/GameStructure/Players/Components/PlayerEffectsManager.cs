@@ -85,13 +85,13 @@ namespace GaldaRix.GameStructure.Players.Components
 
             foreach (SkinnedMeshRenderer meshRenderer in this.meshRenderers)
             {
-                foreach (string shaderValue in shaderHurtVectors)
+                foreach (string propertyName in shaderHurtVectors)
                 {
                     // Only materials whose shader exposes the property are touched, so other
                     // materials on the model are left alone.
-                    if (meshRenderer.material.HasProperty(shaderValue))
+                    if (meshRenderer.material.HasProperty(propertyName))
                     {
-                        meshRenderer.material.SetFloat(shaderValue, value);
+                        meshRenderer.material.SetFloat(propertyName, value);
                     }
                 }
             }

@@ -54,11 +54,11 @@ namespace GaldaRix.GameStructure.Players.Components
 
                 if (pos != Vector2.zero)
                 {
-                    var eularAngles = model.localRotation.eulerAngles;
+                    var eulerAngles = model.localRotation.eulerAngles;
                     // Atan2(x, y) measures from the stick's up axis, so pushing up faces the model
                     // along local forward (0 degrees).
                     var angle = Mathf.Atan2(pos.x, pos.y) * Mathf.Rad2Deg;
-                    model.localRotation = Quaternion.Euler(eularAngles.x, angle, eularAngles.z);
+                    model.localRotation = Quaternion.Euler(eulerAngles.x, angle, eulerAngles.z);
                 }
             }
 		}

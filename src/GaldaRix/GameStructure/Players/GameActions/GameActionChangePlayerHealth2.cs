@@ -10,12 +10,10 @@ namespace GaldaRix.GameStructure.Players.GameActions
 {
 
     /// <summary>
+    /// An Action to add value the to the currently player’s health.
     /// Serializable so the framework can store the configured amount with the action.
     /// </summary>
     [System.Serializable]
-    /// <summary>
-    /// An Action to add value the to the currently player’s health
-    /// </summary>
     [ClassDetails(
         "Player: Change Health for GaldaRix",
         "Player/Change Health for GaldaRix",
