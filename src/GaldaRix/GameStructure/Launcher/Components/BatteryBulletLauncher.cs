@@ -69,13 +69,13 @@ namespace GaldaRix.GameStructure.Launcher.Components
         DefaultBulletLauncher InstantiateLauncher(DefaultBulletLauncher original, Transform gunEnd)
         {
             if (original == null || gunEnd == null) return null;
-            var source = Instantiate(original.gameObject);
-            var sourceLauncher = source.GetComponent<DefaultBulletLauncher>();
+            var cloneObject = Instantiate(original.gameObject);
+            var cloneLauncher = cloneObject.GetComponent<DefaultBulletLauncher>();
             // Target is set before Setup so the instance is configured with this turret's damage
             // target.
-            sourceLauncher.DamageTarget = damageTarget;
-            sourceLauncher.Setup(gunEnd);
-            return sourceLauncher;
+            cloneLauncher.DamageTarget = damageTarget;
+            cloneLauncher.Setup(gunEnd);
+            return cloneLauncher;
         }
 
         void Fire()
@@ -166,8 +166,8 @@ namespace GaldaRix.GameStructure.Launcher.Components
             {
                 // Interpolation factor RotateSpeed × deltaTime, e.g. 15 × 0.016 ≈ 0.24 of the gap
                 // per frame at 60 fps.
-                var eulerAngles = Quaternion.Euler(PlayerController.Instance.Context.transform.localRotation.eulerAngles);
-                transform.localRotation = Quaternion.Lerp(transform.localRotation, eulerAngles, RotateSpeed * Time.deltaTime);
+                var targetRotation = Quaternion.Euler(PlayerController.Instance.Context.transform.localRotation.eulerAngles);
+                transform.localRotation = Quaternion.Lerp(transform.localRotation, targetRotation, RotateSpeed * Time.deltaTime);
             }
             // DelayDestroy ≤ 0 fires forever; otherwise firing lasts from PrepareAnimationSeconds
             // to PrepareAnimationSeconds + DelayDestroy, e.g. 2 + 20 = 22 s.

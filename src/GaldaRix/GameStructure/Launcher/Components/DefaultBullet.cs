@@ -146,13 +146,12 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
         protected virtual void SetAsStatic()
         {
-            // This local shadows the fauxGravity field; it checks for the component itself and
-            // ignores the attractor state.
-            var fauxGravity = GetComponent<FauxGravityBody>();
+            // Checks for the component itself and ignores the fauxGravity field's attractor state.
+            var fauxGravityBody = GetComponent<FauxGravityBody>();
 
-            if (fauxGravity != null)
+            if (fauxGravityBody != null)
             {
-                fauxGravity.enabled = false;
+                fauxGravityBody.enabled = false;
             }
 
             rb.isKinematic = true;
@@ -184,13 +183,13 @@ namespace GaldaRix.GameStructure.Launcher.Components
                     }
                 }
 
-                var moveingSpeedTotal = moveSpeed + moveingSpeedAdd;
+                var movingSpeedTotal = moveSpeed + moveingSpeedAdd;
                 // Velocity is zeroed before and after MovePosition so physics impulses never add
                 // to the scripted motion.
                 rb.velocity = Vector3.zero;
                 // Travel is along the bullet's local forward axis, scaled by the fixed step so
                 // distance is frame-rate independent.
-                var movementOffset = transform.TransformDirection(new Vector3(0, 0, 1)) * moveingSpeedTotal * deltaTime;
+                var movementOffset = transform.TransformDirection(Vector3.forward) * movingSpeedTotal * deltaTime;
                 rb.MovePosition(rb.position + movementOffset);
                 rb.velocity = Vector3.zero;
             }
@@ -215,7 +214,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
         {
             if (HitParticleSystem == null) { return; }
 
-            var hitParticleSystem = (GameObject)null;
+            GameObject hitParticleSystem = null;
             if (GlobalPools.IsActive && GlobalPools.Instance.IsInitialised)
             {
                 hitParticleSystem = GlobalPools.Instance.Spawn(

@@ -399,14 +399,14 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 // example, 60 degrees over 3 shots gives -30, 0 and 30.
                 if ((scatteringAngle % 360) > 0)
                 {
-                    spacing = (float)(scatteringAngle) / (trajectories - 1);
+                    spacing = (float)scatteringAngle / (trajectories - 1);
                     startAngle = -1f * spacing * (trajectories - 1) / 2;
                 }
                 else
                 {
                     // A full circle (any multiple of 360) spaces shots evenly without repeating
                     // the first; for example, 4 shots give 0, 90, 180 and 270.
-                    spacing = (float)(360) / trajectories;
+                    spacing = 360f / trajectories;
                     startAngle = 0;
                 }
 
@@ -436,7 +436,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
         protected virtual void SpawnBullet(Vector3 position, Quaternion rotation)
         {
-            var bullet = (GameObject)null;
+            GameObject bullet = null;
             if (GlobalPools.IsActive && GlobalPools.Instance.IsInitialised)
             {
                 bullet = GlobalPools.Instance.Spawn(Bullet.gameObject, position, rotation, null);

@@ -13,16 +13,14 @@ namespace GaldaRix.GameStructure.Launcher.Components
 {
     /// <summary>
     ///     <para>激光子弹发射架。</para>
+    /// Fires a bending laser made of short raycast segments that follow the surface of the faux
+    /// gravity attractor.
     /// </summary>
     public class LaserBulletLauncher : DefaultBulletLauncher
     {
         [Tooltip("缓冲池中的子弹撞击粒子效果预制体。")]
         public GameObject HitParticleSystem;
 
-        /// <summary>
-        /// Fires a bending laser made of short raycast segments that follow the surface of the faux
-        /// gravity attractor.
-        /// </summary>
         public GameObject faceParticles;    // The particle system for the front face of the handheld laser.
         public Light faceLight;     // The light for the front face of the handheld laser.
 
@@ -147,8 +145,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
 
                 // Realigns the cursor's up with the surface normal while keeping its heading, so
                 // the next segment follows the curvature.
-                var angle = Quaternion.FromToRotation(cursor.transform.up, up) * cursor.transform.rotation;
-                cursor.transform.rotation = angle;
+                cursor.transform.rotation = Quaternion.FromToRotation(cursor.transform.up, up) * cursor.transform.rotation;
 
                 shootRay.direction = cursor.transform.forward;
                 shootRay.origin = cursor.transform.position;
@@ -168,7 +165,7 @@ namespace GaldaRix.GameStructure.Launcher.Components
         {
             if (HitParticleSystem == null) { return; }
 
-            var hitParticleSystem = (GameObject)null;
+            GameObject hitParticleSystem = null;
             if (GlobalPools.IsActive && GlobalPools.Instance.IsInitialised)
             {
                 hitParticleSystem = GlobalPools.Instance.Spawn(HitParticleSystem, position, Quaternion.identity, null);

@@ -68,38 +68,38 @@ namespace GaldaRix.GameStructure.Launcher.Components
                 }
                 else
                 {
-                    float delta = float.MaxValue;
+                    float nearestDistance = float.MaxValue;
                     // Picks the nearest monster by straight-line distance. With no monsters, the
                     // target stays null and the bullet keeps flying straight.
                     foreach (var monster in Object.FindObjectsOfType<MonsterController>())
                     {
-                        var d = Vector3.Distance(transform.position, monster.transform.position);
-                        if (d < delta)
+                        var distance = Vector3.Distance(transform.position, monster.transform.position);
+                        if (distance < nearestDistance)
                         {
                             trackingTarget = monster.transform;
-                            delta = d;
+                            nearestDistance = distance;
                         }
                     }
                 }
             }
             if (trackingTarget == null) return;
 
-            var gravity = FauxGravityAttractor.Instance.transform.position;
+            var sphereCenter = FauxGravityAttractor.Instance.transform.position;
             var radius = FauxGravityAttractor.Instance.Radius;
-            var gravityCenterPosition = trackingTarget.position;
+            var endPoint = trackingTarget.position;
 
             // Repeats the surface midpoint step until the point is within 0.05 of the bullet,
             // capped at 999 iterations.
             int count = 1000;//防止死循环。实际上不会运行到1000次，只是超过了100次循环基本上也达到预期位置了。
-            while (--count > 0 && Vector3.Distance(transform.position, gravityCenterPosition) > 0.05f) 
+            while (--count > 0 && Vector3.Distance(transform.position, endPoint) > 0.05f) 
             {
-                gravityCenterPosition = GetCenterPoint(transform.position, gravityCenterPosition, gravity, radius);
+                endPoint = GetCenterPoint(transform.position, endPoint, sphereCenter, radius);
             }
 
-            var towards = transform.position - gravity;
+            var towards = transform.position - sphereCenter;
             // Using the bullet's offset from the gravity centre as up keeps the bullet upright on
             // the sphere.
-            var targetRotation = Quaternion.LookRotation(gravityCenterPosition - transform.position, towards.normalized);
+            var targetRotation = Quaternion.LookRotation(endPoint - transform.position, towards.normalized);
 
             // Inside lockedDistance the bullet snaps to face the target and doubles its tracking
             // speed boost.
@@ -122,9 +122,9 @@ namespace GaldaRix.GameStructure.Launcher.Components
         /// </summary>
         private Vector3 GetCenterPoint(Vector3 from, Vector3 to, Vector3 center, float radius)
         {
-            var A = Vector3.Cross(from - center, to - center);
-            var C = Vector3.Cross(A.normalized, (from - to).normalized);
-            return C.normalized * radius + center;
+            var perpendicular = Vector3.Cross(from - center, to - center);
+            var cross = Vector3.Cross(perpendicular.normalized, (from - to).normalized);
+            return cross.normalized * radius + center;
         }
 
     }

@@ -62,15 +62,13 @@ namespace GaldaRix.GameStructure.Monsters.Components
 
 			var targetPoint = mPoints[index % mPoints.Count];
 			var forward = (targetPoint - transform.position).normalized;
-			var moveDelta = Time.fixedDeltaTime;
 			// Step length is MovingSpeed times the fixed step, e.g. speed 2 at 0.02 s moves 0.04
 			// units per tick.
-			var velocity = forward * ctrl.MovingSpeed * moveDelta;
+			var velocity = forward * ctrl.MovingSpeed * Time.fixedDeltaTime;
 			rb.MovePosition(rb.position + velocity);
 
 			// 朝向目标
-			var direction = forward;
-			var rotation = Quaternion.LookRotation(direction, transform.up);
+			var rotation = Quaternion.LookRotation(forward, transform.up);
 			transform.rotation = Quaternion.Lerp(transform.rotation, rotation, rotateSpeed * Time.fixedDeltaTime);
 
 			// Without an active attractor the world origin is taken as the planet centre.
@@ -81,8 +79,7 @@ namespace GaldaRix.GameStructure.Monsters.Components
 			}
 			// Re-aligning up after the look rotation keeps the monster standing on the surface
 			// while it turns.
-			rotation = Quaternion.FromToRotation(transform.up, up) * transform.rotation;
-			transform.rotation = rotation;
+			transform.rotation = Quaternion.FromToRotation(transform.up, up) * transform.rotation;
 
 			// The 0.125 arrival radius must exceed one step's length, or a fast monster can
 			// overshoot and circle the point.

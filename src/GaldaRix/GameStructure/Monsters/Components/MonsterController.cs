@@ -236,9 +236,9 @@ namespace GaldaRix.GameStructure.Monsters.Components
         }
 
         protected virtual void Sink() {
-            Collider[] collids = GetComponentsInChildren<Collider>();
+            Collider[] colliders = GetComponentsInChildren<Collider>();
 
-            foreach (Collider col in collids)
+            foreach (Collider col in colliders)
                 col.enabled = false;
 
             Rigidbody rb = GetComponent<Rigidbody>();
@@ -350,16 +350,16 @@ namespace GaldaRix.GameStructure.Monsters.Components
                 
 
             GameObject g = new GameObject("Launcher");
-            DefaultBulletLauncher spinBarrageLeft = g.AddComponent<DefaultBulletLauncher>();
-            spinBarrageLeft.DamageTarget = DamageTargetType.Player;
-            spinBarrageLeft.SetLauncherData (data);
+            DefaultBulletLauncher launcher = g.AddComponent<DefaultBulletLauncher>();
+            launcher.DamageTarget = DamageTargetType.Player;
+            launcher.SetLauncherData (data);
             if (launchPointType == MonsterLaunchPointType.Barrage) {
                 // Barrage bullets start just outside the model radius, so they appear from the
                 // monster's surface.
-                spinBarrageLeft.BulletSpawnOffset = Context.ModelRadius * 1.1f;
+                launcher.BulletSpawnOffset = Context.ModelRadius * 1.1f;
             }
-            spinBarrageLeft.Setup (launchPoint);
-            return spinBarrageLeft;
+            launcher.Setup (launchPoint);
+            return launcher;
         }
         public DefaultBulletLauncher CreateBulletLauncher(DefaultBulletLauncher original, MonsterLaunchPointType launchPointType) {
             if (Context == null)
@@ -390,13 +390,13 @@ namespace GaldaRix.GameStructure.Monsters.Components
             // Copies a configured launcher rather than building from data, so its settings come
             // from the original object.
             GameObject g = Instantiate(original.gameObject);
-            DefaultBulletLauncher spinBarrageLeft = g.GetComponent<DefaultBulletLauncher>();
-            spinBarrageLeft.DamageTarget = DamageTargetType.Player;
+            DefaultBulletLauncher launcher = g.GetComponent<DefaultBulletLauncher>();
+            launcher.DamageTarget = DamageTargetType.Player;
             if (launchPointType == MonsterLaunchPointType.Barrage) {
-                spinBarrageLeft.BulletSpawnOffset = Context.ModelRadius * 1.1f;
+                launcher.BulletSpawnOffset = Context.ModelRadius * 1.1f;
             }
-            spinBarrageLeft.Setup(launchPoint);
-            return spinBarrageLeft;
+            launcher.Setup(launchPoint);
+            return launcher;
         }
         #endregion
 

@@ -21,13 +21,11 @@ namespace GaldaRix.GameStructure.Monsters.Components
         }
         private void Update()
         {
-            float d = Time.deltaTime;
-
             if (ctrl != null && !ctrl.IsMonsterDead && rootBehavior != null) {
                 // Status is updated before the tree ticks, so behaviours see the current frame's
                 // state.
                 if (ctrl.Context != null)
-                    ctrl.Context.Upstatus(ctrl, d);
+                    ctrl.Context.Upstatus(ctrl, Time.deltaTime);
                 var result = rootBehavior.Tick();
                 // A successful run resets the tree so it starts again from the root on the next
                 // frame.
