@@ -8,7 +8,7 @@ namespace GaldaRix.GameObjects.Components
             float screenAspect = (float)Screen.width / (float)Screen.height;
             // For example 1920x1080 is 1.78 and stays active, while 2340x1080 is 2.17 and is
             // hidden. Portrait screens always stay active.
-            gameObject.SetActive(screenAspect < 1.9f ? true : false);
+            gameObject.SetActive(screenAspect < 1.9f);
         }
     }
 }

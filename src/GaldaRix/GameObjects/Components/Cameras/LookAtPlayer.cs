@@ -29,7 +29,7 @@ namespace GaldaRix.GameObjects.Components.Cameras
         private Vector3 GetCenterPoint(Vector3 from, Vector3 to, Vector3 center, float radius) {
             Vector3 aim=Vector3.Cross(from - center,to - center);
             Vector3 direction = Vector3.Cross(aim.normalized, (from - to).normalized).normalized;
-            return direction * radius + center; ;
+            return direction * radius + center;
         }
     }
 }

@@ -46,9 +46,8 @@ namespace GaldaRix.GameObjects.Components.Maps
             if (this.Target == null) {
                 return;
             }
-            var cs = GetComponentsInChildren<Collider>();
-            foreach (var c in cs) {
-                c.enabled = false;
+            foreach (var childCollider in GetComponentsInChildren<Collider>()) {
+                childCollider.enabled = false;
             }
             var mr = GetComponent<MeshRenderer>();
             if(mr != null) {
@@ -104,7 +103,7 @@ namespace GaldaRix.GameObjects.Components.Maps
             // are collinear, the cross product is zero and the result collapses to center.
             Vector3 aim = Vector3.Cross(from - center, to - center);
             Vector3 direction = Vector3.Cross(aim.normalized, (from - to).normalized).normalized;
-            return direction * radius + center; ;
+            return direction * radius + center;
         }
         #endregion
 

@@ -120,8 +120,8 @@ namespace GaldaRix.GameStructure.Game.Components
             if (this.isDying)
             {
                 // Direction follows the sign of to minus from, so death may run upward or
-                // downward; with from equal to to the step is +1 and the fade ends on the first
-                // frame.
+                // downward; with from equal to to the step is +1 and neither test below is true,
+                // so the death never ends.
                 int changeValue = this.deathVectorFrom > this.deathVectroTo ? -1 : 1;
                 this.deathVector += changeValue * this.deathVectorSpeed * Time.deltaTime;
                 this.SetVector(this.deathVector, this.deathVectorNames);

@@ -55,8 +55,7 @@ namespace GaldaRix.GameStructure.Game.ObjectModel
 
         private static GaldaRixSettings LoadSingletonGaldaRixSettings()
         {
-            var instance = GameManager.LoadResource<GaldaRixSettings>("GaldaRixSettings", true);
-            return instance;
+            return GameManager.LoadResource<GaldaRixSettings>("GaldaRixSettings", true);
         }
 
         /// <summary>

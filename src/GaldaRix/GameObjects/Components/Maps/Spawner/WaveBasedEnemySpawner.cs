@@ -89,16 +89,15 @@ namespace GaldaRix.GameObjects.Components.Maps.Spawner
                 int deadOfWaves = 0;
                 // 检查各波怪物是否全部死亡
                 for (int i = 0; i < enemiesOfWaves.Count; i++) {
-                    // Despite its name, this flag is set when a wave still has a living monster.
                     // Destroyed monsters compare equal to null and count as dead.
-                    bool isMonsterDead = false;
+                    bool hasLivingMonster = false;
                     foreach (var monster in enemiesOfWaves[i]) {
                         if (monster != null && !monster.IsMonsterDead) {
-                            isMonsterDead = true;
+                            hasLivingMonster = true;
                             break;
                         }
                     }
-                    if (!isMonsterDead) {
+                    if (!hasLivingMonster) {
                         // Counts cleared waves from the first one and stops at the first wave that
                         // still has a living monster.
                         deadOfWaves = i + 1;
@@ -124,24 +123,24 @@ namespace GaldaRix.GameObjects.Components.Maps.Spawner
             if (waves.Count <= 0) {
                 return;
             }
-            float earel = float.MaxValue;
+            float earliestSpawnTime = float.MaxValue;
             int spawnWaveIndex = -1;
             for (int i = 0; i < waves.Count; i++) {
                 // Strict less-than keeps the lowest index among waves with equal times.
-                if (waves[i].SpawnTime < earel) {
-                    earel = waves[i].SpawnTime;
+                if (waves[i].SpawnTime < earliestSpawnTime) {
+                    earliestSpawnTime = waves[i].SpawnTime;
                     spawnWaveIndex = i;
                 }
             }
 
             // 条件：如果到了它的出生时间，则开始出生怪物
-            if (spawnWaveIndex != -1 && LevelManager.Instance.SecondsRunning >= earel)
+            if (spawnWaveIndex != -1 && LevelManager.Instance.SecondsRunning >= earliestSpawnTime)
             {
                 // 取出最先出生的怪物队列
-                var se = waves[spawnWaveIndex].Enemies;
+                var waveEnemies = waves[spawnWaveIndex].Enemies;
                 waves.RemoveAt(spawnWaveIndex);
                 // 出生怪物
-                Spawn(se);
+                Spawn(waveEnemies);
             }
         }
 
@@ -164,8 +163,8 @@ namespace GaldaRix.GameObjects.Components.Maps.Spawner
                     List<Vector3> points = enemy.TargetRoteNodes.GetPoints();
                     for (int i = 0; i < enemy.Amount; i++) {
                         GameObject spawnEnemy = Instantiate(enemy.Enemy.gameObject, points[0], Quaternion.identity);
-                        FindingPathFromRouteNodes fnd = spawnEnemy.AddComponent<FindingPathFromRouteNodes>();
-                        fnd.simpleRouteNodes = enemy.TargetRoteNodes;
+                        FindingPathFromRouteNodes pathFinder = spawnEnemy.AddComponent<FindingPathFromRouteNodes>();
+                        pathFinder.simpleRouteNodes = enemy.TargetRoteNodes;
                         var monster = spawnEnemy.GetComponent<MonsterController>();
                         enemiesOfWave.Add(monster);
                         spawnEnemy.SetActive(false);
