@@ -175,8 +175,8 @@ namespace GaldaRix.Scenes.Adventure
             {
                 // Horizontal distance from centre in units of world spacing; farther worlds are
                 // lifted by offset.y and pushed back by offset.z per step, giving the curved row.
-                float offsetY = (Mathf.Abs(item.transform.position.x - originLocalPosition.x) / offset.x);
-                item.transform.position = new Vector3(item.transform.position.x, offsetY * offset.y, offsetY * offset.z);
+                float steps = (Mathf.Abs(item.transform.position.x - originLocalPosition.x) / offset.x);
+                item.transform.position = new Vector3(item.transform.position.x, steps * offset.y, steps * offset.z);
             }
 
             // 计算摄像机的位置

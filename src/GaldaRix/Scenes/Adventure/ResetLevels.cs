@@ -68,11 +68,11 @@ namespace GaldaRix.Scenes.Adventure
         /// <param name="parent">父物体</param>
         private void ClearLevels(Transform parent)
         {
-            for (int childCount = parent.childCount - 1; childCount >= 0; childCount--)
+            for (int i = parent.childCount - 1; i >= 0; i--)
             {
                 // Destroy is deferred to the end of the frame, so DetachChildren below removes
                 // children now, keeping them out of the clone.
-                Destroy(parent.GetChild(childCount).gameObject);
+                Destroy(parent.GetChild(i).gameObject);
             }
             parent.DetachChildren();
         }

@@ -76,12 +76,12 @@ namespace GaldaRix.UI.Dialogs.Components
             base.GameSetup();
 
             // 隐藏对话框
-            var dialog = GetComponentInChildren<Canvas>(true);
-            dialog.gameObject.SetActive(false);
-            _dialog = dialog.gameObject;
+            var canvas = GetComponentInChildren<Canvas>(true);
+            canvas.gameObject.SetActive(false);
+            _dialog = canvas.gameObject;
             // The canvas is enabled while its object stays inactive, so activating the object
             // later is enough to show it.
-            dialog.enabled = true;
+            canvas.enabled = true;
 
             if (_background == null)
             {
@@ -103,12 +103,12 @@ namespace GaldaRix.UI.Dialogs.Components
 
         private void InitLaunchers()
         {
-            var Content = _launcherItem.transform.parent;
+            var content = _launcherItem.transform.parent;
 
             // 初始化界面,先移除模板外的所有组件
-            for (int i = Content.childCount - 1; i > 0; --i)
+            for (int i = content.childCount - 1; i > 0; --i)
             {
-                Destroy(Content.GetChild(i).gameObject);
+                Destroy(content.GetChild(i).gameObject);
             }
 
             // 根据投射物数量,创建子对象
@@ -117,7 +117,7 @@ namespace GaldaRix.UI.Dialogs.Components
                 // Settings entries with no launcher are skipped and get no row.
                 if (item.Launcher != null)
                 {
-                    var go = Instantiate(_launcherItem.gameObject, Content);
+                    var go = Instantiate(_launcherItem.gameObject, content);
                     var component = go.GetComponent<BulletLaunchersItem>();
                     component.Initialize(item);
                     go.SetActive(true);
