@@ -1,12 +1,11 @@
 using UnityEngine;
 
-/// <summary>
-/// NotificationAdBridge callback proxy.
-/// Converts messages from the Android side to NotificationAd events.
-/// </summary>
-/// 
 namespace DAP
 {
+    /// <summary>
+    /// NotificationAdBridge callback proxy.
+    /// Converts messages from the Android side to NotificationAd events.
+    /// </summary>
     class NotificationAdBridgeListenerProxy : AndroidJavaProxy
     {
         // Constructor

@@ -1,13 +1,11 @@
 #define JSON //scripting.define
 using System;
 using System.Globalization;
-using GameFramework.GameObjects.Components;
 using GameFramework.GameStructure;
 using GameFramework.Localisation;
 using GameFramework.Preferences;
 using GameFramework.UI.Buttons.Components.AbstractClasses;
 using GaldaRix.UI.Other.Components;
-using UniRx.Sdk;
 using UnityEngine;
 
 namespace UniRx.Sdk
@@ -48,15 +46,15 @@ namespace UniRx.Sdk
 				var lastTime = DateTime.Parse(PreferencesFactory.GetString(kAdsViewTime, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 				var ts = DateTime.UtcNow.Subtract(lastTime);
 				if (ts.TotalSeconds >= intervalAdsViewSeconds) {
-					Singleton<SdkAdvertising>.Instance.ShowCoinsAds(OnAdvertComplete, null, null, null);
+					SdkAdvertising.Instance.ShowCoinsAds(OnAdvertComplete, null, null, null);
 				} else {
 					// This is the wait still left, split into minutes and seconds. For example, an
 					// interval of 300 with 100 s elapsed leaves 200, shown as 3 and 20.
-					var tempSeconds =
+					var secondsLeft =
 						(int) (intervalAdsViewSeconds - DateTime.UtcNow.Subtract(lastTime).TotalSeconds);
-					var ms = tempSeconds % 3600 / 60; 
-					var ss = tempSeconds % 3600 % 60;
-					var msg = GlobalLocalisation.FormatText("Ads.DailyCoins.Delay", ms, ss);
+					var minutes = secondsLeft % 3600 / 60; 
+					var seconds = secondsLeft % 3600 % 60;
+					var msg = GlobalLocalisation.FormatText("Ads.DailyCoins.Delay", minutes, seconds);
 					SystemMessage.Show(msg, 2);
 				}
 			} else {
@@ -77,7 +75,7 @@ namespace UniRx.Sdk
 			GameManager.Instance.Player.UpdatePlayerPrefs();
 			PreferencesFactory.Save();
 			var msg = GlobalLocalisation.FormatText("Ads.DailyCoins.Succeed", rewardCoins);
-			GaldaRix.UI.Other.Components.SystemMessage.Show(msg, 3);
+			SystemMessage.Show(msg, 3);
 		}
 		/// <summary>
 		/// The last view time is backdated by one interval, so the first ad after a reset can play

@@ -77,7 +77,7 @@ namespace UniRx.Sdk {
         {
             try
             {
-                return (T)Sdk.Call<T>(method, key);
+                return Sdk.Call<T>(method, key);
             }
             catch (Exception ex)
             {
@@ -104,8 +104,7 @@ namespace UniRx.Sdk {
         private AndroidJavaObject GetAndroidJavaObject()
         {
             var playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var gameActivity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
-            return gameActivity;
+            return playerClass.GetStatic<AndroidJavaObject>("currentActivity");
         }
         /// <summary>
         /// The activity object is looked up on first use and cached after that.
@@ -115,7 +114,7 @@ namespace UniRx.Sdk {
             get
             {
                 if (_sdk != null) return _sdk;
-                return ((_sdk = GetAndroidJavaObject()));
+                return _sdk = GetAndroidJavaObject();
             }
         }
 

@@ -28,7 +28,7 @@ namespace UniRx.Sdk
 			SceneManager.sceneLoaded += OnSceneManagerSceneLoaded;
 		}
 		
-		void OnSceneManagerSceneLoaded(Scene scene, LoadSceneMode arg1)
+		void OnSceneManagerSceneLoaded(Scene scene, LoadSceneMode mode)
 		{
 			// Banners show only in scenes whose name contains "-Level-", and only while time is
 			// running.
