@@ -226,7 +226,7 @@ namespace GameFramework.GameStructure
                 assetName = TryGetSetDefaultSetRenderPipelineAsset();
             }
 
-            if ((asset != null) && asset != GraphicsSettings.renderPipelineAsset)
+            if (asset != null && asset != GraphicsSettings.renderPipelineAsset)
             {
                 GraphicsSettings.renderPipelineAsset = asset;
             }

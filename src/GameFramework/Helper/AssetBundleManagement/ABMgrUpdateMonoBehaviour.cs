@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using GameFramework.GameStructure;
-using GameFramework.GameObjects.Components;
 using GameFramework.Helper.Utils;
 
 namespace GameFramework.Helper.AssetBundleManagement
@@ -15,7 +14,7 @@ namespace GameFramework.Helper.AssetBundleManagement
 
         protected IEnumerator TryUpdate(string baseUrl, Action<float, string> handler)
         {
-            if (!Singleton<GameKernel>.IsActive || !Singleton<GameKernel>.Instance.AssetBundleEnabled)
+            if (!GameKernel.IsActive || !GameKernel.Instance.AssetBundleEnabled)
             {
                 Debug.Log("AssetBundle Management not enabled, cancel prorcessing!");
                 handler(1, null);
@@ -56,11 +55,11 @@ namespace GameFramework.Helper.AssetBundleManagement
             }
 
             var localInfo = AssetBundleManager.GetCachingAssetBundlesInfo();
-            var localIsPackging = false;
+            var localIsPackaged = false;
             if (localInfo.version == 0)
             { // Not found caching, try packaged
                 localInfo = AssetBundleManager.GetPackagedAssetBundlesInfo();
-                localIsPackging = true;
+                localIsPackaged = true;
             }
 
             if (remoteInfo.version <= localInfo.version)
@@ -135,11 +134,11 @@ namespace GameFramework.Helper.AssetBundleManagement
             if (string.IsNullOrEmpty(interruptError))
             {
                 AssetBundleManager.CacheRemoteInfo(remoteInfo);
-                if (!localIsPackging)
+                if (!localIsPackaged)
                     foreach (var b in localInfo.sizeInfo)
                     {
                         if (!remoteNames.Contains(b.name))
-                            AssetBundleManager.RemoteCachedAssetBundle(b.name);
+                            AssetBundleManager.RemoveCachedAssetBundle(b.name);
                     }
             }
 

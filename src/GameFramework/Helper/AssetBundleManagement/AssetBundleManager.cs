@@ -443,7 +443,7 @@ namespace GameFramework.Helper.AssetBundleManagement
             FileHelper.WriteSmallFile(string.Format("{0}/{1}.json", CachingDir, PlatformName), JsonUtility.ToJson(remoteInfo));
         }
 
-        internal static void RemoteCachedAssetBundle(string name)
+        internal static void RemoveCachedAssetBundle(string name)
         {
             var fileName = string.Format("{0}/{1}", CachingDir, name);
             if (!IsInCachingDir(fileName))
@@ -572,7 +572,7 @@ namespace GameFramework.Helper.AssetBundleManagement
 
             for (int i = 0; i < mInProgressOperations.Count;)
             {
-                if (!(mInProgressOperations[i].Update()))
+                if (!mInProgressOperations[i].Update())
                 {
                     mInProgressOperations.RemoveAt(i);
                 }
@@ -660,8 +660,8 @@ namespace GameFramework.Helper.AssetBundleManagement
             }
             else
             {
-                if (Singleton<SceneTransition>.IsActive)
-                    Singleton<SceneTransition>.Instance.LoadScene(realSceneName);
+                if (SceneTransition.IsActive)
+                    SceneTransition.Instance.LoadScene(realSceneName);
                 else
                     SceneManager.LoadScene(realSceneName);
             }

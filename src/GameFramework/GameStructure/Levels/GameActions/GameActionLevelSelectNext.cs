@@ -73,27 +73,27 @@ namespace GameFramework.GameStructure.Levels.GameActions
                 }
                 else
                 {
-                    var theWorld = GameManager.Instance.Worlds.GetNextItem();
+                    var nextWorld = GameManager.Instance.Worlds.GetNextItem();
 
                     // A next world with no levels also ends the game. Worlds after it are not
                     // checked.
-                    if (theWorld == null || theWorld.Levels.Items.Length == 0)
+                    if (nextWorld == null || nextWorld.Levels.Items.Length == 0)
                     {
                         GameManager.SafeQueueMessage(new TheEndOfLevelFinishedMessage());
                         LoadCongratulationScene();
                     }
                     else
                     {
-                        GameManager.Instance.Worlds.SetSelected(theWorld);
+                        GameManager.Instance.Worlds.SetSelected(nextWorld);
 
                         // The collection is swapped before selecting, so later GetNextItem calls
                         // walk the new world's levels.
-                        GameManager.Instance.Levels = theWorld.Levels;
+                        GameManager.Instance.Levels = nextWorld.Levels;
 
                         // Selection is forced to the world's first level, compared by Number.
-                        if (GameManager.Instance.Levels.Selected == null || GameManager.Instance.Levels.Selected.Number != theWorld.Levels.Items[0].Number)
+                        if (GameManager.Instance.Levels.Selected == null || GameManager.Instance.Levels.Selected.Number != nextWorld.Levels.Items[0].Number)
                         {
-                            GameManager.Instance.Levels.SetSelected(theWorld.Levels.Items[0]);
+                            GameManager.Instance.Levels.SetSelected(nextWorld.Levels.Items[0]);
                         }
 
                         level = GameManager.Instance.Levels.Selected;
