@@ -60,7 +60,6 @@ namespace GameFramework.GameObjects.Components
                 _alpha -= _fadeOutSpeed * Time.deltaTime;
                 if (_alpha <= 0f || _fadeOutSpeed < 0.1f)
                 {
-                    _canvasGroup.alpha = 0f;
                     _canvasGroup.alpha = _alpha = 0f;
                     _canvas.enabled = false;
                     _fadeOutStart = false;

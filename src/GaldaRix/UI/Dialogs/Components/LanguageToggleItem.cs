@@ -47,7 +47,7 @@ namespace GaldaRix.UI.Dialogs.Components
 			get
 			{
 				// Reads false before Awake or SetToggleOn has cached the Toggle.
-				return toggle != null ? toggle.isOn : false;
+				return toggle != null && toggle.isOn;
 			}
 		}
 

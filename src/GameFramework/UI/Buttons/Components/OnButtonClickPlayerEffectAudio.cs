@@ -1,6 +1,5 @@
 namespace GameFramework.UI.Buttons.Components
 {
-    using GameFramework.GameObjects.Components;
     using GameFramework.GameStructure;
     using GameFramework.UI.Buttons.Components.AbstractClasses;
     using UnityEngine;
@@ -18,9 +17,9 @@ namespace GameFramework.UI.Buttons.Components
         public override void OnClick()
         {
             // With no active GameManager or no clip assigned, the click plays nothing.
-            if (Singleton<GameManager>.IsActive && EffectClip != null)
+            if (GameManager.IsActive && EffectClip != null)
             {
-                Singleton<GameManager>.Instance.PlayEffect(EffectClip, 1f, 1f);
+                GameManager.Instance.PlayEffect(EffectClip, 1f, 1f);
             }
         }
     }

@@ -1,6 +1,5 @@
 namespace GameFramework.UI.Dialogs.Components
 {
-    using GameFramework.GameObjects.Components;
 
     /// <summary>
     /// 暂停游戏菜单界面
@@ -13,7 +12,7 @@ namespace GameFramework.UI.Dialogs.Components
         public virtual void CustomOptions()
         {
             // Opens whichever Settings singleton is present, such as CustomSettings.
-            Singleton<Settings>.Instance.Show();
+            Settings.Instance.Show();
         }
     }
 }

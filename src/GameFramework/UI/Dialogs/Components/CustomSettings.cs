@@ -1,7 +1,6 @@
 namespace GameFramework.UI.Dialogs.Components
 {
     using GameFramework.GameObjects;
-    using GameFramework.GameObjects.Components;
     using GameFramework.GameStructure;
     using UnityEngine;
 
@@ -83,7 +82,7 @@ namespace GameFramework.UI.Dialogs.Components
         {
             // The toggles are synced to the live settings on every open, so choices from a
             // cancelled earlier opening are not kept.
-            string pipelineName = Singleton<GameKernel>.Instance.GetRenderPipelineAssetName();
+            string pipelineName = GameKernel.Instance.GetRenderPipelineAssetName();
 
             // An empty pipeline name leaves the render toggles as they were.
             if (!string.IsNullOrEmpty(pipelineName) && RendersToggleItems != null)
@@ -130,7 +129,7 @@ namespace GameFramework.UI.Dialogs.Components
                     // unchanged.
                     if (item.IsToggleOn)
                     {
-                        Singleton<GameKernel>.Instance.SetRenderPipelineAsset(item.TargetAssteName);
+                        GameKernel.Instance.SetRenderPipelineAsset(item.TargetAssteName);
                         break;
                     }
                 }
@@ -144,7 +143,7 @@ namespace GameFramework.UI.Dialogs.Components
                     // If no quality toggle is on, the quality level is left unchanged.
                     if (item.IsToggleOn)
                     {
-                        Singleton<GameKernel>.Instance.SetGraphicQualityLevel(item.TargetLevel);
+                        GameKernel.Instance.SetGraphicQualityLevel(item.TargetLevel);
                         break;
                     }
                 }

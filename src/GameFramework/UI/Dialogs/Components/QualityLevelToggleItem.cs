@@ -26,7 +26,7 @@ namespace GameFramework.UI.Dialogs.Components
         /// <summary>
         /// Reports false until the toggle has been cached.
         /// </summary>
-        public bool IsToggleOn { get => toggle != null ? toggle.isOn : false; }
+        public bool IsToggleOn { get => toggle != null && toggle.isOn; }
 
         /// <summary>
         /// 设置 Toggle 控件的选中状态

@@ -18,7 +18,7 @@ namespace GameFramework.UI.Dialogs.Components
         private Toggle toggle;
 
         public string TargetAssteName { get => _targetAssetName; set => _targetAssetName = value; }
-        public bool IsToggleOn { get => toggle != null ? toggle.isOn : false; }
+        public bool IsToggleOn { get => toggle != null && toggle.isOn; }
 
         /// <summary>
         /// 设置 Toggle 控件的选中状态

@@ -36,20 +36,20 @@ namespace GameFramework.UI.Other.Components
             // Expects a CanvasScaler on the parent canvas.
             CanvasScaler canvasScaler = canvas.transform.GetComponent<CanvasScaler>();
             // 以屏幕像素获取适配的屏幕大小
-            Vector2 canvasPixelRect = new Vector2(canvas.pixelRect.width, canvas.pixelRect.height);
-            Vector2 screenPixelSize = canvasPixelRect;
+            Vector2 canvasPixelSize = new Vector2(canvas.pixelRect.width, canvas.pixelRect.height);
+            Vector2 screenPixelSize = canvasPixelSize;
 
             // 当画布的缩放模式为指定设配屏幕时，画布大小为屏幕大小除以画布的缩放因子
             if (canvasScaler.uiScaleMode == CanvasScaler.ScaleMode.ScaleWithScreenSize)
             {
                 // In ScaleWithScreenSize mode the scaler sets the canvas's scale factor from the
                 // reference resolution, and the canvas keeps the screen's aspect ratio.
-                screenPixelSize = canvasPixelRect / canvas.scaleFactor;
+                screenPixelSize = canvasPixelSize / canvas.scaleFactor;
             }
             else
             {
                 // 当画布的缩放模式不是指定适配屏幕时需要根据缩放因子计算屏幕大小
-                screenPixelSize = canvasPixelRect / canvasScaler.scaleFactor;
+                screenPixelSize = canvasPixelSize / canvasScaler.scaleFactor;
             }
 
             Image image = GetComponent<Image>();

@@ -32,8 +32,8 @@ namespace GameFramework.UI.Other.Components
             }
 
             // Clones the template under this object when every cached item is busy.
-            GameObject onePop = Instantiate(TipsItem.gameObject, transform);
-            ScrollingTipsItem popItem = onePop.GetComponent<ScrollingTipsItem>();
+            GameObject clone = Instantiate(TipsItem.gameObject, transform);
+            ScrollingTipsItem popItem = clone.GetComponent<ScrollingTipsItem>();
 
             CachedTipsItems.Add(popItem);
 
